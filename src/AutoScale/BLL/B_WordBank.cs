@@ -1,0 +1,18 @@
+using System.Data;
+using AutoScale.DAL;
+using Mtd = AutoWeighingSystem.Common.Mtd;
+
+namespace AutoScale.BLL
+{
+    public class B_WordBank
+    {
+        /// <summary>
+        /// 窗体在当前语言下的文字：ControlName, ControlText（无资料时为空表）
+        /// </summary>
+        public DataTable GetMultiLanguageWords(string formName)
+        {
+            return DbHelper.Query("SELECT ControlName, ControlText FROM MultiLanguage WHERE FormName=@FormName AND Language=@Language",
+                new { FormName = formName, Language = Mtd.Language });
+        }
+    }
+}
