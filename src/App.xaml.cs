@@ -13,7 +13,7 @@ namespace AutoWeighingSystem
             // 设定：Mtd 自 App.config 读取；启动语言的字典
             Resources.MergedDictionaries.Add(new ResourceDictionary
             {
-                Source = new Uri(@"Resources\Resources." + Mtd.Language + ".xaml", UriKind.Relative)
+                Source = new Uri("Resources/Resources." + Mtd.Language + ".xaml", UriKind.Relative)
             });
             new MainWindow().Show();
         }
