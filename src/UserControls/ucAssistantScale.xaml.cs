@@ -5,6 +5,7 @@ using AutoWeighingSystem.Business.Common;
 using System.Windows.Media.Imaging;
 using AutoWeighingSystem.Business.PropertyUI;
 using Common;
+using SystemClass = AutoWeighingSystem.Business.Common.SystemClass;
 
 namespace AutoWeighingSystem.UserControls
 {

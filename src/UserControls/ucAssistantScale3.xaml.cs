@@ -6,6 +6,7 @@ using System.Windows.Media.Imaging;
 using AutoWeighingSystem.Business.Common.SystemClass;
 using AutoWeighingSystem.Business.PropertyUI;
 using Common;
+using SystemClass = AutoWeighingSystem.Business.Common.SystemClass;
 
 namespace AutoWeighingSystem.UserControls
 {

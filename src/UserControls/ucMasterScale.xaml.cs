@@ -7,7 +7,7 @@ using System.Windows.Media.Animation;
 using AutoWeighingSystem.Business.PropertyUI;
 using AutoWeighingSystem.Business.Common;
 using Common;
-using AutoWeighingSystem.CommonUtlity;
+using SystemClass = AutoWeighingSystem.Business.Common.SystemClass;
 
 namespace AutoWeighingSystem.UserControls
 {

@@ -5,8 +5,8 @@ using System.Windows.Input;
 using System.Windows.Media.Imaging;
 using AutoWeighingSystem.Business.Common;
 using AutoWeighingSystem.Business.PropertyUI;
-using AutoWeighingSystem.Views;
 using Common;
+using SystemClass = AutoWeighingSystem.Business.Common.SystemClass;
 
 namespace AutoWeighingSystem.UserControls
 {
