@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Configuration;
 using System.Data;
 using MySqlConnector;
@@ -56,9 +57,32 @@ namespace AutoScale.DAL
             }
         }
 
-        private static MySqlCommand Command(string sql, object param)
+        /// <summary>
+        /// 同一条 SQL 依次以每个参数对象执行，全部在一个事务内（任一失败则都不生效）
+        /// </summary>
+        public static int ExecuteEach(string sql, IEnumerable<object> paramList)
         {
-            MySqlCommand cmd = new MySqlCommand(sql, new MySqlConnection(ConnectionString));
+            int n = 0;
+            using (MySqlConnection conn = new MySqlConnection(ConnectionString))
+            {
+                conn.Open();
+                using (MySqlTransaction tran = conn.BeginTransaction())
+                {
+                    foreach (object param in paramList)
+                        using (MySqlCommand cmd = Command(sql, param, conn))
+                        {
+                            cmd.Transaction = tran;
+                            n += cmd.ExecuteNonQuery();
+                        }
+                    tran.Commit();
+                }
+            }
+            return n;
+        }
+
+        private static MySqlCommand Command(string sql, object param, MySqlConnection conn = null)
+        {
+            MySqlCommand cmd = new MySqlCommand(sql, conn ?? new MySqlConnection(ConnectionString));
             if (param != null)
                 foreach (var p in param.GetType().GetProperties())
                     cmd.Parameters.AddWithValue("@" + p.Name, p.GetValue(param, null));

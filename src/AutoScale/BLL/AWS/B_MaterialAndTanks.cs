@@ -1,0 +1,63 @@
+using System.Data;
+using AutoScale.DAL;
+using AutoScale.Model.AWS;
+
+namespace AutoScale.BLL.AWS
+{
+    /// <summary>
+    /// 料桶的物料、组号与存量
+    /// </summary>
+    public class B_MaterialAndTanks
+    {
+        /// <summary>
+        /// 全部料桶：id, AreaNo, BucketGroup, BucketNo, PartNo（桶内物料）
+        /// </summary>
+        public DataTable GetBuckets()
+        {
+            return DbHelper.Query("SELECT id, AreaNo, BucketGroup, BucketNo, PartNo FROM Buckets ORDER BY AreaNo, PlcBucketNo");
+        }
+
+        /// <summary>
+        /// 设定料桶物料；"" 为清空
+        /// </summary>
+        public void UpdateTanksMaterial(string id, string partNo)
+        {
+            DbHelper.Execute("UPDATE Buckets SET PartNo=NULLIF(@PartNo,''), EditTime=NOW() WHERE id=@id", new { id = int.Parse(id), PartNo = partNo });
+        }
+
+        public void UpdateBucketGroup(string id, string group)
+        {
+            DbHelper.Execute("UPDATE Buckets SET BucketGroup=@BucketGroup, EditTime=NOW() WHERE id=@id", new { id = int.Parse(id), BucketGroup = group });
+        }
+
+        /// <summary>
+        /// 料桶余量 Tables[0].MaterialQty 与最近投料条码 Tables[1].Barcode。
+        /// 有 ScaleNo 时取供料给该秤的料罐，否则按区号（从 1 起）与 PLC 桶号
+        /// </summary>
+        public DataSet GetMaterialQty(BucketsModel key)
+        {
+            const string where = " WHERE (IFNULL(@ScaleNo,'')<>'' AND ScaleNo=@ScaleNo) OR (IFNULL(@ScaleNo,'')='' AND AreaNo=@AreaNo-1 AND PlcBucketNo=@PlcBucketNo)";
+            return DbHelper.QuerySet(
+                "SELECT Qty AS MaterialQty FROM Buckets" + where + ";" +
+                "SELECT Barcode FROM MaterialBarcode WHERE BucketID IN (SELECT id FROM Buckets" + where + ") ORDER BY InTime DESC, id DESC LIMIT 1",
+                new { key.ScaleNo, key.AreaNo, key.PlcBucketNo });
+        }
+
+        /// <summary>
+        /// 各秤料罐的存量：BucketNo, MaterialStock（按秤号）
+        /// </summary>
+        public DataSet GetMaterialStock()
+        {
+            return DbHelper.QuerySet("SELECT BucketNo, Qty AS MaterialStock FROM Buckets WHERE IFNULL(ScaleNo,'')<>'' ORDER BY ScaleNo");
+        }
+
+        /// <summary>
+        /// 从该秤的料罐扣除本次用量
+        /// </summary>
+        public void UpdateBuckets(BucketsModel model)
+        {
+            DbHelper.Execute("UPDATE Buckets SET Qty=Qty-@MaterialWeight, EditTime=@LastUpdateCorrectionDate WHERE ScaleNo=@ScaleNo",
+                new { model.MaterialWeight, model.LastUpdateCorrectionDate, model.ScaleNo });
+        }
+    }
+}

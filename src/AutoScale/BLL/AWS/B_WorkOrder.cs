@@ -1,0 +1,96 @@
+using System.Data;
+using AutoScale.DAL;
+using AutoScale.Model;
+
+namespace AutoScale.BLL.AWS
+{
+    /// <summary>
+    /// 工单：配方明细、批次进度、状态（OrderState 1 已下达，2 进行中，3 完成）
+    /// </summary>
+    public class B_WorkOrder
+    {
+        /// <summary>
+        /// 工单明细：每条工单配方一行，带料桶、管道、排料延时与停止值。
+        /// 程序按 (LineNo, WorkOrderNo, Batch, CurrentBatch, StartBatch, FormulaNo) 分工单，按 FormulaType 分秤，按 (Section, Interval) 分段。
+        /// 同一秤上放该物料的料桶取 id 最小的一个
+        /// </summary>
+        private const string DetailSql =
+            "SELECT w.`LineNo`, w.WorkOrderNo, w.BU_Code, w.Batch, w.CurrentBatch, w.StartBatch, f.FormulaNo, " +
+            "wf.ScaleNo AS FormulaType, wf.StepNo AS Section, IFNULL(br.`Interval`,0) AS `Interval`, wf.Sequence, " +
+            "wf.MaterialNo, m.MaterialType, wf.MaterialWeight AS Weight, wf.MaterialWeight AS SetValue, " +
+            "b.AreaNo, b.PlcBucketNo AS BarrelNo, b.BucketNo, b.BucketGroup AS BucketGroupNo, c.ChannelNo AS ConduitNo, c.ChannelNo AS ConduitNoSort, " +
+            "wf.Speed1 AS Speed, wf.DropDiff AS `Drop`, wf.Tolerance AS OverproofUp, wf.Tolerance AS OverproofDown, dp.Speed2 AS StopValue " +
+            "FROM WorkOrders w JOIN WorkOrderFormula wf ON wf.WorkOrderNo=w.WorkOrderNo " +
+            "LEFT JOIN Formulas f ON f.FormulaGUID=w.FormulaGUID " +
+            "LEFT JOIN Materials m ON m.MaterialNo=wf.MaterialNo " +
+            "LEFT JOIN BlowdownRouting br ON br.FormulaGUID=w.FormulaGUID AND br.StepNo=wf.StepNo AND br.ScaleNo=wf.ScaleNo " +
+            "LEFT JOIN Channels c ON c.ChannelType=wf.ScaleNo AND c.BucketID=(SELECT MIN(b2.id) FROM Buckets b2 JOIN Channels c2 ON c2.BucketID=b2.id AND c2.ChannelType=wf.ScaleNo WHERE b2.PartNo=wf.MaterialNo) " +
+            "LEFT JOIN Buckets b ON b.id=c.BucketID " +
+            "LEFT JOIN DefaultParameters dp ON dp.ScaleNo=wf.ScaleNo ";
+
+        private const string DetailOrder = " ORDER BY w.WorkOrderNo, wf.ScaleNo, wf.StepNo, wf.Sequence";
+
+        /// <summary>
+        /// 工单配方及参数：ScaleNo, StepNo, MaterialNo, MaterialWeight, Speed1, DropDiff, Tolerance
+        /// </summary>
+        public DataTable GetWorkOrderFormula(string workOrderNo)
+        {
+            return DbHelper.Query("SELECT ScaleNo, StepNo, MaterialNo, MaterialWeight, Speed1, DropDiff, Tolerance FROM WorkOrderFormula WHERE WorkOrderNo=@WorkOrderNo ORDER BY ScaleNo, StepNo, Sequence",
+                new { WorkOrderNo = workOrderNo });
+        }
+
+        /// <summary>
+        /// 这些线体未完成（状态 1、2）工单的明细
+        /// </summary>
+        public DataSet GetWorkOrderEach(string[] lineNos)
+        {
+            return DbHelper.QuerySet(DetailSql + "WHERE FIND_IN_SET(w.`LineNo`, @LineNos) AND w.OrderState IN (1,2)" + DetailOrder,
+                new { LineNos = lineNos == null ? "" : string.Join(",", lineNos) });
+        }
+
+        /// <summary>
+        /// 同 GetWorkOrderEach（含 BU_Code）
+        /// </summary>
+        public DataSet GetWorkOrder(string[] lineNos)
+        {
+            return GetWorkOrderEach(lineNos);
+        }
+
+        /// <summary>
+        /// 一张工单的明细（参数修改后重新读取）
+        /// </summary>
+        public DataSet GetUpdateWorkOrderEach(string workOrderNo)
+        {
+            return DbHelper.QuerySet(DetailSql + "WHERE w.WorkOrderNo=@WorkOrderNo" + DetailOrder, new { WorkOrderNo = workOrderNo });
+        }
+
+        public DataSet GetUpdateWorkOrder(string workOrderNo)
+        {
+            return GetUpdateWorkOrderEach(workOrderNo);
+        }
+
+        /// <summary>
+        /// 记下刚完成的批次
+        /// </summary>
+        public bool UpdateWorkOrderFinishBatch(WorkOrderModel model)
+        {
+            return DbHelper.Execute("UPDATE WorkOrders SET CurrentBatch=@FinishBatchNum WHERE WorkOrderNo=@WorkOrderNo", model) > 0;
+        }
+
+        /// <summary>
+        /// 改工单状态；完成（3）时记完成时间
+        /// </summary>
+        public bool UpdateWorkOrderState(WorkOrderModel model)
+        {
+            return DbHelper.Execute("UPDATE WorkOrders SET OrderState=@OrderState, FinishTime=IF(@OrderState=3, NOW(), FinishTime) WHERE WorkOrderNo=@WorkOrderNo", model) > 0;
+        }
+
+        /// <summary>
+        /// 机台复归：进行中的工单（不给工单号时为全部）回到已下达
+        /// </summary>
+        public bool UpdateWorkOrderResetState(WorkOrderModel model)
+        {
+            return DbHelper.Execute("UPDATE WorkOrders SET OrderState=1 WHERE OrderState=2 AND (IFNULL(@WorkOrderNo,'')='' OR WorkOrderNo=@WorkOrderNo)", model) > 0;
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace AutoWeighingSystem.Business.CustomModel
+{
+    /// <summary>
+    /// 排料方式
+    /// </summary>
+    public enum ScaleFormulaTypeEnum
+    {
+        AutoDischarge,
+        ManualDischarge
+    }
+}
