@@ -68,7 +68,7 @@ namespace AutoWeighingSystem.Business.StationUI
                     while (FpRealTimeWeighing == null)
                     {
                         FpRealTimeWeighing = new FatekProtocol(deviceService.IP, int.Parse(deviceService.Port), deviceService.StationNo);
-                        FpRealTimeWeighing.ReadMixedDataComplete += new EventHandler<Dictionary<string, string>>(FpRealTimeWeighing_ReadMixedDataComplete);
+                        FpRealTimeWeighing.ReadMixedDataComplete += new DeviceService.NetWork.ReceiveEvent.PLCRespondHandler(FpRealTimeWeighing_ReadMixedDataComplete);
                         Thread.Sleep(10);
                     }
 
