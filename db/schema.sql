@@ -288,3 +288,32 @@ CREATE TABLE IF NOT EXISTS MesOutbox (
   Flag varchar(10) NOT NULL,
   CreateTime datetime NOT NULL
 ) DEFAULT CHARSET=utf8mb4;
+
+-- 出厂设置的 PLC 开关（IOGroup '3'；IOGroup2 'B' = 密炼机 PLC，其余 = 配料秤 PLC），值读自 PLC
+CREATE TABLE IF NOT EXISTS ConfigItems (
+  id int NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  IOGroup varchar(10) NOT NULL,
+  IOGroup2 varchar(10) NOT NULL DEFAULT 'A',
+  IOName varchar(200) NOT NULL,
+  IOAddress varchar(20) NOT NULL
+) DEFAULT CHARSET=utf8mb4;
+
+INSERT IGNORE INTO ConfigItems (id, IOGroup, IOGroup2, IOName, IOAddress) VALUES
+  (1,'3','A','大秤启用','M1100'),(2,'3','A','小秤启用','M1101'),(3,'3','A','油料秤启用','M1102'),
+  (4,'3','A','橡胶备料站启用','M1103'),(5,'3','B','密炼机自动控制','M1100');
+
+INSERT IGNORE INTO DefaultParameters (id, ScaleNo, Speed1, Speed2, DropDiff, Tolerance) VALUES
+  (1,'1',0,0,0,0),(2,'2',0,0,0,0),(3,'3',0,0,0,0);
+
+-- 整厂共用数据库的替身：上辅机与原料区的配置关系、各机台的料号
+CREATE TABLE IF NOT EXISTS RemoteMachineArea (
+  id int NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  MachineID varchar(20) NOT NULL,
+  AreaNo int NOT NULL
+) DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS RemoteMachinePartNo (
+  id int NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  MachineID varchar(20) NOT NULL,
+  PartNo varchar(50) NOT NULL
+) DEFAULT CHARSET=utf8mb4;
