@@ -90,8 +90,6 @@ namespace AutoWeighingSystem.Tests
             scale.ScaleValue = 12.5m;
             scale.isDischarge = true;
             Assert.Equal(new[] { "ScaleValue", "isDischarge" }, changed);
-            // 画面以 {Binding} 显示秤物件本身
-            Assert.Equal(12.5m.ToString(), scale.ToString());
 
             scale.Dispose();
             Assert.Equal(0m, scale.ScaleValue);

@@ -92,14 +92,6 @@ namespace AutoWeighingSystem.Business.PropertyUI
         public bool isDischarge { get => Get<bool>(); set => Set(value); }
         public int MeasuredComplete { get => Get<int>(); set => Set(value); }
         public int ScaleRunState { get => Get<int>(); set => Set(value); }
-
-        /// <summary>
-        /// 画面以 {Binding} 显示本物件：显示秤值
-        /// </summary>
-        public override string ToString()
-        {
-            return ScaleValue.ToString();
-        }
     }
 
     /// <summary>

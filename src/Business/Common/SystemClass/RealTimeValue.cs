@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using AutoScale.Model.AWS;
 using AutoWeighingSystem.Business.PropertyUI;
 
 namespace AutoWeighingSystem.Business.Common.SystemClass
@@ -48,6 +49,10 @@ namespace AutoWeighingSystem.Business.Common.SystemClass
         public static WorkOrderProcessNotify workOrderProcessNotify3 { get; } = new WorkOrderProcessNotify();
         /// <summary>胶料物料清单（画面绑定）</summary>
         public static ObservableCollection<RubberMaterialNotify> listRubberMaterialNotifys { get; } = new ObservableCollection<RubberMaterialNotify>();
+        /// <summary>最新一笔数据采集（清单的第一笔）</summary>
+        public static DataCollectionModel DataCollection { get; set; }
+        /// <summary>最新一次数据采集的清单</summary>
+        public static List<DataCollectionModel> DataCollectionList { get; set; }
         /// <summary>已登记的工艺步骤</summary>
         public static List<WorkOrderProcessNotify> listWorkOrderProcessRegisterNotify { get; } = new List<WorkOrderProcessNotify>();
     }
