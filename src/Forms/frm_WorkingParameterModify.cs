@@ -7,6 +7,7 @@ using AutoScale.BLL.AWS;
 using AutoScale.Common;
 using AutoScale.Model.AWS;
 using AutoWeighingSystem.Business.Common;
+using SystemClass = AutoWeighingSystem.Business.Common.SystemClass;
 
 namespace AutoWeighingSystem.Forms
 {

@@ -92,7 +92,7 @@ namespace AutoWeighingSystem.UserControls
         private void mExit_Click(object sender, RoutedEventArgs e)
         {
             //手動模式下，不允許結束程式運作。
-            if ((Business.Common.SystemClass.RealTimeValue.runningState != Business.PropertyUI.RunningState.Manual)
+            if ((Business.Common.SystemClass.RealTimeValue.runningState != Business.PropertyUI.RunningState.MANUAL)
                 && (Business.Common.SystemClass.RealTimeValue.runningState != Business.PropertyUI.RunningState.Error))
             {
                 // Exit is allowed only in the Manual or Error running state. In any other state,

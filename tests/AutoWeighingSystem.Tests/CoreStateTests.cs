@@ -15,7 +15,7 @@ namespace AutoWeighingSystem.Tests
         [Fact]
         public void SystemSettingIsReadFromAppConfig()
         {
-            Assert.Equal("M01", SystemSetting.MachineID);
+            Assert.Equal(7, SystemSetting.MachineID);
             Assert.Equal(new[] { "A", "B" }, SystemSetting.LineNo.Split(','));
             Assert.True(SystemSetting.RubberScaleExist);
             Assert.Equal(3, SystemSetting.RubberSNum);

@@ -17,7 +17,7 @@ namespace AutoWeighingSystem.Business.Common.SystemClass
         }
 
         /// <summary>机台号（数据采集的 LineID）</summary>
-        public static string MachineID { get; set; }
+        public static int MachineID { get; set; }
         /// <summary>本机产线号，多条以逗号分隔</summary>
         public static string LineNo { get; set; }
         /// <summary>机型：0 单线单段，1 单线多段，2 多线多段</summary>
@@ -89,7 +89,7 @@ namespace AutoWeighingSystem.Business.Common.SystemClass
         /// </summary>
         public static void Load()
         {
-            MachineID = Text("MachineID", "1");
+            MachineID = int.Parse(Text("MachineID", "1"));
             LineNo = Text("LineNo", "1");
             MachineType = Text("MachineType", "0");
             MixNO = Text("MixNO", "");
