@@ -26,7 +26,6 @@ using AutoScale.Common;
 using ADOTable;
 using Common;
 
-using Device;
 using System.Xml.Linq;
 using DTcms.BLL;
 using DTcms.Model;

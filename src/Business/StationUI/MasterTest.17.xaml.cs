@@ -23,7 +23,6 @@ using AutoScale.Common;
 using AutoWeighingSystem.Business.Common;
 using AutoWeighingSystem.Business.Common.SystemClass;
 using AutoWeighingSystem.Business.Common.SystemClass.RealTimeValue;
-using AutoWeighingSystem.Business.DeviceService;
 using AutoWeighingSystem.Business.Common.Print;
 using AutoWeighingSystem.Business.Dialogs;
 using Microsoft.Reporting.WinForms;
