@@ -67,15 +67,16 @@ namespace AutoWeighingSystem.Tests
             ProcessNotify process = new ProcessNotify();
             process.listWorkOrderProcessDetails = Steps();
             process.listWorkOrderProcessDetails.ForEach(p => p.ProcessState = 1);
-            process.CurrentProcess.StepNo = 3;
+            // 如 MasterMultiRubber：当前步骤直接指向清单中的步骤
+            process.CurrentProcess = process.listWorkOrderProcessDetails[3];
             process.CurrentBatch = 2;
-            WorkOrderProcessNotify current = process.CurrentProcess;
 
             process.ClearProcess();
 
             Assert.Equal(1, process.listWorkOrderProcessDetails.Where(ps => ps.ProcessState == 0).First().SN);
-            Assert.Same(current, process.CurrentProcess);
+            Assert.True(process.listWorkOrderProcessDetails.All(ps => ps.ProcessState == 0));
             Assert.Equal(0, process.CurrentProcess.StepNo);
+            Assert.Equal("OUT", process.listWorkOrderProcessDetails[3].ConfigCode);
             Assert.Equal(2, process.CurrentBatch);
         }
 

@@ -16,6 +16,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using AutoScale.BLL.AWS;
 using AutoWeighingSystem.Business.CustomData.Cool;
+using SystemClass = AutoWeighingSystem.Business.Common.SystemClass;
 
 namespace AutoWeighingSystem.Business.CustomMachine
 {
@@ -234,7 +235,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
             }
             catch (Exception ex)
             {
-                Common.Log.GetIns().WriteErrorLog(ex, Log.LogType.UserControl);
+                global::Common.Log.GetIns().WriteErrorLog(ex, Log.LogType.UserControl);
             }
         }
 
@@ -271,7 +272,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
             }
             catch (Exception ex)
             {
-                Common.Log.GetIns().WriteErrorLog(ex, Log.LogType.UserControl);
+                global::Common.Log.GetIns().WriteErrorLog(ex, Log.LogType.UserControl);
             }
 
 
@@ -360,7 +361,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
                                 }
                                 catch (Exception ex)
                                 {
-                                    Common.Log.GetIns().WriteErrorLog(ex, Log.LogType.UserControl);
+                                    global::Common.Log.GetIns().WriteErrorLog(ex, Log.LogType.UserControl);
 
                                 }
                                 break;
@@ -457,7 +458,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
                                 }
                                 catch (Exception ex)
                                 {
-                                    Common.Log.GetIns().WriteErrorLog(ex, Log.LogType.UserControl);
+                                    global::Common.Log.GetIns().WriteErrorLog(ex, Log.LogType.UserControl);
 
                                 }
                                 break;
@@ -471,7 +472,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
             }
             catch (Exception ex)
             {
-                Common.Log.GetIns().WriteErrorLog(ex, Log.LogType.UserControl);
+                global::Common.Log.GetIns().WriteErrorLog(ex, Log.LogType.UserControl);
             }
 
 
@@ -485,7 +486,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
             }
             catch (Exception ex)
             {
-                Common.Log.GetIns().WriteErrorLog(ex, Log.LogType.UserControl);
+                global::Common.Log.GetIns().WriteErrorLog(ex, Log.LogType.UserControl);
             }
         }
 
@@ -630,7 +631,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
             }
             catch (Exception ex)
             {
-                Common.Log.GetIns().WriteErrorLog(ex, Log.LogType.UserControl);
+                global::Common.Log.GetIns().WriteErrorLog(ex, Log.LogType.UserControl);
             }
         }
 
@@ -678,7 +679,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
             }
             catch (Exception ex)
             {
-                Common.Log.GetIns().WriteErrorLog(ex, Log.LogType.UserControl);
+                global::Common.Log.GetIns().WriteErrorLog(ex, Log.LogType.UserControl);
             }
         }
 
@@ -708,7 +709,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
             }
             catch (Exception ex)
             {
-                Common.Log.GetIns().WriteErrorLog(ex, Log.LogType.UserControl);
+                global::Common.Log.GetIns().WriteErrorLog(ex, Log.LogType.UserControl);
             }
         }
         #region 密炼机开炼机冷却机的计时处理
@@ -740,7 +741,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
             }
             catch (Exception ex)
             {
-                Common.Log.GetIns().WriteErrorLog(ex, Log.LogType.UserControl);
+                global::Common.Log.GetIns().WriteErrorLog(ex, Log.LogType.UserControl);
             }
         }
 
@@ -768,7 +769,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
             }
             catch (Exception ex)
             {
-                Common.Log.GetIns().WriteErrorLog(ex, Log.LogType.UserControl);
+                global::Common.Log.GetIns().WriteErrorLog(ex, Log.LogType.UserControl);
             }
         }
 
@@ -796,7 +797,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
             }
             catch (Exception ex)
             {
-                Common.Log.GetIns().WriteErrorLog(ex, Log.LogType.UserControl);
+                global::Common.Log.GetIns().WriteErrorLog(ex, Log.LogType.UserControl);
             }
         }
         /// <summary>

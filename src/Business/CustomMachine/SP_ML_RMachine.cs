@@ -14,6 +14,7 @@ using AutoWeighingSystem.Business.CustomPLC;
 using AutoWeighingSystem.Business.Common;
 using AutoWeighingSystem.Business.CustomScale;
 using AutoWeighingSystem.Business.CustomModel;
+using SystemClass = AutoWeighingSystem.Business.Common.SystemClass;
 
 namespace AutoWeighingSystem.Business.CustomMachine
 {

@@ -26,6 +26,7 @@ using AutoWeighingSystem.Business.CustomModel;
 using AutoWeighingSystem.Business.WindowsForm;
 using AutoWeighingSystem.Business.CustomData;
 using AutoWeighingSystem.Business.PropertyUI;
+using SystemClass = AutoWeighingSystem.Business.Common.SystemClass;
 
 namespace AutoWeighingSystem.Business.CustomMachine
 {

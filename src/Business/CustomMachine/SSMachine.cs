@@ -17,6 +17,7 @@ using AutoWeighingSystem.Business.Communication;
 using AutoWeighingSystem.Business.Common;
 using AutoWeighingSystem.Business.CustomModel;
 using AutoWeighingSystem.Business.PropertyUI;
+using SystemClass = AutoWeighingSystem.Business.Common.SystemClass;
 
 namespace AutoWeighingSystem.Business.CustomMachine
 {

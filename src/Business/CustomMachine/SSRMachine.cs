@@ -24,6 +24,7 @@ using AutoMaterial.Business.Common.DB;
 using AutoWeighingSystem.Business.Common.Destroy;
 using AutoMaterial.Business.Common.DB.V9_Control_System;
 using AutoMaterial.Business.Common.DB.V9_MES;
+using SystemClass = AutoWeighingSystem.Business.Common.SystemClass;
 namespace AutoWeighingSystem.Business.CustomMachine
 {
     /// <summary>

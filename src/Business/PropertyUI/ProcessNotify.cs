@@ -8,7 +8,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
     /// </summary>
     public class ProcessNotify : NotifyBase
     {
-        private readonly WorkOrderProcessNotify currentProcess = new WorkOrderProcessNotify();
+        private WorkOrderProcessNotify currentProcess = new WorkOrderProcessNotify();
         private readonly WorkOrderProcessNotify firstProcess = new WorkOrderProcessNotify();
         private readonly WorkOrderProcessNotify lastProcess = new WorkOrderProcessNotify();
         private List<WorkOrderProcessNotify> _listWorkOrderProcessDetails = new List<WorkOrderProcessNotify>();
@@ -50,9 +50,13 @@ namespace AutoWeighingSystem.Business.PropertyUI
         public MacStatus MacStatus { get => Get<MacStatus>(); set => Set(value); }
 
         /// <summary>
-        /// 当前执行的工艺步骤（物件一直存在，逐项复制步骤的值）
+        /// 当前执行的工艺步骤（逐项复制步骤的值，或直接指向清单中的步骤）
         /// </summary>
-        public WorkOrderProcessNotify CurrentProcess { get { return currentProcess; } }
+        public WorkOrderProcessNotify CurrentProcess
+        {
+            get { return currentProcess; }
+            set { currentProcess = value; OnPropertyChanged("CurrentProcess"); }
+        }
 
         /// <summary>
         /// 工艺步骤清单
@@ -114,7 +118,8 @@ namespace AutoWeighingSystem.Business.PropertyUI
                     item.ProcessState = 0;
                 }
             }
-            currentProcess.Dispose();
+            // 当前步骤可能就是清单中的步骤，换新物件而不清它的值
+            CurrentProcess = new WorkOrderProcessNotify();
             UpdateShowProcess();
         }
 
@@ -124,7 +129,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
         public override void Dispose()
         {
             base.Dispose();
-            currentProcess.Dispose();
+            CurrentProcess = new WorkOrderProcessNotify();
             firstProcess.Dispose();
             lastProcess.Dispose();
             listWorkOrderProcessDetails = new List<WorkOrderProcessNotify>();

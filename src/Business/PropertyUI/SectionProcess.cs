@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace AutoWeighingSystem.Business.PropertyUI
 {
     /// <summary>
@@ -7,5 +9,18 @@ namespace AutoWeighingSystem.Business.PropertyUI
     {
         /// <summary>状态：0 待执行</summary>
         public int ProcessState { get; set; }
+        /// <summary>本段各秤的称量</summary>
+        public List<SectionFormulaProcess> listSectionFormulaProcess { get; set; } = new List<SectionFormulaProcess>();
+    }
+
+    /// <summary>
+    /// 分段工艺中一秤的称量
+    /// </summary>
+    public class SectionFormulaProcess
+    {
+        /// <summary>秤别</summary>
+        public string ScaleNo { get; set; }
+        /// <summary>实际重量</summary>
+        public decimal ActualWeight { get; set; }
     }
 }

@@ -164,13 +164,4 @@ namespace AutoWeighingSystem.Business.PropertyUI
     public class RubberMaterialNotify : NotifyBase
     {
     }
-
-    /// <summary>
-    /// 写入 PLC 的一项工艺参数及其是否写入完成
-    /// </summary>
-    public class FormulaSetComplete
-    {
-        public string IO_Address { get; set; }
-        public bool isSetComplete { get; set; }
-    }
 }

@@ -33,6 +33,7 @@ using System.Windows.Media.Animation;
 using System.Threading.Tasks;
 using System.ComponentModel;
 using Common;
+using SystemClass = AutoWeighingSystem.Business.Common.SystemClass;
 
 namespace AutoWeighingSystem.Business.Scales
 {

@@ -11,6 +11,7 @@ using System.Data;
 using System.Linq;
 using System.Threading;
 using System.Windows;
+using SystemClass = AutoWeighingSystem.Business.Common.SystemClass;
 
 namespace AutoWeighingSystem.Business.StationUI
 {

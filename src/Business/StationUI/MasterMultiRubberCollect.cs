@@ -20,6 +20,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.ComponentModel;
 using System.Timers;
+using SystemClass = AutoWeighingSystem.Business.Common.SystemClass;
 
 namespace AutoWeighingSystem.Business.StationUI
 {

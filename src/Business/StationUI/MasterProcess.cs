@@ -9,6 +9,7 @@
  * discharge request for the same inlet while one is pending.
  */
 using Common;
+using SystemClass = AutoWeighingSystem.Business.Common.SystemClass;
 namespace AutoWeighingSystem.Business.StationUI
 {
     using AutoScale.BLL.Common;

@@ -39,6 +39,7 @@ using log4net.Util;
 using AutoWeighingSystem.Business.StationUI.ScaleStation;
 using AutoScale.BLL.AWS.WeighingMaterialRecord;
 using AutoScale.Model.AWS.WeighingMaterialRecord;
+using SystemClass = AutoWeighingSystem.Business.Common.SystemClass;
 
 namespace AutoWeighingSystem.Business.StationUI
 {

@@ -29,6 +29,9 @@ using AutoWeighingSystem.Business.Common;
 using AutoWeighingSystem.Business.PropertyUI;
 using AutoScale.Common;
 using DeviceService;
+using AutoWeighingSystem.Business.Common.SystemClass;
+using static AutoWeighingSystem.Business.Common.SystemClass.RealTimeValue;
+using SystemClass = AutoWeighingSystem.Business.Common.SystemClass;
 
 namespace AutoWeighingSystem.Business.StationUI
 {
@@ -116,7 +119,7 @@ namespace AutoWeighingSystem.Business.StationUI
                 {
                     ArrayList log = new ArrayList();
                     log.Add(StationUI.NowAssignment.SubStationName + "已开启");
-                    Common.Log.GetIns().WriteReadmeLog(log, Common.Log.LogType.设备运行);
+                    global::Common.Log.GetIns().WriteReadmeLog(log, global::Common.Log.LogType.设备运行);
 
                     // Passes the one-based area (seq.AreaNo + 1, so 0 becomes 1) together with the
                     // barrel for the current work order; the three flags are passed through as
@@ -146,7 +149,7 @@ namespace AutoWeighingSystem.Business.StationUI
                 // Any exception, for example from a null station, work order or guide material,
                 // ends the method here and goes to the error log; nothing is rethrown to the
                 // caller.
-                Common.Log.GetIns().WriteErrorLog(ex, Common.Log.LogType.错误日志);
+                global::Common.Log.GetIns().WriteErrorLog(ex, global::Common.Log.LogType.错误日志);
             }
         }
 
@@ -189,7 +192,7 @@ namespace AutoWeighingSystem.Business.StationUI
                             {
                                 case 0:
                                     log.Add(sms.Section.ToString() + "工序℡主磅将开启蓝色排料口" + seq.BarrelNo);
-                                    Common.Log.GetIns().WriteReadmeLog(log, Common.Log.LogType.设备运行);
+                                    global::Common.Log.GetIns().WriteReadmeLog(log, global::Common.Log.LogType.设备运行);
 
                                     // For AreaNo 0 the command is 标配_A when IsDisplayWeigh is on
                                     // and 标配_B when it is off; AreaNo 1 below uses 标配_C and 标配_D
@@ -205,7 +208,7 @@ namespace AutoWeighingSystem.Business.StationUI
                                     break;
                                 case 1:
                                     log.Add(sms.Section.ToString() + "工序℡主磅将开启白色排料口" + seq.BarrelNo);
-                                    Common.Log.GetIns().WriteReadmeLog(log, Common.Log.LogType.设备运行);
+                                    global::Common.Log.GetIns().WriteReadmeLog(log, global::Common.Log.LogType.设备运行);
 
                                     if (SystemSetting.IsDisplayWeigh)
                                     {
@@ -226,7 +229,7 @@ namespace AutoWeighingSystem.Business.StationUI
                             {
                                 case 0:
                                     log.Add(sms.Section.ToString() + "工序℡副磅将开启蓝色排料口" + seq.BarrelNo);
-                                    Common.Log.GetIns().WriteReadmeLog(log, Common.Log.LogType.设备运行);
+                                    global::Common.Log.GetIns().WriteReadmeLog(log, global::Common.Log.LogType.设备运行);
 
                                     if (SystemSetting.IsDisplayWeigh)
                                     {
@@ -239,7 +242,7 @@ namespace AutoWeighingSystem.Business.StationUI
                                     break;
                                 case 1:
                                     log.Add(sms.Section.ToString() + "工序℡副磅将开启白色排料口" + seq.BarrelNo);
-                                    Common.Log.GetIns().WriteReadmeLog(log, Common.Log.LogType.设备运行);
+                                    global::Common.Log.GetIns().WriteReadmeLog(log, global::Common.Log.LogType.设备运行);
 
                                     if (SystemSetting.IsDisplayWeigh)
                                     {
@@ -260,7 +263,7 @@ namespace AutoWeighingSystem.Business.StationUI
                             {
                                 case 0:
                                     log.Add(sms.Section.ToString() + "工序℡液体秤将开启蓝色排料口" + seq.BarrelNo);
-                                    Common.Log.GetIns().WriteReadmeLog(log, Common.Log.LogType.设备运行);
+                                    global::Common.Log.GetIns().WriteReadmeLog(log, global::Common.Log.LogType.设备运行);
 
                                     if (SystemSetting.IsDisplayWeigh)
                                     {
@@ -273,7 +276,7 @@ namespace AutoWeighingSystem.Business.StationUI
                                     break;
                                 case 1:
                                     log.Add(sms.Section.ToString() + "工序℡液体秤将开启白色排料口" + seq.BarrelNo);
-                                    Common.Log.GetIns().WriteReadmeLog(log, Common.Log.LogType.设备运行);
+                                    global::Common.Log.GetIns().WriteReadmeLog(log, global::Common.Log.LogType.设备运行);
 
                                     if (SystemSetting.IsDisplayWeigh)
                                     {
@@ -292,7 +295,7 @@ namespace AutoWeighingSystem.Business.StationUI
                         // Without a configured time for the key the outlet is never opened; this
                         // log line is the only trace.
                         log.Add(sms.Section.ToString() + "工序℡缺少" + seq.BarrelNo + "放料时间设置，排料失败！！！");
-                        Common.Log.GetIns().WriteReadmeLog(log, Common.Log.LogType.设备运行);
+                        global::Common.Log.GetIns().WriteReadmeLog(log, global::Common.Log.LogType.设备运行);
                     }
                 });
                 // Only disposes the worker. An exception thrown inside DoWork is handed by
@@ -310,13 +313,13 @@ namespace AutoWeighingSystem.Business.StationUI
             {
                 // Reached only when creating or starting the worker throws.
                 log.Add("打开" + seq.BarrelNo + "排料口失败" + ex.ToString());
-                Common.Log.GetIns().WriteErrorLog(ex,Common.Log.LogType.错误日志);
+                global::Common.Log.GetIns().WriteErrorLog(ex,global::Common.Log.LogType.错误日志);
 
             }
         }
 
         //排料前吸铁
-        public void AttractBarrel(DischargeStation ds, SectionFormula sf, FormulaDetail seq, int num, Common.FlagList key)
+        public void AttractBarrel(DischargeStation ds, SectionFormula sf, FormulaDetail seq, int num, global::Common.FlagList key)
         {
             // Same delayed queueing as IsIronLimit, but the key comes from sf.ScaleNo, the scale
             // from ds.ScaleType and the command from the caller's key. The dictionary entry must
@@ -357,7 +360,7 @@ namespace AutoWeighingSystem.Business.StationUI
                     else
                     {
                         log.Add(sf.Section.ToString() + "工序℡缺少" + seq.BarrelNo + "放料时间设置，排料失败！！！");
-                        Common.Log.GetIns().WriteReadmeLog(log, Common.Log.LogType.设备运行);
+                        global::Common.Log.GetIns().WriteReadmeLog(log, global::Common.Log.LogType.设备运行);
                     }
                 });
                 bws.RunWorkerCompleted += new RunWorkerCompletedEventHandler(delegate
@@ -369,7 +372,7 @@ namespace AutoWeighingSystem.Business.StationUI
             catch (Exception ex)
             {
                 log.Add("打开" + seq.BarrelNo + "排料口失败" + ex.ToString());
-                Common.Log.GetIns().WriteErrorLog(ex,Common.Log.LogType.错误日志);
+                global::Common.Log.GetIns().WriteErrorLog(ex,global::Common.Log.LogType.错误日志);
 
             }
         }
@@ -379,7 +382,7 @@ namespace AutoWeighingSystem.Business.StationUI
         #region 主磅排料
 
         //主磅
-        public void HostDischargeRun(int Section, FormulaDetail seq, MateriaeState materiaeSate, Common.FlagList key, bool goodsState)
+        public void HostDischargeRun(int Section, FormulaDetail seq, MateriaeState materiaeSate, global::Common.FlagList key, bool goodsState)
         {
             // Main-scale outlet run: after the configured delay for key "1_area_barrel" it queues
             // the caller's command on HostScale, then works out which bucket of the given Section
@@ -471,7 +474,7 @@ namespace AutoWeighingSystem.Business.StationUI
                                     FormulaDetail sfc = sfs[0].listFormulaDetails.OrderBy(p => p.Sequence).ToList()[0];
                                     HostScale.AddOldBucketNo(sfc.BarrelNo, sfc.MaterialNo, sfc.Sequence);
                                     log.Add("主磅首次打开前往排料");
-                                    Common.Log.GetIns().WriteReadmeLog(log, Common.Log.LogType.设备运行);
+                                    global::Common.Log.GetIns().WriteReadmeLog(log, global::Common.Log.LogType.设备运行);
                                 }
                                 sfs = null;
                             }
@@ -487,7 +490,7 @@ namespace AutoWeighingSystem.Business.StationUI
                     {
                         // A missing outlet time skips both the command and the next-bucket update.
                         log.Add(Section.ToString() + "工序缺少1_" + seq.AreaNo + "_" + seq.BarrelNo + "放料时间设置，排料失败！！！");
-                        Common.Log.GetIns().WriteReadmeLog(log, Common.Log.LogType.设备运行);
+                        global::Common.Log.GetIns().WriteReadmeLog(log, global::Common.Log.LogType.设备运行);
                     }
                 });
                 bws.RunWorkerCompleted += new RunWorkerCompletedEventHandler(delegate
@@ -499,7 +502,7 @@ namespace AutoWeighingSystem.Business.StationUI
             catch (Exception ex)
             {
                 log.Add("打开" + seq.BarrelNo + "排料启动失败" + ex.ToString());
-                Common.Log.GetIns().WriteErrorLog(ex, Common.Log.LogType.错误日志);
+                global::Common.Log.GetIns().WriteErrorLog(ex, global::Common.Log.LogType.错误日志);
 
             }
         }
@@ -509,7 +512,7 @@ namespace AutoWeighingSystem.Business.StationUI
         #region 副磅排料
 
         //副磅
-        public void DeputyDischargeRun(int Section, FormulaDetail seq, MateriaeState materiaeSate, Common.FlagList key, bool goodsState)
+        public void DeputyDischargeRun(int Section, FormulaDetail seq, MateriaeState materiaeSate, global::Common.FlagList key, bool goodsState)
         {
             // Same flow as HostDischargeRun on DeputyScale with keys starting "2_". When scale 2
             // has no formulas, only OldMaterialNo is cleared and CurrentWorkOrder.Sf and Seq keep
@@ -579,7 +582,7 @@ namespace AutoWeighingSystem.Business.StationUI
                                     FormulaDetail sfc = sfs[0].listFormulaDetails.OrderBy(p => p.Sequence).ToList()[0];
                                     DeputyScale.AddOldBucketNo(sfc.BarrelNo, sfc.MaterialNo, sfc.Sequence);
                                     log.Add("副磅首次打开前往排料");
-                                    Common.Log.GetIns().WriteReadmeLog(log, Common.Log.LogType.设备运行);
+                                    global::Common.Log.GetIns().WriteReadmeLog(log, global::Common.Log.LogType.设备运行);
                                 }
                                 sfs = null;
                             }
@@ -592,7 +595,7 @@ namespace AutoWeighingSystem.Business.StationUI
                     else
                     {
                         log.Add(Section.ToString() + "工序缺少2_" + seq.AreaNo + "_" + seq.BarrelNo + "放料时间设置，排料失败！！！");
-                        Common.Log.GetIns().WriteReadmeLog(log, Common.Log.LogType.设备运行);
+                        global::Common.Log.GetIns().WriteReadmeLog(log, global::Common.Log.LogType.设备运行);
                     }
                 });
                 bws.RunWorkerCompleted += new RunWorkerCompletedEventHandler(delegate
@@ -604,7 +607,7 @@ namespace AutoWeighingSystem.Business.StationUI
             catch (Exception ex)
             {
                 log.Add("打开" + seq.BarrelNo + "排料启动失败" + ex.ToString());
-                Common.Log.GetIns().WriteErrorLog(ex,Common.Log.LogType.错误日志);
+                global::Common.Log.GetIns().WriteErrorLog(ex,global::Common.Log.LogType.错误日志);
             }
         }
 
@@ -613,7 +616,7 @@ namespace AutoWeighingSystem.Business.StationUI
         #region 液体排料
 
         //液体
-        public void LiquidDischargeRun(int Section, FormulaDetail seq, MateriaeState materiaeSate, Common.FlagList key, bool goodsState)
+        public void LiquidDischargeRun(int Section, FormulaDetail seq, MateriaeState materiaeSate, global::Common.FlagList key, bool goodsState)
         {
             // Same flow as HostDischargeRun on LiquidScale with keys starting "3_". When scale 3
             // has no formulas, only OldMaterialNo is cleared.
@@ -682,7 +685,7 @@ namespace AutoWeighingSystem.Business.StationUI
                                     FormulaDetail sfc = sfs[0].listFormulaDetails.OrderBy(p => p.Sequence).ToList()[0];
                                     LiquidScale.AddOldBucketNo(sfc.BarrelNo, sfc.MaterialNo, sfc.Sequence);
                                     log.Add("液体首次打开前往排料");
-                                    Common.Log.GetIns().WriteReadmeLog(log, Common.Log.LogType.设备运行);
+                                    global::Common.Log.GetIns().WriteReadmeLog(log, global::Common.Log.LogType.设备运行);
                                 }
                                 sfs = null;
                             }
@@ -695,7 +698,7 @@ namespace AutoWeighingSystem.Business.StationUI
                     else
                     {
                         log.Add(Section.ToString() + "工序缺少3_" + seq.AreaNo + "_" + seq.BarrelNo + "放料时间设置，排料失败！！！");
-                        Common.Log.GetIns().WriteReadmeLog(log, Common.Log.LogType.设备运行);
+                        global::Common.Log.GetIns().WriteReadmeLog(log, global::Common.Log.LogType.设备运行);
                     }
                 });
                 bws.RunWorkerCompleted += new RunWorkerCompletedEventHandler(delegate
@@ -707,7 +710,7 @@ namespace AutoWeighingSystem.Business.StationUI
             catch (Exception ex)
             {
                 log.Add("打开" + seq.BarrelNo + "排料启动失败" + ex.ToString());
-                Common.Log.GetIns().WriteErrorLog(ex,Common.Log.LogType.错误日志);
+                global::Common.Log.GetIns().WriteErrorLog(ex,global::Common.Log.LogType.错误日志);
             }
         }
 
@@ -716,7 +719,7 @@ namespace AutoWeighingSystem.Business.StationUI
         #region 中间桶排料
 
         //主磅
-        public void HostMiddleDischargeRun(Common.FlagList key, SectionFormula sf)
+        public void HostMiddleDischargeRun(global::Common.FlagList key, SectionFormula sf)
         {
             // Middle-bucket discharge on the main scale. The key is built from the formula's
             // ScaleNo, MiddleBucketAreaNo and MiddleBucketNo; ScaleNo "1", middle area 0 and
@@ -740,7 +743,7 @@ namespace AutoWeighingSystem.Business.StationUI
                     else
                     {
                         log.Add(sf.Section.ToString() + "工序缺少1_" + sf.MiddleBucketAreaNo + "_" + sf.MiddleBucketNo + "放料时间设置，中间桶排料失败！！！");
-                        Common.Log.GetIns().WriteReadmeLog(log, Common.Log.LogType.设备运行);
+                        global::Common.Log.GetIns().WriteReadmeLog(log, global::Common.Log.LogType.设备运行);
                     }
                 });
                 bws.RunWorkerCompleted += new RunWorkerCompletedEventHandler(delegate
@@ -751,12 +754,12 @@ namespace AutoWeighingSystem.Business.StationUI
             }
             catch (Exception ex)
             {
-                Common.Log.GetIns().WriteErrorLog(ex, Common.Log.LogType.错误日志);
+                global::Common.Log.GetIns().WriteErrorLog(ex, global::Common.Log.LogType.错误日志);
             }
         }
 
         //副磅
-        public void DeputyMiddleDischargeRun(Common.FlagList key, SectionFormula sf)
+        public void DeputyMiddleDischargeRun(global::Common.FlagList key, SectionFormula sf)
         {
             // Middle-bucket discharge with the same key rule and Interval-based wait, queued on
             // DeputyScale.
@@ -775,7 +778,7 @@ namespace AutoWeighingSystem.Business.StationUI
                     else
                     {
                         log.Add(sf.Section.ToString() + "工序缺少2_" + sf.MiddleBucketAreaNo + "_" + sf.MiddleBucketNo + "放料时间设置，中间桶排料失败！！！");
-                        Common.Log.GetIns().WriteReadmeLog(log, Common.Log.LogType.设备运行);
+                        global::Common.Log.GetIns().WriteReadmeLog(log, global::Common.Log.LogType.设备运行);
                     }
                 });
                 bws.RunWorkerCompleted += new RunWorkerCompletedEventHandler(delegate
@@ -786,12 +789,12 @@ namespace AutoWeighingSystem.Business.StationUI
             }
             catch (Exception ex)
             {
-                Common.Log.GetIns().WriteErrorLog(ex, Common.Log.LogType.错误日志);
+                global::Common.Log.GetIns().WriteErrorLog(ex, global::Common.Log.LogType.错误日志);
             }
         }
 
         //液体
-        public void LiquidMiddleDischargeRun(Common.FlagList key, SectionFormula sf)
+        public void LiquidMiddleDischargeRun(global::Common.FlagList key, SectionFormula sf)
         {
             // Middle-bucket discharge with the same key rule and Interval-based wait, queued on
             // LiquidScale.
@@ -810,7 +813,7 @@ namespace AutoWeighingSystem.Business.StationUI
                     else
                     {
                         log.Add(sf.Section.ToString() + "工序缺少3_" + sf.MiddleBucketAreaNo + "_" + sf.MiddleBucketNo + "放料时间设置，中间桶排料失败！！！");
-                        Common.Log.GetIns().WriteReadmeLog(log, Common.Log.LogType.设备运行);
+                        global::Common.Log.GetIns().WriteReadmeLog(log, global::Common.Log.LogType.设备运行);
                     }
                 });
                 bws.RunWorkerCompleted += new RunWorkerCompletedEventHandler(delegate
@@ -821,7 +824,7 @@ namespace AutoWeighingSystem.Business.StationUI
             }
             catch (Exception ex)
             {
-                Common.Log.GetIns().WriteErrorLog(ex, Common.Log.LogType.错误日志);
+                global::Common.Log.GetIns().WriteErrorLog(ex, global::Common.Log.LogType.错误日志);
             }
         }
 
@@ -903,7 +906,7 @@ namespace AutoWeighingSystem.Business.StationUI
                 }
                 catch (Exception ex)
                 {
-                    Common.Log.GetIns().WriteErrorLog(ex,Common.Log.LogType.错误日志);
+                    global::Common.Log.GetIns().WriteErrorLog(ex,global::Common.Log.LogType.错误日志);
                 }
             });
             bws.RunWorkerCompleted += new RunWorkerCompletedEventHandler(delegate
@@ -962,7 +965,7 @@ namespace AutoWeighingSystem.Business.StationUI
                 }
                 catch (Exception ex)
                 {
-                    Common.Log.GetIns().WriteErrorLog(ex,Common.Log.LogType.错误日志);
+                    global::Common.Log.GetIns().WriteErrorLog(ex,global::Common.Log.LogType.错误日志);
                 }
             });
             bws.RunWorkerCompleted += new RunWorkerCompletedEventHandler(delegate
@@ -1062,7 +1065,7 @@ namespace AutoWeighingSystem.Business.StationUI
                 }
                 catch (Exception ex)
                 {
-                    Common.Log.GetIns().WriteErrorLog(ex,Common.Log.LogType.错误日志);
+                    global::Common.Log.GetIns().WriteErrorLog(ex,global::Common.Log.LogType.错误日志);
                 }
             });
             bws.RunWorkerCompleted += new RunWorkerCompletedEventHandler(delegate
@@ -1202,7 +1205,7 @@ namespace AutoWeighingSystem.Business.StationUI
             }
             catch (Exception ex)
             {
-                Common.Log.GetIns().WriteErrorLog(ex,Common.Log.LogType.错误日志);
+                global::Common.Log.GetIns().WriteErrorLog(ex,global::Common.Log.LogType.错误日志);
             }
         }
         /// <summary>
@@ -1236,7 +1239,7 @@ namespace AutoWeighingSystem.Business.StationUI
                 }
                 catch (Exception ex)
                 {
-                    Common.Log.GetIns().WriteErrorLog(ex,Common.Log.LogType.错误日志);
+                    global::Common.Log.GetIns().WriteErrorLog(ex,global::Common.Log.LogType.错误日志);
                 }
             });
             bws.RunWorkerCompleted += new RunWorkerCompletedEventHandler(delegate
@@ -1284,7 +1287,7 @@ namespace AutoWeighingSystem.Business.StationUI
                 }
                 catch (Exception ex)
                 {
-                    Common.Log.GetIns().WriteErrorLog(ex, Common.Log.LogType.错误日志);
+                    global::Common.Log.GetIns().WriteErrorLog(ex, global::Common.Log.LogType.错误日志);
                 }
                 // Placed after the try, so the worker is disposed even when the handler throws.
                 bws.Dispose();

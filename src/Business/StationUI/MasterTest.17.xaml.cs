@@ -22,7 +22,7 @@ using AutoScale.Model.AWS;
 using AutoScale.Common;
 using AutoWeighingSystem.Business.Common;
 using AutoWeighingSystem.Business.Common.SystemClass;
-using AutoWeighingSystem.Business.Common.SystemClass.RealTimeValue;
+using static AutoWeighingSystem.Business.Common.SystemClass.RealTimeValue;
 using AutoWeighingSystem.Business.Common.Print;
 using AutoWeighingSystem.Business.Dialogs;
 using Microsoft.Reporting.WinForms;

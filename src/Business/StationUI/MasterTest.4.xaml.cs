@@ -20,6 +20,7 @@ using AutoScale.BLL;
 using AutoWeighingSystem.Business.CommonSingle;
 using AutoWeighingSystem.Business.Common;
 using PropertyUI = AutoWeighingSystem.Business.PropertyUI;
+using SystemClass = AutoWeighingSystem.Business.Common.SystemClass;
 
 #endregion
 

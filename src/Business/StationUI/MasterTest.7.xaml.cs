@@ -125,7 +125,7 @@ namespace AutoWeighingSystem.Business.StationUI
             }
             catch (Exception e)
             {
-                Common.Log.GetIns().WriteErrorLog(e, Common.Log.LogType.Error);
+                global::Common.Log.GetIns().WriteErrorLog(e, global::Common.Log.LogType.Error);
             }
         }
 
@@ -153,7 +153,7 @@ namespace AutoWeighingSystem.Business.StationUI
                     //Insert to log
                     arrLog.Add(StationName + "  " + strKeyStr + " " + DeviceValue[strKeyStr]);
                 }
-                Common.Log.GetIns().WriteReadmeLog(arrLog, Common.Log.LogType.RecordSQL);
+                global::Common.Log.GetIns().WriteReadmeLog(arrLog, global::Common.Log.LogType.RecordSQL);
 
                 var diccallon = DeviceValue.Where(g => g.Value == GetXMLTestValue.GetIns().gettext("Common.aConvOn"));
                 // Call_BON starts only when every value matches the Common.aConvOn text. If two
@@ -166,7 +166,7 @@ namespace AutoWeighingSystem.Business.StationUI
             }
             catch (Exception e)
             {
-                Common.Log.GetIns().WriteErrorLog(e, Common.Log.LogType.Error);
+                global::Common.Log.GetIns().WriteErrorLog(e, global::Common.Log.LogType.Error);
             }
         }
 
@@ -238,7 +238,7 @@ namespace AutoWeighingSystem.Business.StationUI
             }
             catch (Exception e)
             {
-                Common.Log.GetIns().WriteErrorLog(e, Common.Log.LogType.Error);
+                global::Common.Log.GetIns().WriteErrorLog(e, global::Common.Log.LogType.Error);
             }
         }
 
@@ -357,7 +357,7 @@ namespace AutoWeighingSystem.Business.StationUI
             }
             catch (Exception e)
             {
-                Common.Log.GetIns().WriteErrorLog(e, Common.Log.LogType.Error);
+                global::Common.Log.GetIns().WriteErrorLog(e, global::Common.Log.LogType.Error);
             }
         }
 
@@ -374,7 +374,7 @@ namespace AutoWeighingSystem.Business.StationUI
                 {
                     arrLog = new ArrayList();
                     arrLog.Add("叫料讯号B PLC 交握 OFF");
-                    Common.Log.GetIns().WriteReadmeLog(arrLog, Common.Log.LogType.PLCReq);
+                    global::Common.Log.GetIns().WriteReadmeLog(arrLog, global::Common.Log.LogType.PLCReq);
 
                     // Triggers the device action that drops the B handshake on the PLC side.
                     // RNCall_BDevice_DeviceActionComplete logs its completion and continues with
@@ -384,7 +384,7 @@ namespace AutoWeighingSystem.Business.StationUI
             }
             catch (Exception e)
             {
-                Common.Log.GetIns().WriteErrorLog(e, Common.Log.LogType.Error);
+                global::Common.Log.GetIns().WriteErrorLog(e, global::Common.Log.LogType.Error);
             }
         }
 
@@ -399,13 +399,13 @@ namespace AutoWeighingSystem.Business.StationUI
             {
                 arrLog = new ArrayList();
                 arrLog.Add("叫料讯号B PLC 交握 OFF Complete");
-                Common.Log.GetIns().WriteReadmeLog(arrLog, Common.Log.LogType.PLCReq);
+                global::Common.Log.GetIns().WriteReadmeLog(arrLog, global::Common.Log.LogType.PLCReq);
 
                 this.Call_BOFF();
             }
             catch (Exception e)
             {
-                Common.Log.GetIns().WriteErrorLog(e, Common.Log.LogType.Error);
+                global::Common.Log.GetIns().WriteErrorLog(e, global::Common.Log.LogType.Error);
             }
         }
         /// <summary>
@@ -475,7 +475,7 @@ namespace AutoWeighingSystem.Business.StationUI
             }
             catch (Exception e)
             {
-                Common.Log.GetIns().WriteErrorLog(e, Common.Log.LogType.Error);
+                global::Common.Log.GetIns().WriteErrorLog(e, global::Common.Log.LogType.Error);
             }
         }
 
@@ -516,7 +516,7 @@ namespace AutoWeighingSystem.Business.StationUI
             }
             catch (Exception e)
             {
-                Common.Log.GetIns().WriteErrorLog(e, Common.Log.LogType.Error);
+                global::Common.Log.GetIns().WriteErrorLog(e, global::Common.Log.LogType.Error);
                 return false;
             }
         }
@@ -624,7 +624,7 @@ namespace AutoWeighingSystem.Business.StationUI
             }
             catch (Exception e)
             {
-                Common.Log.GetIns().WriteErrorLog(e, Common.Log.LogType.Error);
+                global::Common.Log.GetIns().WriteErrorLog(e, global::Common.Log.LogType.Error);
                 return false;
             }
         }
@@ -672,7 +672,7 @@ namespace AutoWeighingSystem.Business.StationUI
             }
             catch (Exception e)
             {
-                Common.Log.GetIns().WriteErrorLog(e, Common.Log.LogType.Error);
+                global::Common.Log.GetIns().WriteErrorLog(e, global::Common.Log.LogType.Error);
                 return false;
             }
         }
@@ -746,7 +746,7 @@ namespace AutoWeighingSystem.Business.StationUI
             }
             catch (Exception e)
             {
-                Common.Log.GetIns().WriteErrorLog(e, Common.Log.LogType.Error);
+                global::Common.Log.GetIns().WriteErrorLog(e, global::Common.Log.LogType.Error);
                 return false;
             }
         }

@@ -12,6 +12,7 @@ using Common;
 using System.Data;
 using AutoScale.Model;
 using AutoScale.BLL;
+using SystemClass = AutoWeighingSystem.Business.Common.SystemClass;
 
 namespace AutoWeighingSystem.Business.StationUI
 {
@@ -122,7 +123,7 @@ namespace AutoWeighingSystem.Business.StationUI
                 {
                     // Failures are logged under the device-receive type, and any field not yet
                     // written keeps its previous value.
-                    Common.Log.GetIns().WriteErrorLog(ex,Common.Log.LogType.设备接收);
+                    global::Common.Log.GetIns().WriteErrorLog(ex,global::Common.Log.LogType.设备接收);
                 }
             });
             bws.RunWorkerCompleted += new RunWorkerCompletedEventHandler(delegate

@@ -21,6 +21,7 @@ using System.Windows.Media.Effects;
 using AutoWeighingSystem.Business.PropertyUI;
 using AutoWeighingSystem.Business.Common;
 using AutoWeighingSystem.Business.WeightManager;
+using SystemClass = AutoWeighingSystem.Business.Common.SystemClass;
 
 namespace AutoWeighingSystem.Business.StationUI
 {

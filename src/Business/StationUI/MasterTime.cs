@@ -29,6 +29,7 @@ using AutoWeighingSystem.Business.Scales;
 using Common.Runtime;
 using AutoScale.BLL.AWS;
 using AutoScale.Model.AWS;
+using SystemClass = AutoWeighingSystem.Business.Common.SystemClass;
 
 
 namespace AutoWeighingSystem.Business.StationUI
