@@ -29,7 +29,6 @@ using RealTimeValue = AutoWeighingSystem.Business.Common.SystemClass.RealTimeVal
 using AutoWeighingSystem.Business.Plugin;
 using AutoWeighingSystem.Business.PropertyUI;
 using System.ComponentModel;
-using AutoScale.Device;
 using DeviceService.DataCollection;
 
 namespace AutoWeighingSystem.Business.StationUI
