@@ -60,11 +60,15 @@ namespace AutoWeighingSystem.Business.PropertyUI
         /// <summary>秤值</summary>
         public decimal ScaleValue { get => Get<decimal>(); set => Set(value); }
 
+        /// <summary>各秤各段的胶料称量资料</summary>
+        public List<WeightArray> weightsDC { get; } = new List<WeightArray>();
+
         /// <summary>
         /// 清除清单
         /// </summary>
         public void DisposeList()
         {
+            weightsDC.Clear();
         }
     }
 
