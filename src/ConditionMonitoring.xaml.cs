@@ -36,6 +36,9 @@ namespace AutoWeighingSystem
             // Subscribed once here. Every restart reuses the same FatekProtocol instance and
             // handler.
             fpRead.ReadMixedDataComplete += fpRead_ReadMixedDataComplete;
+            // 自动开始的第一次读取用设备设定的 IP 与站号
+            IP.Text = ds?.IP;
+            StationNo.Text = ds?.StationNo;
         }
 
         private void Window_Loaded(object sender, RoutedEventArgs e)

@@ -231,7 +231,7 @@ namespace AutoWeighingSystem.Business.StationUI
                         // for this one.
                         isState = false;
 
-                        FpPackingConnectionStatus.LoopBack(deviceService.IP, int.Parse(deviceService.Port), deviceService.StationNo, DeviceService.CommandCode.StationW, "ABC");
+                        FpPackingConnectionStatus.LoopBack(packingdeviceService.IP, int.Parse(packingdeviceService.Port), packingdeviceService.StationNo, DeviceService.CommandCode.StationW, "ABC");
                         // Set whatever the outcome, so every round after the first waits 10 s
                         // before probing.
                         sleepTime = 10000;
