@@ -16,7 +16,7 @@ namespace DeviceService.Handshake
         {
             int g = Interlocked.Increment(ref generation);
             Func<bool> alive = () => Volatile.Read(ref generation) == g;
-            ThreadPool.QueueUserWorkItem(state =>
+            new Thread(() =>
             {
                 try
                 {
@@ -26,7 +26,7 @@ namespace DeviceService.Handshake
                 {
                     global::Common.Log.GetIns().WriteErrorLog(ex, global::Common.Log.LogType.PLC);
                 }
-            });
+            }) { IsBackground = true }.Start();
         }
 
         public void Stop()
