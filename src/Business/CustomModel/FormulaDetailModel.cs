@@ -9,6 +9,13 @@ namespace AutoWeighingSystem.Business.CustomModel
         public string WorkOrderNo { get; set; }
         public int Batch { get; set; }
         public int CurrentBatch { get; set; }
+        public int StartBatch { get; set; }
+        public string FormulaNo { get; set; }
+        public string BU_Code { get; set; }
+        /// <summary>
+        /// 排料间隔（秒）
+        /// </summary>
+        public int Interval { get; set; }
         /// <summary>
         /// 磅秤（配方类型）
         /// </summary>

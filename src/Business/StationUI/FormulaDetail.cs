@@ -1,3 +1,5 @@
+using AutoWeighingSystem.Business.PropertyUI;
+
 namespace AutoWeighingSystem.Business.StationUI
 {
     /// <summary>

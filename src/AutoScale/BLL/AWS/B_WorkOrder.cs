@@ -18,7 +18,7 @@ namespace AutoScale.BLL.AWS
             "SELECT w.`LineNo`, w.WorkOrderNo, w.BU_Code, w.Batch, w.CurrentBatch, w.StartBatch, f.FormulaNo, " +
             "wf.ScaleNo AS FormulaType, wf.StepNo AS Section, IFNULL(br.`Interval`,0) AS `Interval`, wf.Sequence, " +
             "wf.MaterialNo, m.MaterialType, wf.MaterialWeight AS Weight, wf.MaterialWeight AS SetValue, " +
-            "b.AreaNo, b.PlcBucketNo AS BarrelNo, b.BucketNo, b.BucketGroup AS BucketGroupNo, c.ChannelNo AS ConduitNo, c.ChannelNo AS ConduitNoSort, " +
+            "b.AreaNo, b.PlcBucketNo AS BarrelNo, b.BucketNo, b.BucketGroup AS BucketGroupNo, CONCAT('NO.', LPAD(c.ChannelNo,2,'0')) AS ConduitNo, c.ChannelNo AS ConduitNoSort, " +
             "wf.Speed1 AS Speed, wf.DropDiff AS `Drop`, wf.Tolerance AS OverproofUp, wf.Tolerance AS OverproofDown, dp.Speed2 AS StopValue " +
             "FROM WorkOrders w JOIN WorkOrderFormula wf ON wf.WorkOrderNo=w.WorkOrderNo " +
             "LEFT JOIN Formulas f ON f.FormulaGUID=w.FormulaGUID " +
