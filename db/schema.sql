@@ -84,7 +84,8 @@ CREATE TABLE IF NOT EXISTS DefaultParameters (
   Speed1 decimal(18,3) NOT NULL DEFAULT 0,
   Speed2 decimal(18,3) NOT NULL DEFAULT 0,
   DropDiff decimal(18,3) NOT NULL DEFAULT 0,
-  Tolerance decimal(18,3) NOT NULL DEFAULT 0
+  Tolerance decimal(18,3) NOT NULL DEFAULT 0,
+  UNIQUE KEY (ScaleNo)
 ) DEFAULT CHARSET=utf8mb4;
 
 -- 配方：FormulaGUID = 配方名 + 版本

@@ -1,3 +1,5 @@
+using System;
+using System.Data;
 using AutoScale.DAL;
 
 namespace AutoWeighingSystem.Tests
@@ -10,6 +12,16 @@ namespace AutoWeighingSystem.Tests
         public static void Exec(string sql, object param = null)
         {
             DbHelper.Execute(sql, param);
+        }
+
+        public static DataTable Query(string sql, object param = null)
+        {
+            return DbHelper.Query(sql, param);
+        }
+
+        public static int Int(string sql, object param = null)
+        {
+            return Convert.ToInt32(DbHelper.Scalar(sql, param));
         }
     }
 }
