@@ -60,9 +60,9 @@ namespace AutoWeighingSystem.Tests
             Assert.All(rows, r => Assert.Equal(("T-DQ-L", "T-DQ-1", 10, 4, "T-DQ-F"), (r.LineNo, r.WorkOrderNo, r.Batch, r.CurrentBatch, ds.Tables[0].Rows[0]["FormulaNo"].ToString())));
             Assert.Equal(new[] { ("91", 1, 0), ("91", 2, 5), ("92", 1, 0) }, rows.Select(r => (r.FormulaType, r.Section, Convert.ToInt32(ds.Tables[0].Rows[rows.IndexOf(r)]["Interval"]))));
             // scale 91 takes M1 from the lowest bucket on its channels, scale 92 from the one piped to it
-            Assert.Equal((3, "1", 1, 1.5m, 10m), (rows[0].BarrelNo, rows[0].ConduitNo, rows[0].BucketGroupNo, rows[0].StopValue, rows[0].SetValue));
+            Assert.Equal((3, "NO.01", 1, 1.5m, 10m), (rows[0].BarrelNo, rows[0].ConduitNo, rows[0].BucketGroupNo, rows[0].StopValue, rows[0].SetValue));
             Assert.Equal((2, 1, 3), (rows[1].BarrelNo, rows[1].AreaNo, rows[1].ConduitNoSort));
-            Assert.Equal((4, "7", 0m, 0.2m, 0.05m), (rows[2].BarrelNo, rows[2].ConduitNo, rows[2].StopValue, rows[2].Drop, rows[2].OverproofUp));
+            Assert.Equal((4, "NO.07", 0m, 0.2m, 0.05m), (rows[2].BarrelNo, rows[2].ConduitNo, rows[2].StopValue, rows[2].Drop, rows[2].OverproofUp));
             ClearDetail();
         }
     }
