@@ -13,7 +13,6 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Media.Animation;
 using System.Windows.Controls.Primitives;
-using AutoWeighingSystem.Business.Communication;
 using AutoWeighingSystem.Business.Common;
 using AutoWeighingSystem.Business.CustomModel;
 using AutoWeighingSystem.Business.PropertyUI;

@@ -58,17 +58,14 @@ namespace AutoWeighingSystem.Business.StationUI
         /// 站台名称（设备设定）
         /// </summary>
         protected string StationName = "MasterScale01";
-        private global::DeviceService.Device.DeviceService deviceService;
         /// <summary>
         /// 站台讯号的读写
         /// </summary>
-        private ScaleHandshake station;
+        private StationSignals station;
         private PCRequestHandshake H_Restart;
         private PCRequestHandshake H_MeteringStop;
         private PCRequestHandshake H_DischargeComplete;
         private PCRequestHandshake H_RemoteDischargeComplete;
-        private RequestNotify RNCall_A;
-        private RequestNotify RNCall_B;
         private Button btnStart;
 
         protected ArrayList arrLog;
@@ -219,13 +216,13 @@ namespace AutoWeighingSystem.Business.StationUI
                     strConduitNo[i] = "NO." + (i + 1).ToString("00");
                 }
                 strLineNo = SystemClass.SystemSetting.LineNo.Split(',');
-                deviceService = SystemClass.LoadDeviceXml.listDeviceServices_1.Where(n => n.Name == StationName).FirstOrDefault();
+                station = new StationSignals(StationName);
+                global::DeviceService.Device.DeviceService deviceService = station.DeviceService;
                 if (deviceService == null)
                 {
                     WriteLog("设备设定中没有站台 " + StationName);
                     return;
                 }
-                station = new ScaleHandshake(StationName, null);
 
                 #region 磅秤
                 HostScale = new MainStation(ScaleParam("Host", "1"), deviceService, CurrentWorkOrder);
@@ -244,14 +241,10 @@ namespace AutoWeighingSystem.Business.StationUI
                 ON_ChildConstructors(deviceService, listRubberSectionFormulaModels);
 
                 #region 交握
-                H_Restart = Handshake("Restart");
-                H_Restart.DeviceActionComplete += H_Restart_DeviceActionComplete;
-                H_MeteringStop = Handshake("MeteringStop");
-                H_MeteringStop.DeviceActionComplete += args => WriteLog("停止秤量交握讯号完成");
-                H_DischargeComplete = Handshake("DischargeComplete");
-                H_DischargeComplete.DeviceActionComplete += args => WriteLog("本地排料完成交握讯号完成");
-                H_RemoteDischargeComplete = Handshake("RemoteDischargeComplete");
-                H_RemoteDischargeComplete.DeviceActionComplete += args => WriteLog("远端排料完成交握讯号完成");
+                H_Restart = station.Handshake("Restart", Restarted);
+                H_MeteringStop = station.Handshake("MeteringStop", null);
+                H_DischargeComplete = station.Handshake("DischargeComplete", null);
+                H_RemoteDischargeComplete = station.Handshake("RemoteDischargeComplete", null);
                 #endregion
 
                 #region PLC 讯号
@@ -290,8 +283,8 @@ namespace AutoWeighingSystem.Business.StationUI
                     SystemClass.RealTimeValue.systemParametersNotify.MainRemote = value == "1";
                     ON_CallRemote(value);
                 });
-                RNCall_A = CallSignal("A", () => ON_CallA());
-                RNCall_B = CallSignal("B", () => ON_CallB());
+                station.Call("A", ON_CallA);
+                station.Call("B", ON_CallB);
                 station.Watch("RubberUploadStart", value => RubberUploadStart = value == "1");
                 station.Watch("RubberUploadRequest", value => RubberUploadRequest = value == "1");
                 station.Watch("RubberCallStart", value => RubberCallStart = value == "1");
@@ -302,11 +295,21 @@ namespace AutoWeighingSystem.Business.StationUI
                 station.Watch("DeliverRubberLaser", value => RubberDeliverLaser = value == "1");
                 #endregion
 
-                // 复位后以复归交握进入待机；通讯中断时按钮为 ERROR
+                // 复位后以复归交握进入待机；通讯中断时按钮为 ERROR，恢复后还原
                 Task.Factory.StartNew(() =>
                 {
                     SystemResetOFF();
-                    TestPLCState();
+                    station.Monitor(connected =>
+                    {
+                        if (connected && runningState == RunningState.Error)
+                        {
+                            Dispatcher.Invoke(new Action(() => MState = MState));
+                        }
+                        else if (!connected && runningState != RunningState.Error)
+                        {
+                            ShowError();
+                        }
+                    });
                 }, TaskCreationOptions.LongRunning);
             }
             catch (Exception ex)
@@ -328,62 +331,6 @@ namespace AutoWeighingSystem.Business.StationUI
                 FunctionFlag = prefix + "FunctionFlag",
                 Measurement = prefix + "MiddleScaleValue"
             };
-        }
-
-        private PCRequestHandshake Handshake(string groupName)
-        {
-            return new PCRequestHandshake(deviceService.listGroups.Where(g => g.Name == groupName).FirstOrDefault(), "", deviceService.IP, deviceService.Port, deviceService.StationNo);
-        }
-
-        /// <summary>
-        /// 叫料讯号与叫料交握同为 ON：回应收到，调用叫料处理，待 PLC 交握回到 OFF 后清除回应
-        /// </summary>
-        private RequestNotify CallSignal(string line, Action onCall)
-        {
-            RequestNotify handshakeOff = new RequestNotify(StationName, "CallHandshake_" + line, "0");
-            handshakeOff.DeviceActionComplete += args =>
-            {
-                station.Write("CallRecive_" + line, "0");
-                station.Write("CallReciveComplete_" + line, "0");
-            };
-            new ReadMoreMonitor(StationName, new[] { "CallSignal_" + line, "CallHandshake_" + line }).DeviceChange += values =>
-            {
-                if (values.Count == 0 || values.Values.Any(v => v != "1")) return;
-                WriteLog("叫料讯号 " + line);
-                station.Write("CallRecive_" + line, "1");
-                station.Write("CallReciveComplete_" + line, "1");
-                try
-                {
-                    onCall();
-                }
-                finally
-                {
-                    handshakeOff.DeviceAction();
-                }
-            };
-            return handshakeOff;
-        }
-
-        /// <summary>
-        /// 通讯测试：每 5 秒回送一次，没有回应时显示 ERROR，恢复后还原状态
-        /// </summary>
-        private void TestPLCState()
-        {
-            while (true)
-            {
-                if (station.LoopBack())
-                {
-                    if (runningState == RunningState.Error)
-                    {
-                        Dispatcher.Invoke(new Action(() => MState = MState));
-                    }
-                }
-                else if (runningState != RunningState.Error)
-                {
-                    ShowError();
-                }
-                Thread.Sleep(5000);
-            }
         }
 
         #region 模板
@@ -464,7 +411,6 @@ namespace AutoWeighingSystem.Business.StationUI
         {
             if (station.Write("PCReady", "1"))
             {
-                WriteLog("PC Ready 讯号 ON");
                 MState = RunningState.Ready;
             }
         }
@@ -477,7 +423,6 @@ namespace AutoWeighingSystem.Business.StationUI
             try
             {
                 if (!station.Write("PCReady", "0")) return;
-                WriteLog("PC Ready 讯号 OFF");
                 H_MeteringStop.DeviceAction();
                 SystemClass.RealTimeValue.currentProductionNotify.WorkOrderNo = "";
                 SystemClass.RealTimeValue.currentProductionNotify.FormulaNo = "";
@@ -502,11 +447,7 @@ namespace AutoWeighingSystem.Business.StationUI
         {
             try
             {
-                while (!station.WriteGroup("SystemReset", "0"))
-                {
-                    Thread.Sleep(1000);
-                }
-                WriteLog("系统复位完成");
+                station.Reset();
                 ON_Reset();
                 ON_MixerReset();
                 try
@@ -525,9 +466,11 @@ namespace AutoWeighingSystem.Business.StationUI
             }
         }
 
-        private void H_Restart_DeviceActionComplete(object ActionEventArgs)
+        /// <summary>
+        /// 复归交握完成：回到待机（手动时为手动）
+        /// </summary>
+        private void Restarted()
         {
-            WriteLog("复归交握讯号完成");
             Dispatcher.Invoke(new Action(() =>
             {
                 if (runningState == RunningState.Error)
@@ -645,9 +588,7 @@ namespace AutoWeighingSystem.Business.StationUI
 
         private bool Coil(string title, string value)
         {
-            bool written = station.Write(title, value);
-            WriteLog(title + (written ? " 写入 " : " 写入失败 ") + value);
-            return written;
+            return station.Write(title, value);
         }
         #endregion
 
@@ -1150,9 +1091,7 @@ namespace AutoWeighingSystem.Business.StationUI
 
         private void WriteLog(string message)
         {
-            ArrayList log = new ArrayList();
-            log.Add(message);
-            global::Common.Log.GetIns().WriteReadmeLog(log, global::Common.Log.LogType.Station);
+            if (station != null) station.Log(message);
         }
     }
 }
