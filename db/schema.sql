@@ -30,7 +30,7 @@ CREATE TABLE IF NOT EXISTS Materials (
   MaterialType varchar(50) NULL
 ) DEFAULT CHARSET=utf8mb4;
 
--- 料桶：PartNo = 桶内物料，Qty = 存量，ScaleNo = 供料给该秤的料罐
+-- 料桶：PartNo = 桶内物料，Qty = 存量，ScaleNo = 供料给该秤的料罐，InService = 同一物料有多桶时由该桶供料（多槽服务配置）
 CREATE TABLE IF NOT EXISTS Buckets (
   id int NOT NULL AUTO_INCREMENT PRIMARY KEY,
   AreaNo int NOT NULL DEFAULT 0,
@@ -40,6 +40,7 @@ CREATE TABLE IF NOT EXISTS Buckets (
   PartNo varchar(50) NULL,
   Qty decimal(18,3) NOT NULL DEFAULT 0,
   ScaleNo varchar(10) NULL,
+  InService tinyint(1) NOT NULL DEFAULT 1,
   EditTime datetime NULL
 ) DEFAULT CHARSET=utf8mb4;
 
@@ -94,6 +95,20 @@ CREATE TABLE IF NOT EXISTS Formulas (
   FormulaNo varchar(50) NOT NULL,
   FormulaName varchar(200) NULL,
   SpecCode varchar(50) NULL
+) DEFAULT CHARSET=utf8mb4;
+
+-- 配方明细：各秤各段的原料与称量参数（下达工单时复制到 WorkOrderFormula）
+CREATE TABLE IF NOT EXISTS FormulaEntries (
+  id int NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  FormulaGUID varchar(100) NOT NULL,
+  ScaleNo varchar(10) NOT NULL,
+  StepNo int NOT NULL,
+  Sequence int NOT NULL DEFAULT 0,
+  MaterialNo varchar(50) NOT NULL,
+  MaterialWeight decimal(18,3) NOT NULL DEFAULT 0,
+  Speed1 decimal(18,3) NOT NULL DEFAULT 0,
+  DropDiff decimal(18,3) NOT NULL DEFAULT 0,
+  Tolerance decimal(18,3) NOT NULL DEFAULT 0
 ) DEFAULT CHARSET=utf8mb4;
 
 -- 配方排料：各秤各段的排料延时

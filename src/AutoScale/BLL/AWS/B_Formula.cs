@@ -29,5 +29,13 @@ namespace AutoScale.BLL.AWS
                 changes.Rows.Cast<DataRow>().Select(r => (object)new { id = r["id"], Interval = r["Interval"] }));
             dt.AcceptChanges();
         }
+
+        /// <summary>
+        /// 配方清单：FormulaGUID, FormulaNo, FormulaName
+        /// </summary>
+        public DataTable GetFormulas()
+        {
+            return DbHelper.Query("SELECT FormulaGUID, FormulaNo, FormulaName FROM Formulas ORDER BY FormulaNo");
+        }
     }
 }

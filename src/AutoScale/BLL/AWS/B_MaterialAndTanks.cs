@@ -1,4 +1,6 @@
 using System.Data;
+using System.Linq;
+using System.Windows.Forms;
 using AutoScale.DAL;
 using AutoScale.Model.AWS;
 
@@ -58,6 +60,30 @@ namespace AutoScale.BLL.AWS
         {
             DbHelper.Execute("UPDATE Buckets SET Qty=Qty-@MaterialWeight, EditTime=@LastUpdateCorrectionDate WHERE ScaleNo=@ScaleNo",
                 new { model.MaterialWeight, model.LastUpdateCorrectionDate, model.ScaleNo });
+        }
+
+        /// <summary>
+        /// 同一原料放在两个以上料槽时的这些料槽：id, PartNo, AreaNo, BucketGroup, BucketNo, Qty, InService
+        /// </summary>
+        public DataTable GetMultiTanks()
+        {
+            return DbHelper.Query(@"SELECT b.id, b.PartNo, b.AreaNo, b.BucketGroup, b.BucketNo, b.Qty, b.InService FROM Buckets b
+WHERE b.PartNo IN (SELECT PartNo FROM Buckets WHERE PartNo <> '' GROUP BY PartNo HAVING COUNT(*) > 1)
+ORDER BY b.PartNo, b.AreaNo, b.BucketNo");
+        }
+
+        /// <summary>
+        /// 存档改动过的料槽服务状态
+        /// </summary>
+        public void SaveMultiTankChoice(DataTable dt, DataGridView dgv)
+        {
+            dgv.EndEdit();
+            dgv.BindingContext[dt].EndCurrentEdit();
+            DataTable changes = dt.GetChanges(DataRowState.Modified);
+            if (changes == null) return;
+            DbHelper.ExecuteEach("UPDATE Buckets SET InService=@InService, EditTime=NOW() WHERE id=@id",
+                changes.Rows.Cast<DataRow>().Select(r => (object)new { id = r["id"], InService = r["InService"] }));
+            dt.AcceptChanges();
         }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Data;
 using AutoScale.DAL;
@@ -39,6 +40,29 @@ namespace AutoScale.BLL.AWS
         {
             DbHelper.ExecuteEach("INSERT INTO ProcessDataCollection (WorkOrderNo, Batch, LineID, MachineType, ProcessType, AttributeID, AttributeName, AttributeValue, CollectTime) " +
                 "VALUES (@WorkOrderNo, @Batch, @LineID, @MachineType, @ProcessType, @AttributeID, @AttributeName, @AttributeValue, NOW())", list);
+        }
+
+        /// <summary>
+        /// 有过程数据的车次：WorkOrderNo, Batch, StartTime（第一笔采集时间），工单空白为全部
+        /// </summary>
+        public DataTable GetProcessDataBatches(string workOrderNo, DateTime from, DateTime to)
+        {
+            return DbHelper.Query(@"SELECT WorkOrderNo, Batch, MIN(CollectTime) AS StartTime FROM ProcessDataCollection
+WHERE CollectTime BETWEEN @From AND @To AND (@WorkOrderNo = '' OR WorkOrderNo = @WorkOrderNo)
+GROUP BY WorkOrderNo, Batch
+ORDER BY StartTime",
+                new { From = from, To = to, WorkOrderNo = workOrderNo });
+        }
+
+        /// <summary>
+        /// 一车的过程数据：AttributeID, AttributeName, AttributeValue, CollectTime，按采集时间
+        /// </summary>
+        public DataTable GetProcessDataCollection(string workOrderNo, int batch)
+        {
+            return DbHelper.Query(@"SELECT AttributeID, AttributeName, AttributeValue, CollectTime FROM ProcessDataCollection
+WHERE WorkOrderNo = @WorkOrderNo AND Batch = @Batch
+ORDER BY CollectTime, id",
+                new { WorkOrderNo = workOrderNo, Batch = batch });
         }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Data;
 using AutoScale.DAL;
 using AutoScale.Model;
@@ -12,7 +13,7 @@ namespace AutoScale.BLL.AWS
         /// <summary>
         /// 工单明细：每条工单配方一行，带料桶、管道、排料延时与停止值。
         /// 程序按 (LineNo, WorkOrderNo, Batch, CurrentBatch, StartBatch, FormulaNo) 分工单，按 FormulaType 分秤，按 (Section, Interval) 分段。
-        /// 同一秤上放该物料的料桶取 id 最小的一个
+        /// 同一秤上放该物料的服务中料桶取 id 最小的一个
         /// </summary>
         private const string DetailSql =
             "SELECT w.`LineNo`, w.WorkOrderNo, w.BU_Code, w.Batch, w.CurrentBatch, w.StartBatch, f.FormulaNo, " +
@@ -24,7 +25,7 @@ namespace AutoScale.BLL.AWS
             "LEFT JOIN Formulas f ON f.FormulaGUID=w.FormulaGUID " +
             "LEFT JOIN Materials m ON m.MaterialNo=wf.MaterialNo " +
             "LEFT JOIN BlowdownRouting br ON br.FormulaGUID=w.FormulaGUID AND br.StepNo=wf.StepNo AND br.ScaleNo=wf.ScaleNo " +
-            "LEFT JOIN Channels c ON c.ChannelType=wf.ScaleNo AND c.BucketID=(SELECT MIN(b2.id) FROM Buckets b2 JOIN Channels c2 ON c2.BucketID=b2.id AND c2.ChannelType=wf.ScaleNo WHERE b2.PartNo=wf.MaterialNo) " +
+            "LEFT JOIN Channels c ON c.ChannelType=wf.ScaleNo AND c.BucketID=(SELECT MIN(b2.id) FROM Buckets b2 JOIN Channels c2 ON c2.BucketID=b2.id AND c2.ChannelType=wf.ScaleNo WHERE b2.PartNo=wf.MaterialNo AND b2.InService=1) " +
             "LEFT JOIN Buckets b ON b.id=c.BucketID " +
             "LEFT JOIN DefaultParameters dp ON dp.ScaleNo=wf.ScaleNo ";
 
@@ -91,6 +92,45 @@ namespace AutoScale.BLL.AWS
         public bool UpdateWorkOrderResetState(WorkOrderModel model)
         {
             return DbHelper.Execute("UPDATE WorkOrders SET OrderState=1 WHERE OrderState=2 AND (IFNULL(@WorkOrderNo,'')='' OR WorkOrderNo=@WorkOrderNo)", model) > 0;
+        }
+
+        /// <summary>
+        /// 工单列表：时间段内建立的工单及所有未完成（状态 1、2）的工单。
+        /// WorkOrderNo, LineNo, FormulaNo, FormulaName, Batch, CurrentBatch, OrderState, CreateTime
+        /// </summary>
+        public DataTable GetWorkOrders(DateTime from, DateTime to)
+        {
+            return DbHelper.Query(@"SELECT w.WorkOrderNo, w.`LineNo`, f.FormulaNo, f.FormulaName, w.Batch, w.CurrentBatch, w.OrderState, w.CreateTime
+FROM WorkOrders w LEFT JOIN Formulas f ON f.FormulaGUID = w.FormulaGUID
+WHERE w.CreateTime BETWEEN @From AND @To OR w.OrderState IN (1, 2)
+ORDER BY w.CreateTime, w.WorkOrderNo",
+                new { From = from, To = to });
+        }
+
+        public bool IsWorkOrderExist(string workOrderNo)
+        {
+            return Convert.ToInt32(DbHelper.Scalar("SELECT COUNT(*) FROM WorkOrders WHERE WorkOrderNo = @WorkOrderNo", new { WorkOrderNo = workOrderNo })) > 0;
+        }
+
+        /// <summary>
+        /// 下达工单：状态 1（等待），从第 1 车开始，配方明细复制为工单配方
+        /// </summary>
+        public void AddWorkOrder(string workOrderNo, string formulaGuid, string lineNo, int batch)
+        {
+            DbHelper.Execute(@"INSERT INTO WorkOrders (WorkOrderNo, FormulaGUID, `LineNo`, BU_Code, Batch, StartBatch, CurrentBatch, OrderState, CreateTime)
+VALUES (@WorkOrderNo, @FormulaGUID, @LineNo, '', @Batch, 1, 0, 1, NOW());
+INSERT INTO WorkOrderFormula (WorkOrderNo, FormulaGUID, ScaleNo, StepNo, Sequence, MaterialNo, MaterialWeight, Speed1, DropDiff, Tolerance)
+SELECT @WorkOrderNo, FormulaGUID, ScaleNo, StepNo, Sequence, MaterialNo, MaterialWeight, Speed1, DropDiff, Tolerance
+FROM FormulaEntries WHERE FormulaGUID = @FormulaGUID ORDER BY ScaleNo, StepNo, Sequence;",
+                new { WorkOrderNo = workOrderNo, FormulaGUID = formulaGuid, LineNo = lineNo, Batch = batch });
+        }
+
+        /// <summary>
+        /// 修改计划车数
+        /// </summary>
+        public void UpdateWorkOrderBatch(string workOrderNo, int batch)
+        {
+            DbHelper.Execute("UPDATE WorkOrders SET Batch = @Batch WHERE WorkOrderNo = @WorkOrderNo", new { WorkOrderNo = workOrderNo, Batch = batch });
         }
     }
 }

@@ -1,0 +1,98 @@
+using AutoScale.BLL;
+using AutoScale.BLL.AWS;
+using AutoWeighingSystem.Forms.frmTemplates;
+using Common;
+using System;
+using System.Configuration;
+using System.Data;
+using System.Windows.Forms;
+
+namespace AutoWeighingSystem.Forms
+{
+    /// <summary>
+    /// 原料消耗統計表：时间段内各原料的称量次数与消耗量，可导出 CSV
+    /// </summary>
+    public partial class frm_Rpt_MaterialConsumption : FrmTemp2
+    {
+        public frm_Rpt_MaterialConsumption()
+        {
+            InitializeComponent();
+        }
+
+        private void frm_Rpt_MaterialConsumption_Load(object sender, EventArgs e)
+        {
+            this.bindCB();
+            SetLanguage();
+            btnQuery_Click(null, null);
+        }
+
+        private void bindCB()
+        {
+            try
+            {
+                B_WordBank bll = new B_WordBank();
+                cbDateRange.DisplayMember = "WordName";
+                cbDateRange.ValueMember = "WordCode";
+                cbDateRange.DataSource = bll.GetWords("DateRange", 3);
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message);
+            }
+        }
+
+        private void btnQuery_Click(object sender, EventArgs e)
+        {
+            try
+            {
+                B_Reports bll = new B_Reports();
+                dgvConsumption.AutoGenerateColumns = false;
+                dgvConsumption.DataSource = bll.GetMaterialConsumption(dtpFrom.Value, dtpTo.Value, txtMaterialNo.Text.Trim());
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message);
+                Log.GetIns().WriteErrorLog(ex, Log.LogType.BLL);
+            }
+        }
+
+        private void btnExport_Click(object sender, EventArgs e)
+        {
+            try
+            {
+                string strDate = DateTime.Now.ToString("yyMMddHHmmss");
+                B_Common bll = new B_Common();
+                DataTable dt = bll.GetDgvToTable(dgvConsumption);
+                if (dt.Rows.Count > 0)
+                {
+                    CSVFileHelper csv = new CSVFileHelper();
+                    csv.SaveCSV(dt, ConfigurationManager.AppSettings["WorkOrderCompletionPath"].ToString() + "\\Export\\MaterialConsumption" + strDate + ".csv");
+
+                    DataRow[] dr = dtLang.Select("ControlName='W0140'");
+                    string info = dr.Length > 0 ? dr[0]["ControlText"].ToString() : "执行成功";
+                    MessageBox.Show(info);
+                }
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message);
+            }
+        }
+
+        private void dgvConsumption_RowStateChanged(object sender, DataGridViewRowStateChangedEventArgs e)
+        {
+            e.Row.HeaderCell.Value = (e.Row.Index + 1).ToString();
+        }
+
+        private void cbDateRange_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            if (cbDateRange.SelectedValue == null)
+                return;
+            // 天数 N：今天及之前 N-1 天
+            int selValue = int.Parse(cbDateRange.SelectedValue.ToString());
+            dtpFrom.Value = DateTime.Now.AddDays(-(selValue - 1)).Date;
+            dtpTo.Value = DateTime.Now.AddDays(1).Date.AddSeconds(-1);
+            btnQuery_Click(null, null);
+        }
+    }
+}
