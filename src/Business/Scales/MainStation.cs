@@ -7,7 +7,7 @@ namespace AutoWeighingSystem.Business.Scales
 {
     /// <summary>
     /// 工作站（StationUI）的主磅、副磅、液磅。段配方取自当前工单里本磅的配方（FormulaType = ScaleType）：
-    /// 计量旗标时第一个待下载的段进入计量，计量完成进入排料并写入实际值；中间桶检测完成时校磅中的段
+    /// 计量旗标时第一个待下载的段进入计量，计量完成进入排料并写入实际值（报出称量记录）；中间桶检测完成时校磅中的段
     /// 进入中间桶待排料；中间桶排料完成时中间桶的段排料完成。
     /// </summary>
     public class MainStation : ScaleControl
@@ -43,12 +43,28 @@ namespace AutoWeighingSystem.Business.Scales
             SectionFormula sf = Sections.Where(sms => sms.meteringState == MeteringState.Metering).FirstOrDefault();
             if (sf == null) return null;
             List<FormulaDetail> details = sf.listFormulaDetails.OrderBy(fd => fd.ConduitNoSort).ToList();
+            List<WeighingRecordModel> records = new List<WeighingRecordModel>();
             for (int i = 0; i < details.Count && i < actualValues.Length; i++)
             {
-                details[i].ActualValue = actualValues[i];
+                FormulaDetail fd = details[i];
+                fd.ActualValue = actualValues[i];
+                if (fd.ActualValue <= 0) continue;
+                records.Add(new WeighingRecordModel
+                {
+                    WorkOrderNo = fd.WorkOrderNo ?? currentWorkOrder.WorkOrderNo,
+                    WeighingValue = fd.ActualValue,
+                    AreaNo = fd.AreaNo + 1,
+                    Batch = currentWorkOrder.CurrentBatch,
+                    BucketNo = fd.BarrelNo,
+                    BucketGroupNo = fd.BucketGroupNo,
+                    ChannelNo = fd.ConduitNoSort,
+                    MaterialNo = fd.MaterialNo,
+                    ScaleNo = ScaleType,
+                    StepNo = sf.Section
+                });
             }
             sf.meteringState = MeteringState.Discharge;
-            return null;
+            return records;
         }
 
         protected override void MiddleChecked(decimal middleValue)
