@@ -321,6 +321,20 @@ INSERT IGNORE INTO ConfigItems (id, IOGroup, IOGroup2, IOName, IOAddress) VALUES
 INSERT IGNORE INTO DefaultParameters (id, ScaleNo, Speed1, Speed2, DropDiff, Tolerance) VALUES
   (1,'1',0,0,0,0),(2,'2',0,0,0,0),(3,'3',0,0,0,0);
 
+-- 菜单权限：ucMenu 各项（MenuName = 控件名）的最低等级；0 = 未登入亦可用（登入、结束、语言），9 = 管理员
+INSERT IGNORE INTO MenuLevels (id, MenuName, MenuHeader, LevelID) VALUES
+  (1,'mBaseInfo','Basic Data',0),(2,'mMaterials','Materials',5),(3,'mMaterialAndBucket','Materials and Tanks',5),
+  (4,'mFormula','Formula',5),(5,'mLogin','Login',0),(6,'mLogout','Logout',1),(7,'mExit','Exit',0),
+  (8,'MMaterial','Material',1),(9,'mBarcode','Material Barcode',1),(10,'mBucketStockAdd','Tank Storage Add',1),
+  (11,'mBucketStock','Tank Stock Adjust',5),(12,'MMfg','Manufacturing',1),(13,'mWorkOrder','Work Order',1),
+  (14,'mMultiTankChoice','Multi Tank Choice',5),(15,'mWorkingParameterModify','Working Parameters',5),
+  (16,'MRpt','Reports',1),(17,'mWeighingRecord','Weighing Record',1),(18,'mFractionalWeighingRecord','Fractional Weighing Record',1),
+  (19,'mErrorRecord','Error Record',1),(20,'mWeighingRecheckRecord','Weighing Recheck Record',1),
+  (21,'mBatchCurveGraph','Batch Curve Graph',1),(22,'mMaterialConsumption','Material Consumption',1),
+  (23,'mMaterialStoring','Material Storing',1),(24,'MSys','System',0),(25,'mPassword','Change Password',1),
+  (26,'mLanguage','Language',0),(27,'mWeighingParaConf','Weighing Parameters',9),(28,'mBlowdownParaConf','Blowdown Parameters',9),
+  (29,'mTanksAndChannel','Tanks and Channels',9),(30,'mFactoryParaConf','Factory Parameters',9);
+
 -- 整厂共用数据库的替身：上辅机与原料区的配置关系、各机台的料号
 CREATE TABLE IF NOT EXISTS RemoteMachineArea (
   id int NOT NULL AUTO_INCREMENT PRIMARY KEY,
