@@ -10,7 +10,6 @@ using DeviceService.Device;
 using System.Timers;
 using AutoWeighingSystem.Business.PropertyUI;
 using AutoScale.Model;
-using AutoWeighingSystem.Business.CustomPLC;
 using AutoWeighingSystem.Business.Common;
 using AutoWeighingSystem.Business.CustomScale;
 using AutoWeighingSystem.Business.CustomModel;

@@ -3,27 +3,17 @@ using AutoScale.Model.AWS;
 using AutoWeighingSystem.Business.Common.SystemClass;
 using AutoWeighingSystem.Business.CustomModel;
 using AutoWeighingSystem.Business.CustomScale;
-using AutoWeighingSystem.Business.Item.General;
-using AutoWeighingSystem.Business.PLCModel;
 using AutoWeighingSystem.Business.PropertyUI;
-using AutoWeighingSystem.Business.Utils;
-using AutoWeighingSystem.Business.ViewModel.CustomDevice.Model;
 using AutoWeighingSystem.Model.General;
-using AutoWeighingSystem.Properties;
 using Common;
 using DeviceService.Device;
-using FrameworkItem.General;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using AutoWeighingSystem.Business.Common.DB;
-using AutoWeighingSystem.Business.ServicesClient;
-using AutoMaterial.Business.Common.DB;
 using AutoWeighingSystem.Business.Common.Destroy;
-using AutoMaterial.Business.Common.DB.V9_Control_System;
-using AutoMaterial.Business.Common.DB.V9_MES;
 using SystemClass = AutoWeighingSystem.Business.Common.SystemClass;
 namespace AutoWeighingSystem.Business.CustomMachine
 {

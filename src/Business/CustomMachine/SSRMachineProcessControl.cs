@@ -1,9 +1,7 @@
 using AutoScale.BLL;
 using AutoScale.Model.AWS;
-using AutoWeighingSystem.Business.Business.Common.StaticClass;
 using AutoWeighingSystem.Business.Common;
 using AutoWeighingSystem.Business.CustomModel;
-using AutoWeighingSystem.Business.CustomSetting;
 using AutoWeighingSystem.Business.PropertyUI;
 using AutoWeighingSystem.Business.Scales;
 using AutoWeighingSystem.Business.WindowsForm;

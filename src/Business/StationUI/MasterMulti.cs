@@ -1,7 +1,6 @@
 using AutoScale.Model;
 using AutoScale.Model.AWS;
 using AutoWeighingSystem.Business.Common;
-using AutoWeighingSystem.Business.Model;
 using AutoWeighingSystem.Business.PropertyUI;
 using Common;
 using System;
