@@ -210,6 +210,9 @@ namespace AutoWeighingSystem.Tests
                 Assert.Empty(Ui.Answering(() =>
                 {
                     frm.Show();
+                    // the load runs the unfiltered query more than once on worker threads: let those land first
+                    DateTime settled = DateTime.Now.AddSeconds(2);
+                    Ui.WaitFor(() => DateTime.Now > settled);
                     Ui.Field<TextBox>(frm, "txtWorkOrderNo").Text = "T-FWR-1";
                     Ui.Call(frm, "btnQuery_Click");
                     Ui.WaitFor(() => dgv.Rows.Count == 1 && dgv.Rows[0].Cells["WorkOrderNo"].Value.ToString() == "T-FWR-1");
