@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Threading;
 using System.Windows.Forms;
 using AutoWeighingSystem.Business.Common.SystemClass;
 using AutoWeighingSystem.Forms;
@@ -34,16 +32,6 @@ namespace AutoWeighingSystem.Tests
             plc.Dispose();
         }
 
-        private static bool WaitUntil(Func<bool> done)
-        {
-            for (int i = 0; i < 100 && !done(); i++)
-            {
-                Application.DoEvents();
-                Thread.Sleep(50);
-            }
-            return done();
-        }
-
         [Fact]
         public void LoadShowsThePlcSwitchesAndSaveWritesThem()
         {
@@ -54,15 +42,28 @@ namespace AutoWeighingSystem.Tests
                 var grid = (DataGridView)frm.Controls.Find("dgvConfig", true)[0];
                 Func<string, DataGridViewCell> cell = name => grid.Rows.Cast<DataGridViewRow>().First(r => (string)r.Cells["IOName"].Value == name).Cells["IOValue"];
 
-                Assert.True(WaitUntil(() => Convert.ToInt32(cell("T_FC_1").Value) == 1));
+                Ui.WaitFor(() => Convert.ToInt32(cell("T_FC_1").Value) == 1);
+                Assert.Equal(1, Convert.ToInt32(cell("T_FC_1").Value));
                 Assert.Equal(0, Convert.ToInt32(cell("T_FC_2").Value));
 
                 cell("T_FC_1").Value = false;
                 cell("T_FC_2").Value = true;
-                typeof(frm_FactoryConfig).GetMethod("tsmiSaveM_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(frm, new object[] { null, EventArgs.Empty });
+                Func<bool> boxOpen = () => Application.OpenForms.Cast<Form>().Any(f => f.GetType().Name == "MessageBoxForm");
+                int requests = plc.Requests;
+                var shown = Ui.Answering(() =>
+                {
+                    Ui.Call(frm, "tsmiSaveM_Click");
+                    Ui.WaitFor(boxOpen);
+                    Ui.WaitFor(() => !boxOpen());
+                });
 
-                Assert.True(WaitUntil(() => plc.Get(1, "M1991") == "1"));
+                Assert.Equal(new[] { "执行成功" }, shown);
+                Assert.Equal("1", plc.Get(1, "M1991"));
                 Assert.Equal("0", plc.Get(1, "M1990"));
+                // 存档成功后自 PLC 重读：等重读回到画面后才关闭
+                Ui.WaitFor(() => plc.Requests >= requests + 2);
+                DateTime pumped = DateTime.Now.AddMilliseconds(300);
+                Ui.WaitFor(() => DateTime.Now > pumped);
             }
         }
     }
