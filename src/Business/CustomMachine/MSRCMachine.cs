@@ -2,7 +2,6 @@ using AutoWeighingSystem.Business.Common;
 using AutoWeighingSystem.Business.Common.GroupDevice;
 using AutoWeighingSystem.Business.CustomData;
 using AutoWeighingSystem.Business.CustomModel;
-using AutoWeighingSystem.Business.Properties;
 using AutoWeighingSystem.Business.PropertyUI;
 using AutoWeighingSystem.Model.Parameter;
 using Common;
