@@ -1,4 +1,7 @@
+using System;
 using System.ComponentModel;
+using System.Configuration;
+using System.Reflection;
 using System.Windows;
 using System.Windows.Data;
 using AutoWeighingSystem.Business.StationUI;
@@ -13,6 +16,11 @@ namespace AutoWeighingSystem
         /// 机台状态采集（自行轮询 DataCollection01 与包装秤连线）
         /// </summary>
         private StationState stationState;
+        /// <summary>
+        /// 工作站（App.config 的 Station）
+        /// </summary>
+        private FrameworkElement station;
+        private bool exiting;
 
         public MainWindow()
         {
@@ -25,6 +33,79 @@ namespace AutoWeighingSystem
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
             ShowScales();
+            CreateStation();
+        }
+
+        /// <summary>
+        /// 工作站：App.config 的 Station 为类名（MasterTest、StationUI 的 Master*、CustomMachine 的机台），
+        /// 放进站台区；它的工单队列、批次与称量记录事件由主窗口处理
+        /// </summary>
+        private void CreateStation()
+        {
+            string name = ConfigurationManager.AppSettings["Station"] ?? "MasterSingle";
+            Type type = Type.GetType("AutoWeighingSystem.Business.StationUI." + name) ?? Type.GetType("AutoWeighingSystem.Business.CustomMachine." + name);
+            station = (FrameworkElement)Activator.CreateInstance(type);
+            foreach (string ev in new[] { "RefreshSchedule", "UpdateWorkBatch", "HostMaterialChange", "RubberMaterialChange" })
+            {
+                EventInfo ei = type.GetEvent(ev);
+                ei.AddEventHandler(station, Delegate.CreateDelegate(ei.EventHandlerType, this, GetType().GetMethod("station_" + ev, BindingFlags.Instance | BindingFlags.NonPublic)));
+            }
+            StationHost.Content = station;
+            ShowProduction();
+        }
+
+        private void station_RefreshSchedule()
+        {
+            ShowProduction();
+        }
+
+        private void station_UpdateWorkBatch()
+        {
+            ShowProduction();
+        }
+
+        /// <summary>
+        /// 主机、胶料的称量记录更新到 MES（M1 / M3）
+        /// </summary>
+        private void station_HostMaterialChange(string MaterialNo, decimal MaterialWeight, int Batch)
+        {
+            new Forms.Classes.Class1().ms_HostMaterialChange(MaterialNo, MaterialWeight, Batch);
+        }
+
+        private void station_RubberMaterialChange(string MaterialNo, decimal MaterialWeight, int Batch)
+        {
+            new Forms.Classes.Class1().ms_RubberMaterialChange(MaterialNo, MaterialWeight, Batch);
+        }
+
+        /// <summary>
+        /// 状态栏：生产中的工单、配方与批次（事件来自工作站的背景线程）
+        /// </summary>
+        private void ShowProduction()
+        {
+            Dispatcher.BeginInvoke(new Action(() =>
+            {
+                var p = SystemClass.RealTimeValue.currentProductionNotify;
+                txtProduction.Text = string.Format("{0}  {1}  {2}/{3}", p.WorkOrderNo, p.FormulaNo, p.CurrentBatch, p.Batch);
+            }));
+        }
+
+        /// <summary>
+        /// 与选单「结束」相同：只在手动或异常状态下可结束，经确认后结束程序
+        /// </summary>
+        private void Window_Closing(object sender, CancelEventArgs e)
+        {
+            if (exiting) return;
+            e.Cancel = true;
+            if (SystemClass.RealTimeValue.runningState != Business.PropertyUI.RunningState.MANUAL
+                && SystemClass.RealTimeValue.runningState != Business.PropertyUI.RunningState.Error)
+            {
+                MessageBox.Show(Application.Current.FindResource("W007").ToString());
+                return;
+            }
+            if (MessageBox.Show(Application.Current.FindResource("W008").ToString() + "?", Application.Current.FindResource("W006").ToString(),
+                MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.No) return;
+            exiting = true;
+            Application.Current.Shutdown();
         }
 
         /// <summary>
