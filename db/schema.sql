@@ -78,6 +78,15 @@ CREATE TABLE IF NOT EXISTS MenuLevels (
   LevelID int NOT NULL DEFAULT 0
 ) DEFAULT CHARSET=utf8mb4;
 
+-- 用户：LevelID = 权限等级（菜单项 MenuLevels.LevelID 不大于它时可用）；首个用户 admin / admin
+CREATE TABLE IF NOT EXISTS Users (
+  UserName varchar(50) NOT NULL PRIMARY KEY,
+  Password varchar(100) COLLATE utf8mb4_bin NOT NULL,
+  LevelID int NOT NULL DEFAULT 0
+) DEFAULT CHARSET=utf8mb4;
+
+INSERT IGNORE INTO Users (UserName, Password, LevelID) VALUES ('admin','admin',9);
+
 -- 各秤默认称量参数：Speed2 = 停止值
 CREATE TABLE IF NOT EXISTS DefaultParameters (
   id int NOT NULL AUTO_INCREMENT PRIMARY KEY,

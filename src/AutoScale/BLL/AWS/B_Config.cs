@@ -82,7 +82,7 @@ namespace AutoScale.BLL.AWS
                 "DELETE FROM WeighingRecords; DELETE FROM WeighingRecheckRecords; DELETE FROM WorkOrderCompletions; " +
                 "DELETE FROM DataCollection; DELETE FROM DataCollectionRealTime; DELETE FROM MachineState; DELETE FROM RubberTemperature; " +
                 "DELETE FROM ManHours; DELETE FROM ProcessDataCollection; DELETE FROM AlarmLog; DELETE FROM MesOutbox; " +
-                "DELETE FROM WorkOrderFormula; DELETE FROM WorkOrders; DELETE FROM BlowdownRouting; DELETE FROM MixerProcess; DELETE FROM Formulas; " +
+                "DELETE FROM WorkOrderFormula; DELETE FROM WorkOrders; DELETE FROM BlowdownRouting; DELETE FROM MixerProcess; DELETE FROM FormulaEntries; DELETE FROM Formulas; " +
                 "DELETE FROM BucketStockAdjustment; DELETE FROM MaterialBarcode; DELETE FROM Buckets; DELETE FROM Materials; " +
                 "UPDATE Channels SET BucketID=0");
         }

@@ -42,5 +42,23 @@ namespace AutoScale.BLL.AWS
         {
             DbHelper.ExecuteEach("UPDATE WorkOrderFormula SET Speed1=@Speed1, DropDiff=@DropDiff, Tolerance=@Tolerance WHERE id=@id", rows);
         }
+
+        /// <summary>
+        /// 登入：用户名与密码相符时返回 UserName, LevelID，否则为空表
+        /// </summary>
+        public DataTable UserLogin(string userName, string password)
+        {
+            return DbHelper.Query("SELECT UserName, LevelID FROM Users WHERE UserName=@UserName AND Password=@Password",
+                new { UserName = userName, Password = password });
+        }
+
+        /// <summary>
+        /// 旧密码相符才改为新密码；true = 已更新
+        /// </summary>
+        public bool ChangePassword(string userName, string oldPassword, string newPassword)
+        {
+            return DbHelper.Execute("UPDATE Users SET Password=@NewPassword WHERE UserName=@UserName AND Password=@OldPassword",
+                new { UserName = userName, OldPassword = oldPassword, NewPassword = newPassword }) > 0;
+        }
     }
 }

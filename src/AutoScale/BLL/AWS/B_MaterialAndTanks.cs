@@ -85,5 +85,67 @@ ORDER BY b.PartNo, b.AreaNo, b.BucketNo");
                 changes.Rows.Cast<DataRow>().Select(r => (object)new { id = r["id"], InService = r["InService"] }));
             dt.AcceptChanges();
         }
+
+        /// <summary>
+        /// 物料资料：MaterialNo, PartName, MaterialType
+        /// </summary>
+        public DataTable GetMaterials()
+        {
+            return DbHelper.Query("SELECT MaterialNo, PartName, MaterialType FROM Materials ORDER BY MaterialNo");
+        }
+
+        /// <summary>
+        /// 存回新增与改过的物料；改过编号的行按原编号更新
+        /// </summary>
+        public void SaveMaterials(DataTable dt, DataGridView dgv)
+        {
+            dgv.EndEdit();
+            dgv.BindingContext[dt].EndCurrentEdit();
+            DataTable added = dt.GetChanges(DataRowState.Added);
+            if (added != null)
+                DbHelper.ExecuteEach("INSERT INTO Materials (MaterialNo, PartName, MaterialType) VALUES (@MaterialNo, @PartName, @MaterialType)",
+                    added.Rows.Cast<DataRow>().Select(r => (object)new { MaterialNo = r["MaterialNo"], PartName = r["PartName"], MaterialType = r["MaterialType"] }));
+            DataTable modified = dt.GetChanges(DataRowState.Modified);
+            if (modified != null)
+                DbHelper.ExecuteEach("UPDATE Materials SET MaterialNo=@MaterialNo, PartName=@PartName, MaterialType=@MaterialType WHERE MaterialNo=@OldMaterialNo",
+                    modified.Rows.Cast<DataRow>().Select(r => (object)new { MaterialNo = r["MaterialNo"], PartName = r["PartName"], MaterialType = r["MaterialType"], OldMaterialNo = r["MaterialNo", DataRowVersion.Original] }));
+            dt.AcceptChanges();
+        }
+
+        public void DeleteMaterial(string materialNo)
+        {
+            DbHelper.Execute("DELETE FROM Materials WHERE MaterialNo=@MaterialNo", new { MaterialNo = materialNo });
+        }
+
+        /// <summary>
+        /// 料桶投料条码：id, BucketID, PartNo（桶内物料）, Barcode, InTime
+        /// </summary>
+        public DataTable GetMaterialBarcodes()
+        {
+            return DbHelper.Query("SELECT mb.id, mb.BucketID, b.PartNo, mb.Barcode, mb.InTime FROM MaterialBarcode mb LEFT JOIN Buckets b ON b.id=mb.BucketID ORDER BY mb.InTime DESC, mb.id DESC");
+        }
+
+        /// <summary>
+        /// 存回新增（投料时间 = 现在）与改过的条码
+        /// </summary>
+        public void SaveMaterialBarcodes(DataTable dt, DataGridView dgv)
+        {
+            dgv.EndEdit();
+            dgv.BindingContext[dt].EndCurrentEdit();
+            DataTable added = dt.GetChanges(DataRowState.Added);
+            if (added != null)
+                DbHelper.ExecuteEach("INSERT INTO MaterialBarcode (BucketID, Barcode, InTime) VALUES (@BucketID, @Barcode, NOW())",
+                    added.Rows.Cast<DataRow>().Select(r => (object)new { BucketID = r["BucketID"], Barcode = r["Barcode"] }));
+            DataTable modified = dt.GetChanges(DataRowState.Modified);
+            if (modified != null)
+                DbHelper.ExecuteEach("UPDATE MaterialBarcode SET BucketID=@BucketID, Barcode=@Barcode WHERE id=@id",
+                    modified.Rows.Cast<DataRow>().Select(r => (object)new { id = r["id"], BucketID = r["BucketID"], Barcode = r["Barcode"] }));
+            dt.AcceptChanges();
+        }
+
+        public void DeleteMaterialBarcode(string id)
+        {
+            DbHelper.Execute("DELETE FROM MaterialBarcode WHERE id=@id", new { id = int.Parse(id) });
+        }
     }
 }

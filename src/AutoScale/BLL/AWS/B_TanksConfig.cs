@@ -72,5 +72,14 @@ namespace AutoScale.BLL.AWS
                 "SELECT COUNT(*) FROM Buckets WHERE BucketGroup=@BucketGroup AND id<>@id AND IFNULL(PartNo,'')<>'' AND PartNo<>@PartNo",
                 new { id = int.Parse(id), BucketGroup = group, PartNo = partNo })) > 0;
         }
+
+        /// <summary>
+        /// 新增料桶；料桶组号可空
+        /// </summary>
+        public void AddBucket(int areaNo, string bucketGroup, string bucketNo, int plcBucketNo)
+        {
+            DbHelper.Execute("INSERT INTO Buckets (AreaNo, BucketGroup, BucketNo, PlcBucketNo, EditTime) VALUES (@AreaNo, NULLIF(@BucketGroup,''), @BucketNo, @PlcBucketNo, NOW())",
+                new { AreaNo = areaNo, BucketGroup = bucketGroup, BucketNo = bucketNo, PlcBucketNo = plcBucketNo });
+        }
     }
 }
