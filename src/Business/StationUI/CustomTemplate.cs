@@ -780,6 +780,8 @@ namespace AutoWeighingSystem.Business.StationUI
                         SectionFormula sectionFormula = new SectionFormula();
                         sectionFormula.Section = sf.Section;
                         sectionFormula.Interval = sf.Interval;
+                        // 第几次投入放料：按段次（多段站以 AutoScaleStep = 段次 比对）
+                        sectionFormula.DischargeIndex = sf.Section;
                         sectionFormula.CurrentBatch = CurrentWorkOrder.CurrentBatch;
                         sectionFormula.meteringState = MeteringState.DownloadFormula;
                         if (scaleFormulaType.FormulaTypeSelection == FormulaTypes.AutoDischarge)

@@ -71,7 +71,7 @@ namespace AutoWeighingSystem.Business.StationUI
             // The station "DataCollection01" and the groups "MixerCollection", "MixingCollection"
             // and "CoolingCollection" must exist in the device list. Otherwise FirstOrDefault
             // returns null and the next member access throws, ending construction.
-            deviceService = SystemClass.LoadDeviceXml.listDeviceServices_1.Where(N => N.Name == StationName).FirstOrDefault();
+            this.deviceService = deviceService = SystemClass.LoadDeviceXml.listDeviceServices_1.Where(N => N.Name == StationName).FirstOrDefault();
             DischargeDevice = deviceService.listGroups.Where(g => g.Name == "MixerCollection").FirstOrDefault().listDevices.Where(d => d.Title == "DischargeOk").FirstOrDefault();
             MDDischargeDevice = new PLCMonitorDevice(DischargeDevice, deviceService.IP, deviceService.Port, deviceService.StationNo, "1");
             MDDischargeDevice.DeviceActionComplete += new PLCMonitorDevice.DeviceActionEventArgs(MDDischargeDevice_DeviceActionComplete);
@@ -165,6 +165,11 @@ namespace AutoWeighingSystem.Business.StationUI
 
             fpRubberTemperature = new FatekProtocol();
             ((FatekProtocolYH)fpRubberTemperature).ReadSeriesDataComplete += new PLCRespondHandler(fpRubberTemperature_ReadSeriesDataComplete);
+
+            // 密炼、开炼、冷片的采集轮询各启动一次（各段旗标为 true 时才读取）
+            mixerReadValueRun();
+            mixingReadValueRun();
+            coldReadValueRun(SystemClass.RealTimeValue.processNotify, false);
         }
 
         protected override void ON_PLCRunning()
@@ -612,7 +617,7 @@ namespace AutoWeighingSystem.Business.StationUI
                                             // to DecimalDigit + 1 characters. For example "0B0E"
                                             // is 2830, and with DecimalDigit 1 the divisor is
                                             // "10", giving 283.0.
-                                            temperatureValue = decimal.Parse(Function.GetIns().Convert16To10(pointValue[pointValue.Keys.FirstOrDefault()]).ToString()) / decimal.Parse("1".PadRight(tDevice.DecimalDigit + 1, '0'));
+                                            temperatureValue = decimal.Parse(Function.GetIns().Convert16To10(pointValue[key]).ToString()) / decimal.Parse("1".PadRight(tDevice.DecimalDigit + 1, '0'));
                                         }
                                     }
                                 }

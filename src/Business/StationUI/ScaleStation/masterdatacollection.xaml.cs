@@ -893,7 +893,7 @@ namespace AutoWeighingSystem.Business.StationUI.ScaleStation
                                             // a converted 853 becomes 85.3; DecimalDigit 0 divides
                                             // by 1.
                                             DataCollectionModelDischargeTemp.DischargeTemp = decimal.Parse
-                                            (global::Common.Function.GetIns().Convert16To10(pointValue[pointValue.Keys.FirstOrDefault()]).ToString()) / decimal.Parse("1".PadRight(tDevice.DecimalDigit+1, '0'));
+                                            (global::Common.Function.GetIns().Convert16To10(pointValue[key]).ToString()) / decimal.Parse("1".PadRight(tDevice.DecimalDigit+1, '0'));
 
                                             arrLog = new ArrayList();
                                             arrLog.Add(String.Format("卸料温度{0},批次:{1}",
