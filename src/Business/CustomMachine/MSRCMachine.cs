@@ -319,6 +319,8 @@ namespace AutoWeighingSystem.Business.CustomMachine
                                                         break;
                                                     case "MixerDischargeOk":
                                                         dataCollectionModel.MixerDischargeOk = item.AddressValue[address] == "1" ? true : false;
+                                                        // 排料到位讯号交给排料监视（密炼机批次移往开炼机）
+                                                        DischargeDevice.DeviceValue = dataCollectionModel.MixerDischargeOk;
                                                         break;
                                                     case "MixerError":
                                                         dataCollectionModel.MixerError = item.AddressValue[address] == "1" ? true : false;
