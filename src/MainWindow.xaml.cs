@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Configuration;
 using System.Reflection;
@@ -20,7 +21,6 @@ namespace AutoWeighingSystem
         /// 工作站（App.config 的 Station）
         /// </summary>
         private FrameworkElement station;
-        private bool exiting;
 
         public MainWindow()
         {
@@ -32,8 +32,62 @@ namespace AutoWeighingSystem
         /// </summary>
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
+            //选单：依 MenuLevels 的等级与机型绑定
+            menu.MenuLoad();
             ShowScales();
             CreateStation();
+        }
+
+        /// <summary>
+        /// 选单通知：登入/登出、工单计划车数、开始包装、多槽服务、现场参数
+        /// </summary>
+        private void menu_AfterMenuClick(string MenuCode, object obj)
+        {
+            switch (MenuCode)
+            {
+                case "UserLogin":
+                    ShowUser();
+                    break;
+                case "WoBatchChanged":
+                    UpdateFormulaDetail(((AutoScale.Model.WorkOrderModel)obj).WorkOrderNo);
+                    break;
+                case "StartPacking":
+                    //无包装站：记下开始包装的工单
+                    global::Common.Log.GetIns().WriteReadmeLog(new List<string> { "开始包装:" + ((AutoScale.Model.WorkOrderModel)obj).WorkOrderNo }, global::Common.Log.LogType.ScaleMessage);
+                    break;
+                case "TankNoChanged":
+                    //服务料槽已改：重读生产中工单的配方（含区号、槽号）
+                    UpdateFormulaDetail(SystemClass.RealTimeValue.currentProductionNotify.WorkOrderNo);
+                    break;
+                case "WorkingParameterChanged":
+                    UpdateFormulaDetail((string)obj);
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// 语系改变后，重新读取画面：工作站按钮等以资源键取字（SetResourceReference）的文字随新字典自行更新
+        /// </summary>
+        private void menu_ChangeLang(string MenuCode, object obj)
+        {
+            ShowUser();
+        }
+
+        /// <summary>
+        /// 状态栏的使用者与依等级显示的中间斗重量（登入、登出、换语系后）
+        /// </summary>
+        private void ShowUser()
+        {
+            txtUser.Text = Mtd.UserName;
+            ShowRelayTankValue();
+        }
+
+        /// <summary>
+        /// 工作站重读该工单的配方与计划车数（各工作站的 public UpdateFormulaDetail）
+        /// </summary>
+        private void UpdateFormulaDetail(string workOrderNo)
+        {
+            station.GetType().GetMethod("UpdateFormulaDetail").Invoke(station, new object[] { workOrderNo });
         }
 
         /// <summary>
@@ -90,22 +144,13 @@ namespace AutoWeighingSystem
         }
 
         /// <summary>
-        /// 与选单「结束」相同：只在手动或异常状态下可结束，经确认后结束程序
+        /// 关闭窗口即选单「结束」：只在手动或异常状态下、经确认后由它结束程序。
+        /// 程序结束中（Shutdown）再来的 Closing 不能取消，排进的点击随之作废
         /// </summary>
         private void Window_Closing(object sender, CancelEventArgs e)
         {
-            if (exiting) return;
             e.Cancel = true;
-            if (SystemClass.RealTimeValue.runningState != Business.PropertyUI.RunningState.MANUAL
-                && SystemClass.RealTimeValue.runningState != Business.PropertyUI.RunningState.Error)
-            {
-                MessageBox.Show(Application.Current.FindResource("W007").ToString());
-                return;
-            }
-            if (MessageBox.Show(Application.Current.FindResource("W008").ToString() + "?", Application.Current.FindResource("W006").ToString(),
-                MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.No) return;
-            exiting = true;
-            Application.Current.Shutdown();
+            Dispatcher.BeginInvoke(new Action(() => menu.mExit.RaiseEvent(new RoutedEventArgs(System.Windows.Controls.MenuItem.ClickEvent))));
         }
 
         /// <summary>
