@@ -4,18 +4,13 @@
  * 胶料磅等；PLC 讯号（运转中、叫料 A/B、本地/远端、自动/手动、胶料交握）与磅秤的完成回报分别调用对应的 ON_ 方法，
  * 子类覆写这些方法实现各站的流程。工单经 B_WorkOrder 载入并分组，称量记录经 B_WeighingRecord 写入。
  * PLC 讯号的回报在站台轮询的背景线程上依序调用；按钮与 MState 在界面线程上更新。
+ * 与机台基类相同的部分（事件、MState 与启动按钮、PLC 讯号、系统讯号、记录写入）在 Scales.StationTemplate。
  */
 using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.Data;
 using System.Linq;
-using System.Threading;
-using System.Threading.Tasks;
 using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Media;
 using AutoScale.BLL.AWS;
 using AutoScale.Model;
 using AutoScale.Model.AWS;
@@ -28,55 +23,10 @@ using Log = global::Common.Log;
 
 namespace AutoWeighingSystem.Business.StationUI
 {
-    [TemplatePart(Name = "PART_ButtonStart", Type = typeof(Button))]
-    public class CustomTemplate : ContentControl
+    public class CustomTemplate : StationTemplate
     {
-        #region 事件（主窗口处理）
-        public delegate void RefreshScheduleEventArgs();
-        public delegate void WorkBatchEventArgs();
-        public delegate void MaterialMeterChangeEventArgs(string MaterialNo, decimal MaterialWeight, int Batch);
-        /// <summary>
-        /// 工单队列改变
-        /// </summary>
-        public event RefreshScheduleEventArgs RefreshSchedule;
-        /// <summary>
-        /// 当前批次配方改变
-        /// </summary>
-        public event WorkBatchEventArgs UpdateWorkBatch;
-        /// <summary>
-        /// 主机物料称量记录
-        /// </summary>
-        public event MaterialMeterChangeEventArgs HostMaterialChange;
-        /// <summary>
-        /// 胶料称量记录
-        /// </summary>
-        public event MaterialMeterChangeEventArgs RubberMaterialChange;
-        #endregion
-
         #region 字段
-        /// <summary>
-        /// 站台名称（设备设定）
-        /// </summary>
-        protected string StationName = "MasterScale01";
-        /// <summary>
-        /// 站台讯号的读写
-        /// </summary>
-        private StationSignals station;
-        private PCRequestHandshake H_Restart;
-        private PCRequestHandshake H_MeteringStop;
-        private PCRequestHandshake H_DischargeComplete;
         private PCRequestHandshake H_RemoteDischargeComplete;
-        private Button btnStart;
-
-        protected ArrayList arrLog;
-        /// <summary>
-        /// 线体号（系统设定 LineNo）
-        /// </summary>
-        protected string[] strLineNo = new string[0];
-        /// <summary>
-        /// 管道号 NO.01 ~ NO.12
-        /// </summary>
-        protected string[] strConduitNo = new string[12];
         /// <summary>
         /// 当前生产的工单
         /// </summary>
@@ -93,113 +43,12 @@ namespace AutoWeighingSystem.Business.StationUI
         /// 供料叫料队列
         /// </summary>
         protected List<CallSelect> FeedingSelectQueue = new List<CallSelect>();
-        /// <summary>
-        /// 排料的段
-        /// </summary>
-        protected int AutoScaleStep = 0;
         protected MainStation HostScale;
         protected MainStation DeputyScale;
         protected MainStation LiquidScale;
-        /// <summary>
-        /// 站台当前状态（PLC 断线时为 Error，MState 保留断线前的状态）
-        /// </summary>
-        protected RunningState runningState = RunningState.Error;
-        protected B_WorkOrder b_WorkOrder = new B_WorkOrder();
-        protected B_Process b_Process = new B_Process();
-        protected B_WeighingRecord b_WeighingRecord = new B_WeighingRecord();
         protected global::Common.ConvertHelper<FormulaDetail> chFormulaModel = new global::Common.ConvertHelper<FormulaDetail>();
         protected global::Common.ConvertHelper<WorkOrderProcess> chWorkOrderProcess = new global::Common.ConvertHelper<WorkOrderProcess>();
         protected global::Common.ConvertHelper<WorkOrderProcessNotify> chWorkOrderProcessNotify = new global::Common.ConvertHelper<WorkOrderProcessNotify>();
-        #endregion
-
-        #region 胶料讯号（PLC 写入，子类转给胶料磅）
-        protected virtual bool RubberUploadStart { get; set; }
-        protected virtual bool RubberUploadRequest { get; set; }
-        protected virtual bool RubberCallStart { get; set; }
-        protected virtual bool RubberCallRequest { get; set; }
-        protected virtual bool Rubber_AUTO { get; set; }
-        protected virtual bool Rubber_MANUAL { get; set; }
-        protected virtual bool RubberLaser { get; set; }
-        protected virtual bool RubberDeliverLaser { get; set; }
-        #endregion
-
-        #region 运行状态
-        public static readonly DependencyProperty xStateMachine =
-            DependencyProperty.Register("MState", typeof(RunningState), typeof(CustomTemplate), new PropertyMetadata(RunningState.IDLE));
-
-        /// <summary>
-        /// 站台状态：设定时更新 runningState、RealTimeValue.runningState 与启动按钮（任一线程皆可设定）
-        /// </summary>
-        public RunningState MState
-        {
-            get
-            {
-                if (!Dispatcher.CheckAccess()) return (RunningState)Dispatcher.Invoke(new Func<object>(() => GetValue(xStateMachine)));
-                return (RunningState)GetValue(xStateMachine);
-            }
-            set
-            {
-                if (!Dispatcher.CheckAccess())
-                {
-                    Dispatcher.Invoke(new Action(() => MState = value));
-                    return;
-                }
-                SetValue(xStateMachine, value);
-                runningState = value;
-                SystemClass.RealTimeValue.runningState = value;
-                ShowState();
-            }
-        }
-
-        /// <summary>
-        /// 启动按钮显示 runningState
-        /// </summary>
-        private void ShowState()
-        {
-            if (btnStart == null) return;
-            switch (runningState)
-            {
-                case RunningState.IDLE:
-                    ShowButton("W0510", Colors.White, Color.FromRgb(230, 146, 4));
-                    break;
-                case RunningState.Ready:
-                    ShowButton("W0511", Colors.White, Color.FromRgb(0, 51, 153));
-                    break;
-                case RunningState.RUNNING:
-                    ShowButton("W0512", Colors.Black, Color.FromRgb(102, 204, 0));
-                    break;
-                case RunningState.Pause:
-                    ShowButton("W0513", Colors.Black, Color.FromRgb(102, 204, 0));
-                    break;
-                case RunningState.MANUAL:
-                    ShowButton("W0515", Colors.White, Color.FromRgb(230, 146, 4));
-                    break;
-                case RunningState.Error:
-                    ShowButton("W0514", Colors.White, Color.FromRgb(255, 0, 0));
-                    btnStart.IsEnabled = false;
-                    return;
-            }
-            btnStart.IsEnabled = true;
-        }
-
-        private void ShowButton(string resourceKey, Color foreground, Color background)
-        {
-            btnStart.SetResourceReference(Button.ContentProperty, resourceKey);
-            btnStart.Foreground = new SolidColorBrush(foreground);
-            btnStart.Background = new SolidColorBrush(background);
-        }
-
-        /// <summary>
-        /// PLC 断线：按钮显示 ERROR，MState 不变（连线恢复后还原）
-        /// </summary>
-        private void ShowError()
-        {
-            Dispatcher.Invoke(new Action(() =>
-            {
-                runningState = RunningState.Error;
-                ShowState();
-            }));
-        }
         #endregion
 
         static CustomTemplate()
@@ -207,22 +56,12 @@ namespace AutoWeighingSystem.Business.StationUI
             DefaultStyleKeyProperty.OverrideMetadata(typeof(CustomTemplate), new FrameworkPropertyMetadata(typeof(CustomTemplate)));
         }
 
-        public CustomTemplate()
+        public CustomTemplate() : base(Log.LogType.Station)
         {
             try
             {
-                for (int i = 0; i < strConduitNo.Length; i++)
-                {
-                    strConduitNo[i] = "NO." + (i + 1).ToString("00");
-                }
-                strLineNo = SystemClass.SystemSetting.LineNo.Split(',');
-                station = new StationSignals(StationName);
-                global::DeviceService.Device.DeviceService deviceService = station.DeviceService;
-                if (deviceService == null)
-                {
-                    WriteLog("设备设定中没有站台 " + StationName);
-                    return;
-                }
+                global::DeviceService.Device.DeviceService deviceService = ConnectStation();
+                if (deviceService == null) return;
 
                 #region 磅秤
                 HostScale = new MainStation(ScaleParam("Host", "1"), deviceService, CurrentWorkOrder);
@@ -240,77 +79,11 @@ namespace AutoWeighingSystem.Business.StationUI
 
                 ON_ChildConstructors(deviceService, listRubberSectionFormulaModels);
 
-                #region 交握
-                H_Restart = station.Handshake("Restart", Restarted);
-                H_MeteringStop = station.Handshake("MeteringStop", null);
-                H_DischargeComplete = station.Handshake("DischargeComplete", null);
+                #region 交握与 PLC 讯号
+                CreateHandshakes(null);
                 H_RemoteDischargeComplete = station.Handshake("RemoteDischargeComplete", null);
+                StartSignals(ON_PLCRunning, ON_CallA, ON_CallB, ON_CallLocal, ON_CallRemote);
                 #endregion
-
-                #region PLC 讯号
-                station.Watch("Running", value =>
-                {
-                    if (value == "1")
-                    {
-                        WriteLog("PLC RUNNING 讯号 ON");
-                        ON_PLCRunning();
-                    }
-                    else if (runningState == RunningState.RUNNING || runningState == RunningState.Pause)
-                    {
-                        WriteLog("PLC RUNNING 讯号 OFF");
-                        MState = RunningState.IDLE;
-                    }
-                });
-                station.Watch("PLCAUTO", value =>
-                {
-                    if (value != "1") return;
-                    SystemClass.RealTimeValue.autoNotify.AutoModel = true;
-                    if (runningState == RunningState.MANUAL) MState = RunningState.IDLE;
-                });
-                station.Watch("PLCMANUAL", value =>
-                {
-                    if (value != "1") return;
-                    SystemClass.RealTimeValue.autoNotify.AutoModel = false;
-                    if (runningState == RunningState.IDLE) MState = RunningState.MANUAL;
-                });
-                station.Watch("MainLocal", value =>
-                {
-                    SystemClass.RealTimeValue.systemParametersNotify.MainLocal = value == "1";
-                    ON_CallLocal(value);
-                });
-                station.Watch("MainRemote", value =>
-                {
-                    SystemClass.RealTimeValue.systemParametersNotify.MainRemote = value == "1";
-                    ON_CallRemote(value);
-                });
-                station.Call("A", ON_CallA);
-                station.Call("B", ON_CallB);
-                station.Watch("RubberUploadStart", value => RubberUploadStart = value == "1");
-                station.Watch("RubberUploadRequest", value => RubberUploadRequest = value == "1");
-                station.Watch("RubberCallStart", value => RubberCallStart = value == "1");
-                station.Watch("RubberCallRequest", value => RubberCallRequest = value == "1");
-                station.Watch("Rubber_AUTO", value => Rubber_AUTO = value == "1");
-                station.Watch("Rubber_MANUAL", value => Rubber_MANUAL = value == "1");
-                station.Watch("RubberLaser", value => RubberLaser = value == "1");
-                station.Watch("DeliverRubberLaser", value => RubberDeliverLaser = value == "1");
-                #endregion
-
-                // 复位后以复归交握进入待机；通讯中断时按钮为 ERROR，恢复后还原
-                Task.Factory.StartNew(() =>
-                {
-                    SystemResetOFF();
-                    station.Monitor(connected =>
-                    {
-                        if (connected && runningState == RunningState.Error)
-                        {
-                            Dispatcher.Invoke(new Action(() => MState = MState));
-                        }
-                        else if (!connected && runningState != RunningState.Error)
-                        {
-                            ShowError();
-                        }
-                    });
-                }, TaskCreationOptions.LongRunning);
             }
             catch (Exception ex)
             {
@@ -333,88 +106,17 @@ namespace AutoWeighingSystem.Business.StationUI
             };
         }
 
-        #region 模板
-        public override void OnApplyTemplate()
-        {
-            base.OnApplyTemplate();
-            try
-            {
-                btnStart = GetTemplateChild("PART_ButtonStart") as Button;
-                if (btnStart != null)
-                {
-                    btnStart.Click += (sender, e) => OnBtnStartClick();
-                    ShowState();
-                }
-            }
-            catch (Exception ex)
-            {
-                Log.GetIns().WriteErrorLog(ex, Log.LogType.UserControl);
-            }
-        }
-
-        protected override void OnRenderSizeChanged(SizeChangedInfo sizeInfo)
-        {
-            base.OnRenderSizeChanged(sizeInfo);
-            if (btnStart != null && sizeInfo.NewSize.Height > 0)
-            {
-                btnStart.FontSize = sizeInfo.NewSize.Height / 2.5;
-            }
-        }
-
         /// <summary>
-        /// 启动按钮：待机时载入工单并发出 PC Ready；Ready 时复位；运行中暂停；暂停时继续
+        /// 启动按钮（待机时）：清空工单队列并载入工单
         /// </summary>
-        protected virtual void OnBtnStartClick()
+        protected override bool LoadWorkOrders()
         {
-            try
-            {
-                switch (runningState)
-                {
-                    case RunningState.IDLE:
-                        listWorkOrders.Clear();
-                        GetWorkOrder(strLineNo);
-                        if (listWorkOrders.Count > 0)
-                        {
-                            Task.Factory.StartNew(SystemReadyON);
-                        }
-                        break;
-                    case RunningState.Ready:
-                        MState = RunningState.IDLE;
-                        Task.Factory.StartNew(SystemResetOFF);
-                        break;
-                    case RunningState.RUNNING:
-                        Task.Factory.StartNew(() =>
-                        {
-                            if (station.Write("PCPaused", "1")) MState = RunningState.Pause;
-                        });
-                        break;
-                    case RunningState.Pause:
-                        Task.Factory.StartNew(() =>
-                        {
-                            if (station.Write("PCPaused", "0")) MState = RunningState.RUNNING;
-                        });
-                        break;
-                }
-            }
-            catch (Exception ex)
-            {
-                Log.GetIns().WriteErrorLog(ex, Log.LogType.Station);
-            }
+            listWorkOrders.Clear();
+            GetWorkOrder(strLineNo);
+            return listWorkOrders.Count > 0;
         }
-        #endregion
 
         #region 系统讯号
-        /// <summary>
-        /// PC Ready ON
-        /// </summary>
-        private void SystemReadyON()
-        {
-            if (station.Write("PCReady", "1"))
-            {
-                MState = RunningState.Ready;
-            }
-        }
-
         /// <summary>
         /// PC Ready OFF：停止秤量，清除当前工单与磅秤
         /// </summary>
@@ -422,12 +124,7 @@ namespace AutoWeighingSystem.Business.StationUI
         {
             try
             {
-                if (!station.Write("PCReady", "0")) return;
-                H_MeteringStop.DeviceAction();
-                SystemClass.RealTimeValue.currentProductionNotify.WorkOrderNo = "";
-                SystemClass.RealTimeValue.currentProductionNotify.FormulaNo = "";
-                SystemClass.RealTimeValue.currentProductionNotify.Batch = 0;
-                SystemClass.RealTimeValue.currentProductionNotify.CurrentBatch = 0;
+                if (!WriteReadyOFF()) return;
                 SystemClass.RealTimeValue.currentRubberNotify.Dispose();
                 CurrentWorkOrder.WorkOrderClear();
                 HostScale.Dispose();
@@ -441,47 +138,12 @@ namespace AutoWeighingSystem.Business.StationUI
         }
 
         /// <summary>
-        /// 系统复位：复位组全部写 0（写到成功为止），清除队列与工单（ON_Reset），再以复归交握回到待机
+        /// 系统复位时：ON_Reset、ON_MixerReset
         /// </summary>
-        protected void SystemResetOFF()
+        protected override void ResetStation()
         {
-            try
-            {
-                station.Reset();
-                ON_Reset();
-                ON_MixerReset();
-                try
-                {
-                    b_WorkOrder.UpdateWorkOrderResetState(new WorkOrderModel());
-                }
-                catch (Exception ex)
-                {
-                    Log.GetIns().WriteErrorLog(ex, Log.LogType.DataBase);
-                }
-                H_Restart.DeviceAction();
-            }
-            catch (Exception ex)
-            {
-                Log.GetIns().WriteErrorLog(ex, Log.LogType.Station);
-            }
-        }
-
-        /// <summary>
-        /// 复归交握完成：回到待机（手动时为手动）
-        /// </summary>
-        private void Restarted()
-        {
-            Dispatcher.Invoke(new Action(() =>
-            {
-                if (runningState == RunningState.Error)
-                {
-                    ShowState();
-                }
-                else
-                {
-                    MState = runningState == RunningState.MANUAL ? RunningState.MANUAL : RunningState.IDLE;
-                }
-            }));
+            ON_Reset();
+            ON_MixerReset();
         }
 
         /// <summary>
@@ -499,7 +161,7 @@ namespace AutoWeighingSystem.Business.StationUI
             LiquidScale.Dispose();
             SystemClass.RealTimeValue.lightsNotify.ADischarge = false;
             SystemClass.RealTimeValue.lightsNotify.ADischargeReady = false;
-            RefreshSchedule?.Invoke();
+            RaiseRefreshSchedule();
         }
 
         /// <summary>
@@ -565,26 +227,10 @@ namespace AutoWeighingSystem.Business.StationUI
         protected virtual void ON_BDischargeOFF() { Coil("DischargeB", "0"); }
         protected virtual void ON_BDischargeReadyON() { Coil("DischargeBReady", "1"); }
         protected virtual void ON_BDischargeReadyOFF() { Coil("DischargeBReady", "0"); }
-
-        protected virtual void ON_ADischargeON()
-        {
-            if (Coil("DischargeA", "1")) SystemClass.RealTimeValue.lightsNotify.ADischarge = true;
-        }
-
-        protected virtual void ON_ADischargeOFF()
-        {
-            if (Coil("DischargeA", "0")) SystemClass.RealTimeValue.lightsNotify.ADischarge = false;
-        }
-
-        protected virtual void ON_ADischargeReadyON()
-        {
-            if (Coil("DischargeReady", "1")) SystemClass.RealTimeValue.lightsNotify.ADischargeReady = true;
-        }
-
-        protected virtual void ON_ADischargeReadyOFF()
-        {
-            if (Coil("DischargeReady", "0")) SystemClass.RealTimeValue.lightsNotify.ADischargeReady = false;
-        }
+        protected virtual void ON_ADischargeON() { LightADischarge(true); }
+        protected virtual void ON_ADischargeOFF() { LightADischarge(false); }
+        protected virtual void ON_ADischargeReadyON() { LightADischargeReady(true); }
+        protected virtual void ON_ADischargeReadyOFF() { LightADischargeReady(false); }
 
         private bool Coil(string title, string value)
         {
@@ -687,7 +333,7 @@ namespace AutoWeighingSystem.Business.StationUI
         /// </summary>
         protected virtual void ON_UpdateWorkBatch()
         {
-            UpdateWorkBatch?.Invoke();
+            RaiseUpdateWorkBatch();
         }
 
         /// <summary>
@@ -696,7 +342,7 @@ namespace AutoWeighingSystem.Business.StationUI
         protected virtual void ON_UpdateWorkOrderState(WorkOrderModel workOrderModel)
         {
             b_WorkOrder.UpdateWorkOrderState(workOrderModel);
-            RefreshSchedule?.Invoke();
+            RaiseRefreshSchedule();
         }
 
         /// <summary>
@@ -725,7 +371,7 @@ namespace AutoWeighingSystem.Business.StationUI
                         }
                     }
                 }
-                RefreshSchedule?.Invoke();
+                RaiseRefreshSchedule();
             }
             catch (Exception ex)
             {
@@ -1033,67 +679,5 @@ namespace AutoWeighingSystem.Business.StationUI
             }
         }
         #endregion
-
-        #region 存储数据库（背景执行）
-        /// <summary>
-        /// 批次完成记录
-        /// </summary>
-        protected virtual void AddWorkOrderCompletion(WorkOrderCompletionModel workOrderCompletionModel)
-        {
-            Background(() => b_WeighingRecord.AddWorkOrderCompletion(workOrderCompletionModel));
-        }
-
-        /// <summary>
-        /// 称量记录（实际值大于 0 的各料），并通知主窗口物料改变（胶料磅 / 主机）
-        /// </summary>
-        protected void AddWeighingRecord(List<WeighingRecordModel> listWeighingRecordModels)
-        {
-            if (listWeighingRecordModels == null || listWeighingRecordModels.Count == 0) return;
-            Background(() => b_WeighingRecord.AddWeighingRecord(listWeighingRecordModels));
-            foreach (WeighingRecordModel record in listWeighingRecordModels)
-            {
-                if (record.ScaleNo == "0")
-                {
-                    RubberMaterialChange?.Invoke(record.MaterialNo, record.WeighingValue, record.Batch);
-                }
-                else
-                {
-                    HostMaterialChange?.Invoke(record.MaterialNo, record.WeighingValue, record.Batch);
-                }
-            }
-        }
-
-        /// <summary>
-        /// 分次计量（胶料扫码）记录
-        /// </summary>
-        protected void AddWeighingRealTimeValue(WeighingRecordModel weighingRecordModel)
-        {
-            if (weighingRecordModel == null) return;
-            Background(() => b_WeighingRecord.AddRealTimeWeighingRecord(weighingRecordModel));
-        }
-
-        private void Background(Action save)
-        {
-            BackgroundWorker bw = new BackgroundWorker();
-            bw.DoWork += (s, e) =>
-            {
-                try
-                {
-                    save();
-                }
-                catch (Exception ex)
-                {
-                    Log.GetIns().WriteErrorLog(ex, Log.LogType.DataBase);
-                }
-            };
-            bw.RunWorkerCompleted += (s, e) => bw.Dispose();
-            bw.RunWorkerAsync();
-        }
-        #endregion
-
-        private void WriteLog(string message)
-        {
-            if (station != null) station.Log(message);
-        }
     }
 }
