@@ -4,3 +4,6 @@ namespace Common.Runtime { }
 namespace Common.ControlHelper { }
 namespace Common.CommonControl { }
 namespace Common.CommonMethod.ClassMethod { }
+namespace ToolsClass { }
+namespace ComCCTV { }
+namespace AutoWeighingSystem.Common.Excel { }

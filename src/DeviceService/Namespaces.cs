@@ -9,3 +9,4 @@ namespace LEDDeviceService.SerialPortPTL { }
 namespace LEDDeviceService.Display { }
 namespace DeviceFactory { }
 namespace DeviceInterface { }
+namespace DeviceService.DataCollection.DataAcquisition { }

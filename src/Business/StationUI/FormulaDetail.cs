@@ -71,5 +71,11 @@ namespace AutoWeighingSystem.Business.StationUI
         /// 物料称量状态
         /// </summary>
         public MaterialMeteringState materialMeteringState { get; set; }
+        /// <summary>
+        /// PLC 回报的计量值、称量号、计量秤（MasterTest 计量完成时写回）
+        /// </summary>
+        public int Content { get; set; }
+        public int ScaleWeighingNo { get; set; }
+        public string Scale { get; set; }
     }
 }

@@ -34,8 +34,6 @@ using AutoWeighingSystem.Business.Common;
 using System.Data;
 using AutoScale.Model.AWS;
 using AutoScale.BLL.AWS;
-using log4net.Appender;
-using log4net.Util;
 using AutoWeighingSystem.Business.StationUI.ScaleStation;
 using AutoScale.BLL.AWS.WeighingMaterialRecord;
 using AutoScale.Model.AWS.WeighingMaterialRecord;
@@ -72,15 +70,6 @@ namespace AutoWeighingSystem.Business.StationUI
         ///  液料磅
         /// </summary>
         MainScale LiquidScale;
-        /// <summary>
-        /// 所选工单
-        /// </summary>
-        WorkOrder CurrentWorkOrder;
-
-        /// <summary>
-        /// 优先级别加料队列
-        /// </summary>
-        List<CallSelect> FeedingSelectQueue;//优先级队列
 
 
         /// <summary>
@@ -159,12 +148,12 @@ namespace AutoWeighingSystem.Business.StationUI
                     case "1":
                     case "2":
                     case "3":
-                        AddWeighingRealTimeValue(weighingRecordModel);
+                        AddWeighingRecord(weighingRecordModel);
                         break;
                     case "0"://模拟磅称重记录
                         // The record from the simulated scale takes a separate path and never
                         // touches the live values of the three real scales.
-                        AddRubberValue(weighingRecordModel);
+                        AddRubberBarcode(weighingRecordModel);
                         break;
                     default:
                         break;

@@ -109,6 +109,7 @@ namespace AutoWeighingSystem.Business.StationUI
                 arrLog.Add("磅秤：" + strScale);
                 arrLog.Add("计量顺序：" + MeasurementIndex);
                 Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.PLC);
+                GetHostMaterialTank(strScale, MeasurementIndex);
                 using (BackgroundWorker updateWorker = new BackgroundWorker())
                 {
                     updateWorker.DoWork += delegate
@@ -876,7 +877,7 @@ namespace AutoWeighingSystem.Business.StationUI
                         List_i.Add(bucketsModel.MaterialQty);
                         List_i.Add(Convert.ToInt32(bucketsModel.Type));
                         List_i.Add(Convert.ToInt32(bucketsModel.WeighingControl));
-                        VerBuckets vf = WeighFuncTalneRelCG.GetIns.WriteControlVerBucket(strScale, int.Parse(bucketsModel.IsCover), bucketsModel.MaterialQty, int.Parse(bucketsModel.Type), int.Parse(bucketsModel.WeighingControl));
+                        VerBuckets vf = WeighFuncTalneRelCG.GetIns.WriteControlVerBucket(strScale, Convert.ToInt32(bucketsModel.IsCover), bucketsModel.MaterialQty, Convert.ToInt32(bucketsModel.Type), Convert.ToInt32(bucketsModel.WeighingControl));
                         AutoScaleModel Model = ScaleMaterialBusiness.GetIns().GetINBucket(List_i.ToArray(), vf);
 
                         arrLog = new ArrayList();
@@ -894,8 +895,8 @@ namespace AutoWeighingSystem.Business.StationUI
                             return;
                         }
 
-                        string WeighingIndex_H = (Model.ScaleWeighingNo / 65535).ToString();
-                        string WeighingIndex_L = (Model.ScaleWeighingNo % 65535).ToString();
+                        string WeighingIndex_H = (Model.ScaleWeighingNo / 65536).ToString();
+                        string WeighingIndex_L = (Model.ScaleWeighingNo % 65536).ToString();
 
                         arrLog = new ArrayList();
                         arrLog.Add("物料单种称量");

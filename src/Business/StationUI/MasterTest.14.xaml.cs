@@ -6,8 +6,9 @@
  * notifiers. UpdateCurrentBatchRubberFormula advances the rubber batch counter and appends fresh
  * sections to listRubberSectionFormulaModels, UpdateWorkerProcess fills the mixing-process
  * notifier, and UpdateWorkOrderBatch records finished batches. All of them share listWorkOrders,
- * CurrentWorkOrder and the static RealTimeValue notifiers, and the storage helpers hand their work
- * to BackgroundWorker instances.
+ * CurrentWorkOrder and the static RealTimeValue notifiers. Each scale formula copied into
+ * CurrentWorkOrder is also registered as that scale's current metering formula
+ * (WeighFunc.DicMeasureValue), which MeasurementON/OFF read.
  */
 using System;
 using System.Collections.Generic;
@@ -196,6 +197,7 @@ namespace AutoWeighingSystem.Business.StationUI
                             scaleFormulaType.listSectionFormulas.Add(sectionFormula);
                         }
                         CurrentWorkOrder.listScaleFormulas.Add(scaleFormulaType);
+                        DevStation.Common.WeighFunc.GetIns.DicMeasureValue[scaleFormulaType.FormulaType] = new DevStation.Common.MeasureValue { WorkOrderNo = CurrentWorkOrder.WorkOrderNo, listScaleFormulaScale = scaleFormulaType };
                     }
                     // Dispose is called on all three process notifiers before the loop below
                     // refills them.
@@ -439,42 +441,6 @@ namespace AutoWeighingSystem.Business.StationUI
             return true;
         }
         /// <summary>
-        /// 增加工单完成情况
-        /// </summary>
-        private void AddWorkOrderCompletion(WorkOrderCompletionModel workOrderCompletionModel)
-        {
-            try
-            {
-
-                // BackgroundWorker runs DoWork on a thread-pool thread, so this method returns
-                // without waiting. The using block disposes the worker right after RunWorkerAsync
-                // has started it.
-                using (BackgroundWorker b = new BackgroundWorker())
-                {
-                    b.DoWork += (s, e) =>
-                    {
-                        if (workOrderCompletionModel != null)
-                        {
-                        }
-                    };
-                    b.RunWorkerCompleted += (s, e) =>
-                    {
-
-
-                    };
-
-                    b.RunWorkerAsync();
-                }
-            }
-            catch (Exception ex)
-            {
-                // Only exceptions from setting up or starting the worker reach this catch. An
-                // exception thrown inside DoWork goes to RunWorkerCompleted as e.Error instead.
-                common.Log.GetIns().WriteErrorLog(ex, common.Log.LogType.DataBase);
-            }
-        }
-
-        /// <summary>
         /// 更新配方明细
         /// </summary>
         public bool UpdateFormulaDetail(string strWorkOrderNO)
@@ -631,114 +597,5 @@ namespace AutoWeighingSystem.Business.StationUI
 
             }
         }
-        #region 存储数据库
-        /// <summary>
-        /// 增加称量操作记录
-        /// </summary>
-        /// <param name="listWeighingRecordModels"></param>
-        private void AddWeighingRecord(List<WeighingRecordModel> listWeighingRecordModels)
-        {
-          
-            try
-            {
-                // An empty list starts no worker. A null list throws on Count, and that exception
-                // is logged below.
-                if (listWeighingRecordModels.Count > 0)
-                {
-                    using (BackgroundWorker b = new BackgroundWorker())
-                    {
-                        b.DoWork += (s, e) =>
-                        {
-                        };
-                        b.RunWorkerCompleted += (s, e) =>
-                        {
-
-
-                        };
-
-                        b.RunWorkerAsync();
-                    }
-                }
-                else
-                {
-                   
-                }
-            }
-            catch (Exception ex)
-            {
-                // As in the other storage helpers, only failures while creating or starting the
-                // worker are logged here.
-                common.Log.GetIns().WriteErrorLog(ex, common.Log.LogType.DataBase);
-            }
-        }
-
-        /// <summary>
-        /// 增加生产实时数据
-        /// </summary>
-        /// <param name="weighingRecordModel"></param>
-        private void AddWeighingRealTimeValue(WeighingRecordModel weighingRecordModel)
-        {
-            try
-            {
-
-                using (BackgroundWorker b = new BackgroundWorker())
-                {
-                    b.DoWork += (s, e) =>
-                    {
-                        // The null check runs on the worker thread, so a null model still starts a
-                        // worker.
-                        if (weighingRecordModel != null)
-                        {
-                        }
-                    };
-                    b.RunWorkerCompleted += (s, e) =>
-                    {
-
-
-                    };
-
-                    b.RunWorkerAsync();
-                }
-            }
-            catch (Exception ex)
-            {
-                common.Log.GetIns().WriteErrorLog(ex, common.Log.LogType.DataBase);
-            }
-        }
-
-        /// <summary>
-        /// 保存胶料称量
-        /// </summary>
-        /// <param name="weighingRecordModel"></param>
-        private void AddRubberValue(WeighingRecordModel weighingRecordModel)
-        {
-            try
-            {
-
-                using (BackgroundWorker b = new BackgroundWorker())
-                {
-                    b.DoWork += (s, e) =>
-                    {
-                        if (weighingRecordModel != null)
-                        {
-                        }
-                    };
-                    b.RunWorkerCompleted += (s, e) =>
-                    {
-
-
-                    };
-
-                    // Each call creates its own worker, so calls made in quick succession each run
-                    // on their own thread-pool thread.
-                    b.RunWorkerAsync();
-                }
-            }
-            catch (Exception ex)
-            {
-                common.Log.GetIns().WriteErrorLog(ex, common.Log.LogType.DataBase);
-            }
-        }
-        #endregion
     }
 }

@@ -75,44 +75,6 @@ namespace AutoWeighingSystem.Business.StationUI
         }
         #endregion
 
-        /// <summary>
-        /// 添加重检记录
-        /// </summary>
-        /// <param name="listWeighingRecheckRecordModels">记录列表</param>
-        private void AddWeighingRecheckRecord(List<WeighingRecheckRecordModel> listWeighingRecheckRecordModels)
-        {
-            // The try only covers building and starting the worker; an exception thrown inside
-            // DoWork goes to the completed event's Error property, not to this catch.
-            try
-            {
-                // An empty list starts no worker; a null list throws here, and the catch below
-                // logs it.
-                if (listWeighingRecheckRecordModels.Count > 0)
-                {
-                    // RunWorkerAsync returns at once, so the using block ends while the save may
-                    // still be running on a thread-pool thread; the completed handler disposes the
-                    // worker again once the work is done.
-                    using (BackgroundWorker bkAddWeighingRecheckRecord = new BackgroundWorker())
-                    {
-                        bkAddWeighingRecheckRecord.DoWork += new DoWorkEventHandler((send, args) => 
-                            {
-                                // The list is captured by reference, so the caller should not
-                                // change it while the background save is running.
-                                b_WeighingRecheckRecord.AddWeighingRecheckRecord(listWeighingRecheckRecordModels);
-                            });
-                        bkAddWeighingRecheckRecord.RunWorkerCompleted += new RunWorkerCompletedEventHandler((send, args) =>
-                            {
-                                bkAddWeighingRecheckRecord.Dispose();     
-                            });
-                        bkAddWeighingRecheckRecord.RunWorkerAsync();
-                    }
-                }
-            }
-            catch (Exception err)
-            {
-                Log.GetIns().WriteErrorLog(err, Log.LogType.Log_StationException);
-            }
-        }
         #region 数据采集
         #region 数据采集完成后触发事件，采集数据入库
         /// <summary>
@@ -132,7 +94,7 @@ namespace AutoWeighingSystem.Business.StationUI
                             {
                                 // Runs on a background thread, so the UI stays responsive while
                                 // the batch is written to the database.
-                                b_DataCollection.InputIntoOracle(listDataCollectionModels);
+                                b_WeighingRecord.AddDataCollection(listDataCollectionModels);
                             });
                         bkMasterDataCollection.RunWorkerCompleted += new RunWorkerCompletedEventHandler((send, args) =>
                         {

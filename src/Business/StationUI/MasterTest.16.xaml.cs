@@ -54,7 +54,7 @@ namespace AutoWeighingSystem.Business.StationUI
 
                 // Called with the current work order's own number before IsFeedback is read below,
                 // so the branch that follows sees the state this call leaves behind.
-                CurrentWorkOrder.GetCurrentWorkOrder(CurrentWorkOrder.WorkOrder.WorkOrder.WorkOrderNo, false, false);
+                CurrentWorkOrder.GetCurrentWorkOrder(CurrentWorkOrder.WorkOrderNo, false, false);
                 #region
                 // Outside feedback mode, the scale named by sacleType ("1" main, "2" secondary,
                 // "3" liquid) gets its BarrelModel and retry counter set; in feedback mode, or for
@@ -113,9 +113,9 @@ namespace AutoWeighingSystem.Business.StationUI
 
                 #endregion
                 // The outlet is opened only when the station's conduit is valid and the detail
-                // names a barrel; a null or empty BarrelNo skips the log entry, the tank update
-                // and DischargeTest, although the block above may already have run.
-                if (StationUI.IsInvalidConduit == false && (seq.BarrelNo != "" && seq.BarrelNo != null))
+                // names a barrel; a BarrelNo of 0 skips the log entry, the tank update and
+                // DischargeTest, although the block above may already have run.
+                if (StationUI.IsInvalidConduit == false && seq.BarrelNo != 0)
                 {
                     ArrayList log = new ArrayList();
                     log.Add(StationUI.NowAssignment.SubStationName + "已开启");
@@ -124,10 +124,10 @@ namespace AutoWeighingSystem.Business.StationUI
                     // Passes the one-based area (seq.AreaNo + 1, so 0 becomes 1) together with the
                     // barrel for the current work order; the three flags are passed through as
                     // given.
-                    CurrentWorkOrder.EndSetMaterialTankNow(CurrentWorkOrder.WorkOrder.WorkOrder.WorkOrderNo, seq.BarrelNo, seq.AreaNo + 1, false, true, false);
+                    CurrentWorkOrder.EndSetMaterialTankNow(CurrentWorkOrder.WorkOrderNo, seq.BarrelNo, seq.AreaNo + 1, false, true, false);
 
                     // The process record handed on carries only the guide material's code.
-                    AutoScale.Model.AWS.WorkOrderProcess wop = new WorkOrderProcess() { MaterialCode = StationUI.NowAssignment.guideMaterial.MaterialCode };
+                    AutoScale.Model.AWS.WorkOrderProcess wop = new AutoScale.Model.AWS.WorkOrderProcess() { MaterialCode = StationUI.NowAssignment.guideMaterial.MaterialCode };
                     // The guide material's barrel has its retry counter reset on HostScale
                     // whatever sacleType is, using the same find-or-add rule as above.
                     if (HostScale.StopBucketModels.Where(p => p.BarrelNo == StationUI.NowAssignment.guideMaterial.BarrelNo).Count() > 0)
@@ -319,7 +319,7 @@ namespace AutoWeighingSystem.Business.StationUI
         }
 
         //排料前吸铁
-        public void AttractBarrel(DischargeStation ds, SectionFormula sf, FormulaDetail seq, int num, global::Common.FlagList key)
+        public void AttractBarrel(DischargeStation ds, SectionFormula sf, FormulaDetail seq, int num, Common.FlagList key)
         {
             // Same delayed queueing as IsIronLimit, but the key comes from sf.ScaleNo, the scale
             // from ds.ScaleType and the command from the caller's key. The dictionary entry must
@@ -382,7 +382,7 @@ namespace AutoWeighingSystem.Business.StationUI
         #region 主磅排料
 
         //主磅
-        public void HostDischargeRun(int Section, FormulaDetail seq, MateriaeState materiaeSate, global::Common.FlagList key, bool goodsState)
+        public void HostDischargeRun(int Section, FormulaDetail seq, MateriaeState materiaeSate, Common.FlagList key, bool goodsState)
         {
             // Main-scale outlet run: after the configured delay for key "1_area_barrel" it queues
             // the caller's command on HostScale, then works out which bucket of the given Section
@@ -512,7 +512,7 @@ namespace AutoWeighingSystem.Business.StationUI
         #region 副磅排料
 
         //副磅
-        public void DeputyDischargeRun(int Section, FormulaDetail seq, MateriaeState materiaeSate, global::Common.FlagList key, bool goodsState)
+        public void DeputyDischargeRun(int Section, FormulaDetail seq, MateriaeState materiaeSate, Common.FlagList key, bool goodsState)
         {
             // Same flow as HostDischargeRun on DeputyScale with keys starting "2_". When scale 2
             // has no formulas, only OldMaterialNo is cleared and CurrentWorkOrder.Sf and Seq keep
@@ -616,7 +616,7 @@ namespace AutoWeighingSystem.Business.StationUI
         #region 液体排料
 
         //液体
-        public void LiquidDischargeRun(int Section, FormulaDetail seq, MateriaeState materiaeSate, global::Common.FlagList key, bool goodsState)
+        public void LiquidDischargeRun(int Section, FormulaDetail seq, MateriaeState materiaeSate, Common.FlagList key, bool goodsState)
         {
             // Same flow as HostDischargeRun on LiquidScale with keys starting "3_". When scale 3
             // has no formulas, only OldMaterialNo is cleared.
@@ -719,7 +719,7 @@ namespace AutoWeighingSystem.Business.StationUI
         #region 中间桶排料
 
         //主磅
-        public void HostMiddleDischargeRun(global::Common.FlagList key, SectionFormula sf)
+        public void HostMiddleDischargeRun(Common.FlagList key, SectionFormula sf)
         {
             // Middle-bucket discharge on the main scale. The key is built from the formula's
             // ScaleNo, MiddleBucketAreaNo and MiddleBucketNo; ScaleNo "1", middle area 0 and
@@ -759,7 +759,7 @@ namespace AutoWeighingSystem.Business.StationUI
         }
 
         //副磅
-        public void DeputyMiddleDischargeRun(global::Common.FlagList key, SectionFormula sf)
+        public void DeputyMiddleDischargeRun(Common.FlagList key, SectionFormula sf)
         {
             // Middle-bucket discharge with the same key rule and Interval-based wait, queued on
             // DeputyScale.
@@ -794,7 +794,7 @@ namespace AutoWeighingSystem.Business.StationUI
         }
 
         //液体
-        public void LiquidMiddleDischargeRun(global::Common.FlagList key, SectionFormula sf)
+        public void LiquidMiddleDischargeRun(Common.FlagList key, SectionFormula sf)
         {
             // Middle-bucket discharge with the same key rule and Interval-based wait, queued on
             // LiquidScale.
@@ -832,11 +832,6 @@ namespace AutoWeighingSystem.Business.StationUI
 
         #region 工序完成判断
 
-        /// <summary>
-        /// 显示实时值
-        /// </summary>
-        public DataLedLibrary.DelegateRealTimeActualWeight dll;
-
         //显示实时值
         private void GetHostMaterialTank(string strScale, int MeasurementIndex)
         {
@@ -867,12 +862,12 @@ namespace AutoWeighingSystem.Business.StationUI
                                 BucketsModel bck = new BucketsModel();
                                 // The bucket key uses a one-based area like the PLC buckets
                                 // elsewhere, so formula area 0 becomes 1, and the key is passed
-                                // with the scale number to GetMaterialQty.
+                                // with the scale number to GetMaterialInfo (stock and barcode).
                                 bck.AreaNo = ftls.AreaNo + 1;
                                 bck.MaterialNo = ftls.MaterialNo;
                                 bck.PlcBucketNo = ftls.BarrelNo;
-                                bck.BucketGroup = ftls.BucketGroupNo;
-                                GetMaterialQty(strScale, bck);
+                                bck.BucketGroupNo = ftls.BucketGroupNo;
+                                GetMaterialInfo(strScale, bck);
                             }
                         }
                     }
@@ -941,7 +936,7 @@ namespace AutoWeighingSystem.Business.StationUI
                                 bck.AreaNo = ftls.AreaNo + 1;
                                 bck.MaterialNo = ftls.MaterialNo;
                                 bck.PlcBucketNo = ftls.BarrelNo;
-                                bck.BucketGroup = ftls.BucketGroupNo;
+                                bck.BucketGroupNo = ftls.BucketGroupNo;
                                 GetOldMaterialQty(strScale, bck);
                             }
                         }
@@ -1234,7 +1229,7 @@ namespace AutoWeighingSystem.Business.StationUI
                     {
                         // IsComplete gets the same arguments on every pass, so it runs once per
                         // pending registration rather than once per step.
-                        CurrentWorkOrder.IsComplete(CurrentWorkOrder.WorkOrder.WorkOrder.WorkOrderNo, SystemClass.RealTimeValue.processNotify.NowSectionStep, ConfigCode);
+                        CurrentWorkOrder.IsComplete(CurrentWorkOrder.WorkOrderNo, SystemClass.RealTimeValue.processNotify.NowSectionStep, ConfigCode);
                     }
                 }
                 catch (Exception ex)

@@ -25,7 +25,6 @@ using AutoWeighingSystem.Business.Common.SystemClass;
 using static AutoWeighingSystem.Business.Common.SystemClass.RealTimeValue;
 using AutoWeighingSystem.Business.Common.Print;
 using AutoWeighingSystem.Business.Dialogs;
-using Microsoft.Reporting.WinForms;
 using AutoWeighingSystem.Business.Common.SystemClass.SystemEnums;
 using System.Windows.Documents;
 using Log = global::Common.Log;
@@ -190,7 +189,7 @@ namespace AutoWeighingSystem.Business.StationUI
         {
             // List.Find returns the first work order on the line, or null when none matches, so
             // callers must check for null.
-            return WorkOrderList.Find(ln => ln.LineNo == LineNo);
+            return listWorkOrders.Find(ln => ln.LineNo == LineNo);
         }
 
         /// <summary>
@@ -201,8 +200,8 @@ namespace AutoWeighingSystem.Business.StationUI
         private WorkOrder GetWorkOrderForWorkOrderNo(string WorkOrderNo)
         {
             // Same first-match lookup keyed by work order number; duplicate numbers resolve to
-            // whichever entry comes first in WorkOrderList.
-            return WorkOrderList.Find(ln => ln.WorkOrderNo == WorkOrderNo);
+            // whichever entry comes first in listWorkOrders.
+            return listWorkOrders.Find(ln => ln.WorkOrderNo == WorkOrderNo);
         }
 
         /// <summary>
@@ -216,7 +215,7 @@ namespace AutoWeighingSystem.Business.StationUI
             // actual weights from scales 2 to 4; both stay 0 when the work order or its mix-end
             // step is missing.
             decimal[] decimals = new decimal[2];
-            WorkOrder workOrder = WorkOrderList.Find(ln => ln.WorkOrderNo == WorkderOrderNo);
+            WorkOrder workOrder = listWorkOrders.Find(ln => ln.WorkOrderNo == WorkderOrderNo);
             if (workOrder != null)
             {
                 // The mix-end step is the one flagged IsMixEnd == 1 for this work order and its
@@ -345,7 +344,7 @@ namespace AutoWeighingSystem.Business.StationUI
         {
             // The work order must exist: an unknown number leaves workOrder null, and the property
             // access below throws to the caller.
-            WorkOrder workOrder = WorkOrderList.Find(wo => wo.WorkOrderNo == strWorkOrderNO);
+            WorkOrder workOrder = listWorkOrders.Find(wo => wo.WorkOrderNo == strWorkOrderNO);
 
             // When RecipePaper equals 1 the result is Scope over FeedBatch, e.g. Scope 3 and
             // FeedBatch 10 give "3/10"; otherwise FeedBatch appears on both sides, e.g. "10/10".
@@ -479,7 +478,7 @@ namespace AutoWeighingSystem.Business.StationUI
         {
             // Returns the first work order with this number, or null, using the same lookup as
             // GetWorkOrderForWorkOrderNo.
-            return WorkOrderList.Find(wo => wo.WorkOrderNo == strWorkOrderNO);
+            return listWorkOrders.Find(wo => wo.WorkOrderNo == strWorkOrderNO);
         }
         /// <summary>
         /// 保存称量数据

@@ -33,28 +33,13 @@ namespace AutoWeighingSystem.Business.StationUI
         private const string deputyFormulaType = "2";
         private const string liquidFormulaType = "3";
         private const string manualFormulaType = "0";
-        /// <summary>
-        /// These fields hold the last state applied through HostMeasurement_NO_1 to _NO_8. Like any
-        /// bool field they start false, so setting a switch to false before it was ever set true
-        /// makes no call at all.
-        /// </summary>
-        private bool _HostMeasurement_NO_1;
-        private bool _HostMeasurement_NO_2;
-        private bool _HostMeasurement_NO_3;
-        private bool _HostMeasurement_NO_4;
-        private bool _HostMeasurement_NO_5;
-        private bool _HostMeasurement_NO_6;
-        private bool _HostMeasurement_NO_7;
-        private bool _HostMeasurement_NO_8;
         private DeviceService deviceService;
         private DeviceService RubberdeviceService;
         private DeviceService DataCollectiondeviceService;
-        private string[] strLineNo;
-        private ArrayList arrLog;
-        private RefreshScheduleEventArgs refreshScheduleArgs;
-        private WorkBatchEventArgs workBatchArgs;
-        private MaterialMeterChangeEventArgs materialMeterChangeArgs;
-        private MaterialMeterChangeEventArgs secondMaterialMeterChangeArgs;
+        private RefreshScheduleEventArgs dli;
+        private WorkBatchEventArgs dlj;
+        private MaterialMeterChangeEventArgs dlk;
+        private MaterialMeterChangeEventArgs dll;
         private MasterMonitor MMReadPLC;
         private MasterMonitor MMRubberReadPLC;
         private FatekProtocol FpConnectionStatus;
@@ -76,11 +61,8 @@ namespace AutoWeighingSystem.Business.StationUI
         private FatekProtocol FpSystemReadyOFF;
         private ReadMonitor RMPLCRUNNING;
         private DeviceParam HostDeviceParm;
-        private MainScale HostScale;
         private DeviceParam DeputyDeviceParm;
-        private MainScale DeputyScale;
         private DeviceParam LiquidDeviceParm;
-        private MainScale LiquidScale;
         private RubberStation Rubber_Station;
         private DeviceParam RubberDeviceParm;
         private ReadMoreMonitor RMMCall_A;

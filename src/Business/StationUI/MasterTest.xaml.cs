@@ -723,7 +723,7 @@ namespace AutoWeighingSystem.Business.StationUI
         {
             // RubberMaterialChange keeps its handlers in dlk. It shares the
             // MaterialMeterChangeEventArgs delegate type with HostMaterialChange, so one handler
-            // method taking (object, RoutedPropertyChangedEventArgs<decimal>) can subscribe to
+            // method taking (string MaterialNo, decimal MaterialWeight, int Batch) can subscribe to
             // both events.
             add
             {
@@ -871,18 +871,5 @@ namespace AutoWeighingSystem.Business.StationUI
                 }));
             }
         }
-
-        /// <summary>
-        /// 切换批次号
-        /// </summary>
-        public delegate void RefreshScheduleEventArgs(object sender);
-        /// <summary>
-        /// 更新本系统批次号
-        /// </summary>
-        public delegate void WorkBatchEventArgs(object sender);
-        /// <summary>
-        /// 副机胶料计量改变
-        /// </summary>
-        public delegate void MaterialMeterChangeEventArgs(object sender, System.Windows.RoutedPropertyChangedEventArgs<decimal> e);
     }
 }

@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Linq;
+using SystemClass = AutoWeighingSystem.Business.Common.SystemClass;
 
 namespace AutoWeighingSystem.Business.StationUI
 {
@@ -72,6 +74,11 @@ namespace AutoWeighingSystem.Business.StationUI
         /// </summary>
         public FormulaDetail Seq { get; set; }
         /// <summary>
+        /// 批号、批序（MasterTest 的完成量统计）
+        /// </summary>
+        public string BatchNumberID { get; set; }
+        public int BatchIndex { get; set; }
+        /// <summary>
         /// 各磅配方（按配方类型）
         /// </summary>
         public List<ScaleFormulaType> listScaleFormulas = new List<ScaleFormulaType>();
@@ -97,6 +104,35 @@ namespace AutoWeighingSystem.Business.StationUI
             isComplete = false;
             listScaleFormulas = new List<ScaleFormulaType>();
             listWorkOrderProcess = new List<WorkOrderProcess>();
+        }
+
+        /// <summary>
+        /// 取当前工单：是本工单时记下是否已回馈
+        /// </summary>
+        public void GetCurrentWorkOrder(string workOrderNo, bool isFeedback, bool isReload)
+        {
+            if (WorkOrderNo == workOrderNo)
+                IsFeedback = isFeedback;
+        }
+
+        /// <summary>
+        /// 正在使用的料罐（区号 1 起）：设为本工单的当前物料
+        /// </summary>
+        public void EndSetMaterialTankNow(string workOrderNo, int barrelNo, int areaNo, bool isFeedback, bool isNow, bool isEnd)
+        {
+            if (WorkOrderNo != workOrderNo) return;
+            FormulaDetail seq = listScaleFormulas.SelectMany(ft => ft.listSectionFormulas).SelectMany(sf => sf.listFormulaDetails)
+                .Where(fd => fd.BarrelNo == barrelNo && fd.AreaNo + 1 == areaNo).FirstOrDefault();
+            if (seq != null) Seq = seq;
+        }
+
+        /// <summary>
+        /// 本工单某段某工艺（ConfigCode）登记完成
+        /// </summary>
+        public void IsComplete(string workOrderNo, int step, string configCode)
+        {
+            foreach (var process in SystemClass.RealTimeValue.listWorkOrderProcessRegisterNotify.Where(p => p.WorkOrderNo == workOrderNo && p.StepNo == step && p.ConfigCode == configCode))
+                process.ProcessState = 1;
         }
     }
 }

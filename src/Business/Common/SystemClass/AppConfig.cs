@@ -41,4 +41,12 @@ namespace AutoWeighingSystem.Business.Common.SystemClass
 
 namespace AutoWeighingSystem.Business.Common.SystemClass.SystemEnums
 {
+    /// <summary>
+    /// 称量模式（SystemSetting.WeighingMode 中含其编号即启用）：1 袋装，2 条码
+    /// </summary>
+    public enum EnumWeightModel
+    {
+        BagMode = 1,
+        BarCodeMode = 2
+    }
 }

@@ -1,0 +1,12 @@
+namespace AutoScale.Model
+{
+    /// <summary>
+    /// 工单资料状态（WorkOrderModel.OrderState）：1 已下达，2 生产中，3 完成
+    /// </summary>
+    public enum DataState
+    {
+        Issued = 1,
+        Running = 2,
+        Complete = 3
+    }
+}
