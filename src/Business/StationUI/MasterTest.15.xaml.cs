@@ -67,6 +67,7 @@ namespace AutoWeighingSystem.Business.StationUI
             LayoutBody.Children.Add(btnStart);
 
             btnManual = new Button();
+            btnManual.Content = "AUTO/MANUAL";
             btnManual.Click += new RoutedEventHandler(btnManual_Click);
             Grid.SetColumn(btnManual, 1);
             LayoutBody.Children.Add(btnManual);
@@ -415,6 +416,7 @@ namespace AutoWeighingSystem.Business.StationUI
         #region 按下自动/手动切换
         private void btnManual_Click(object sender, RoutedEventArgs e)
         {
+            AutoManual();
         }
         #endregion
         #endregion

@@ -409,8 +409,9 @@ namespace AutoWeighingSystem.Business.StationUI
             FpAlarm = new FatekProtocol();
             FpAlarm.ReadSeriesDataComplete += new PLCRespondHandler(FpAlarm_ReadSeriesDataComplete);
 
-            // Mixed read for the live scale values, started by GetRealTimeWeighing.
-            FpRealTimeWeighing = new FatekProtocol();
+            // Mixed read for the live scale values, started by GetRealTimeWeighing; its short
+            // reads use the station's endpoint given here.
+            FpRealTimeWeighing = new FatekProtocol(deviceService.IP, int.Parse(deviceService.Port), deviceService.StationNo);
             FpRealTimeWeighing.ReadMixedDataComplete += new PLCRespondHandler(FpRealTimeWeighing_ReadMixedDataComplete);
 
             // A separate mixed reader for the rubber station's live values, started by
@@ -419,8 +420,8 @@ namespace AutoWeighingSystem.Business.StationUI
             FpRubberRealTimeWeighing.ReadMixedDataComplete += new PLCRespondHandler(FpRubberRealTimeWeighing_ReadMixedDataComplete);
 
             // Series read for the main, minor and liquid scale measurements, started by
-            // GetRealTimeMeasurement.
-            FpRealTimeMeasurement = new FatekProtocol();
+            // GetRealTimeMeasurement, on the station's endpoint like the weighing read.
+            FpRealTimeMeasurement = new FatekProtocol(deviceService.IP, int.Parse(deviceService.Port), deviceService.StationNo);
             FpRealTimeMeasurement.ReadSeriesDataComplete += new PLCRespondHandler(FpRealTimeMeasurement_ReadSeriesDataComplete);
             #endregion
             //重啟

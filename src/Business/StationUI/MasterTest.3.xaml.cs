@@ -446,8 +446,15 @@ namespace AutoWeighingSystem.Business.StationUI
                 // The lookup walks the PLCAlarm group to its TotalAlarm device. A missing group or
                 // device throws here and is logged by the catch below.
                 Device RealTimeAlarm = deviceService.listGroups.Where(g => g.Name == "PLCAlarm").ToList().FirstOrDefault().listDevices.Where(t => t.Title == "TotalAlarm").FirstOrDefault();
+                // Reads the alarm bits from TotalAlarm on (its Length points) every 250 ms;
+                // FpAlarm_ReadSeriesDataComplete maps them to MachineAlarm.
                 Task task = new Task(() =>
                 {
+                    while (true)
+                    {
+                        FpAlarm.ReadSeriesData(deviceService.IP, Int32.Parse(deviceService.Port), deviceService.StationNo, CommandCode.RR, RealTimeAlarm.IO_Address, RealTimeAlarm.Length);
+                        System.Threading.Thread.Sleep(250);
+                    }
                 });
                 task.Start();
             }

@@ -104,6 +104,10 @@ namespace AutoWeighingSystem.Business.StationUI.ScaleStation
             };
             scale.DischargeComplete += scaleType =>
             {
+                // 排料中的段：段落式、分线混拌排料完成，多段式进入中间桶校磅（工作站依此判断整批完成或校磅）
+                ScaleFormulaType sft = currentWorkOrder.listScaleFormulas.Where(ft => ft.FormulaType == ScaleType).FirstOrDefault();
+                SectionFormula sf = sft == null ? null : sft.listSectionFormulas.Where(s => s.meteringState == MeteringState.Discharge).FirstOrDefault();
+                if (sf != null) sf.meteringState = SystemClass.SystemSetting.MachineType == "2" ? MeteringState.MiddleChecking : MeteringState.DischargeComplete;
                 DischargeRunComplete?.Invoke(ScaleType);
                 DischargeComplete?.Invoke(ScaleType);
             };
