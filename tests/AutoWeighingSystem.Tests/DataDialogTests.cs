@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using AutoScale.BLL.AWS;
 using AutoWeighingSystem.Forms;
@@ -231,6 +232,105 @@ namespace AutoWeighingSystem.Tests
             Db.Exec("DELETE FROM WeighingRecords WHERE WorkOrderNo='T-FWR-1'");
             Db.Exec("DELETE FROM WorkOrders WHERE WorkOrderNo='T-FWR-1'");
             Db.Exec("DELETE FROM Formulas WHERE FormulaGUID='T-FWR-G'");
+        }
+        [Fact]
+        public void MaterialAndTanksChangesTheGroupThroughItsDialogAndClearsTheMaterial()
+        {
+            Db.Exec("DELETE FROM Buckets WHERE BucketNo LIKE 'T-MT-%'");
+            Db.Exec("INSERT INTO Buckets (AreaNo, BucketNo, PlcBucketNo, PartNo, BucketGroup) VALUES (6,'T-MT-1',1,'T-MT-A',90301), (6,'T-MT-2',2,'T-MT-B',90302)");
+            using (var frm = new frm_MaterialAndTanks())
+            {
+                var dgv = Ui.Field<DataGridView>(frm, "dgvBucket");
+                Action<string> select = no => { dgv.ClearSelection(); Row(dgv, "BucketNo", no).Selected = true; };
+                Assert.Empty(Ui.Answering(frm.Show));
+                Assert.Equal("T-MT-A", Row(dgv, "BucketNo", "T-MT-1").Cells["PartNo"].Value);
+                var shown = DialogDriver.Run(() =>
+                {
+                    select("T-MT-1");
+                    Ui.Call(frm, "tsmiModifyMGN_Click");
+                }, dlg =>
+                {
+                    Ui.Field<TextBox>(dlg, "txtBucketGroup").Text = "90303";
+                    Ui.Call(dlg, "btnOK_Click");
+                });
+                Assert.Empty(shown);
+                Assert.Equal("90303", Row(dgv, "BucketNo", "T-MT-1").Cells["BucketGroup"].Value.ToString());
+
+                Assert.Empty(Ui.Answering(() => { select("T-MT-2"); Ui.Call(frm, "tsmiClearPN_Click"); }));
+                Assert.Equal(DBNull.Value, Row(dgv, "BucketNo", "T-MT-2").Cells["PartNo"].Value);
+            }
+            Assert.Equal(90303, Db.Int("SELECT BucketGroup FROM Buckets WHERE BucketNo='T-MT-1'"));
+            Assert.Equal(0, Db.Int("SELECT COUNT(*) FROM Buckets WHERE BucketNo='T-MT-2' AND PartNo IS NOT NULL"));
+            Db.Exec("DELETE FROM Buckets WHERE BucketNo LIKE 'T-MT-%'");
+        }
+
+        private static int[] SeedTanks()
+        {
+            Db.Exec("DELETE FROM Channels WHERE ChannelType='93'");
+            Db.Exec("DELETE FROM Buckets WHERE BucketNo LIKE 'T-TC-%'");
+            Db.Exec("INSERT INTO Buckets (AreaNo, BucketNo, PlcBucketNo) VALUES (5,'T-TC-1',1), (5,'T-TC-2',2)");
+            int[] ids = { Db.Int("SELECT id FROM Buckets WHERE BucketNo='T-TC-1'"), Db.Int("SELECT id FROM Buckets WHERE BucketNo='T-TC-2'") };
+            Db.Exec("INSERT INTO Channels (ChannelType, ChannelNo, BucketID) VALUES ('93',1,0), ('93',2,0)");
+            return ids;
+        }
+
+        private static void ClearTanks()
+        {
+            Db.Exec("DELETE FROM Channels WHERE ChannelType='93'");
+            Db.Exec("DELETE FROM Buckets WHERE BucketNo LIKE 'T-TC-%'");
+        }
+
+        [Fact]
+        public void TanksConfigSavesTheBucketChosenForAChannelAndRefusesATakenOne()
+        {
+            int[] ids = SeedTanks();
+            using (var frm = new frm_TanksConfig())
+            {
+                var dgv = Ui.Field<DataGridView>(frm, "dgvChannels");
+                Action<int, int> choose = (channelNo, bucketId) =>
+                {
+                    var row = dgv.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells["ChannelType"].Value == "93" && Convert.ToInt32(r.Cells["ChannelNo"].Value) == channelNo);
+                    // the value the combo commits, then the grid's end-of-edit event (Mono's combo cell cannot parse its display text back)
+                    row.Cells["BucketID"].Value = bucketId;
+                    frm.GetType().GetMethod("dgvChannels_CellEndEdit", BindingFlags.NonPublic | BindingFlags.Instance)
+                        .Invoke(frm, new object[] { dgv, new DataGridViewCellEventArgs(row.Cells["BucketID"].ColumnIndex, row.Index) });
+                    Ui.Call(frm, "tsmiSave_Click");
+                };
+                var shown = Ui.Answering(() =>
+                {
+                    frm.Show();
+                    Assert.Contains(Ui.Field<DataGridView>(frm, "dgvTanks").Rows.Cast<DataGridViewRow>(), r => (string)r.Cells["BucketNo"].Value == "T-TC-2");
+                    choose(1, ids[0]);
+                });
+                Assert.Empty(shown);
+                Assert.Equal(new[] { "桶号重复" }, Ui.Answering(() => choose(2, ids[0])));
+            }
+            Assert.Equal(ids[0], Db.Int("SELECT BucketID FROM Channels WHERE ChannelType='93' AND ChannelNo=1 AND EditTime > NOW() - INTERVAL 1 MINUTE"));
+            Assert.Equal(0, Db.Int("SELECT BucketID FROM Channels WHERE ChannelType='93' AND ChannelNo=2"));
+            ClearTanks();
+        }
+
+        [Fact]
+        public void TanksConfigDeletesOnlyATankNoChannelUses()
+        {
+            int[] ids = SeedTanks();
+            Db.Exec("UPDATE Channels SET BucketID=@id WHERE ChannelType='93' AND ChannelNo=1", new { id = ids[0] });
+            using (var frm = new frm_TanksConfig())
+            {
+                var dgv = Ui.Field<DataGridView>(frm, "dgvTanks");
+                Func<string, string[]> delete = no => Ui.Answering(() =>
+                {
+                    dgv.ClearSelection();
+                    Row(dgv, "BucketNo", no).Selected = true;
+                    Ui.Call(frm, "tsmiDelete_Click");
+                }).ToArray();
+                Assert.Empty(Ui.Answering(frm.Show));
+                Assert.Equal(new[] { "确定删除?", "该桶号已关联机台管道,无法删除" }, delete("T-TC-1"));
+                Assert.Equal(new[] { "确定删除?" }, delete("T-TC-2"));
+                Assert.DoesNotContain(dgv.Rows.Cast<DataGridViewRow>(), r => (string)r.Cells["BucketNo"].Value == "T-TC-2");
+            }
+            Assert.Equal(1, Db.Int("SELECT COUNT(*) FROM Buckets WHERE BucketNo LIKE 'T-TC-%'"));
+            ClearTanks();
         }
     }
 }

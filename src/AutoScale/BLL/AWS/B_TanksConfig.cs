@@ -59,7 +59,7 @@ namespace AutoScale.BLL.AWS
             DataTable changes = dt.GetChanges(DataRowState.Modified);
             if (changes == null) return;
             DbHelper.ExecuteEach("UPDATE Channels SET BucketID=@BucketID, EditTime=@EditTime WHERE id=@id",
-                changes.Rows.Cast<DataRow>().Select(r => (object)new { id = r["id"], BucketID = r["BucketID"], EditTime = r["EditTime"] == DBNull.Value ? DateTime.Now : r["EditTime"] }));
+                changes.Rows.Cast<DataRow>().Select(r => (object)new { id = r["id"], BucketID = r["BucketID"], EditTime = r["EditTime"] }));
             dt.AcceptChanges();
         }
 
