@@ -47,11 +47,7 @@ namespace AutoWeighingSystem.Business.PropertyUI
     public enum MaterialMeteringState
     {
         /// <summary>等待计量</summary>
-        WaitMetering,
-        /// <summary>计量中</summary>
-        Metering,
-        /// <summary>计量完成</summary>
-        MeteringComplete
+        WaitMetering
     }
 
     /// <summary>

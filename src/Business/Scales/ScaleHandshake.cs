@@ -38,12 +38,10 @@ namespace AutoWeighingSystem.Business.Scales
 
         private readonly SystemClass.DeviceService deviceService;
         private readonly string stationName;
-        private readonly string functionFlag;
 
         public ScaleHandshake(string stationName, string functionFlag)
         {
             this.stationName = stationName;
-            this.functionFlag = functionFlag;
             deviceService = SystemClass.LoadDeviceXml.listDeviceServices.Where(n => n.Name == stationName).FirstOrDefault();
             if (deviceService == null) return;
             new MasterMonitor(stationName);

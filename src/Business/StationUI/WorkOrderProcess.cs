@@ -11,7 +11,6 @@ namespace AutoWeighingSystem.Business.StationUI
         public string ConfigCode { get; set; }
         public decimal MixingTime { get; set; }
         public string ProcessMassage { get; set; }
-        public string MaterialCode { get; set; }
         /// <summary>
         /// 批序、混炼结束步骤（1）、子批号（MasterTest 的完成量统计）
         /// </summary>

@@ -21,7 +21,7 @@ namespace AutoWeighingSystem.Business.Common.SystemClass
         /// <summary>本机产线号，多条以逗号分隔</summary>
         public static string LineNo { get; set; }
         /// <summary>机型：0 单线单段，1 单线多段，2 多线多段</summary>
-        public static string MachineType { get; set; }
+        public static string MachineType { get { return global::Common.Veltevex.MachineType.ToString(); } }
         /// <summary>秤型：每台秤一个字符（主、副、液体秤），P 粉料、L 液体</summary>
         public static string ScaleType
         {
@@ -91,7 +91,6 @@ namespace AutoWeighingSystem.Business.Common.SystemClass
         {
             MachineID = int.Parse(Text("MachineID", "1"));
             LineNo = Text("LineNo", "1");
-            MachineType = Text("MachineType", "0");
             MixNO = Text("MixNO", "");
             UserNO = Text("UserNO", "");
             RubberScaleExist = bool.Parse(Text("RubberScaleExist", "false"));
