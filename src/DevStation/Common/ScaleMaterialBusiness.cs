@@ -56,7 +56,7 @@ namespace DevStation.Common
     }
 
     /// <summary>
-    /// 写入料桶控制（是否散料 P_IsCover_秤），传回本秤的料桶控制值
+    /// 写入料桶控制（是否散料 P_IsCover_秤），传回本秤的料桶控制
     /// </summary>
     public class WeighFuncTalneRelCG
     {
@@ -70,19 +70,15 @@ namespace DevStation.Common
         public VerBuckets WriteControlVerBucket(string strScale, int isCover, int materialQty, int type, int weighingControl)
         {
             ServiceHub.Instance.SetDevice("P_IsCover_" + strScale, (byte)isCover);
-            return new VerBuckets { Scale = strScale, IsCover = isCover, MaterialQty = materialQty, Type = type, WeighingControl = weighingControl };
+            return new VerBuckets { Scale = strScale };
         }
     }
 
     /// <summary>
-    /// 一台秤的料桶控制值
+    /// 一台秤的料桶控制（秤号）
     /// </summary>
     public class VerBuckets
     {
         public string Scale { get; set; }
-        public int IsCover { get; set; }
-        public int MaterialQty { get; set; }
-        public int Type { get; set; }
-        public int WeighingControl { get; set; }
     }
 }

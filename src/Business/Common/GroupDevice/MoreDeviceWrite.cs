@@ -6,16 +6,14 @@ namespace AutoWeighingSystem.Business.Common.GroupDevice
 {
     /// <summary>
     /// 区块写入：WriteMixedValue 以混合写入把各区块的 Value（位 "0"/"1"，寄存器为十进制文本）
-    /// 写到各点，PLC 全部回应正常时设定完成标记并引发 DeviceActionComplete。Dispose 清除完成标记。
+    /// 写到各点，PLC 全部回应正常时设定各区块的完成标记并引发 DeviceActionComplete。Dispose 清除完成标记。
     /// </summary>
     public class MoreDeviceWrite
     {
         public delegate void DeviceActionEventArgs(List<MoreDeviceValue> moreDeviceValue);
         public event DeviceActionEventArgs DeviceActionComplete;
 
-        public List<MoreDeviceValue> moreDeviceValue;
-        public bool isComplete { get; set; }
-
+        private readonly List<MoreDeviceValue> moreDeviceValue;
         private readonly string ip;
         private readonly int port;
         private readonly string stationNo;
@@ -57,13 +55,11 @@ namespace AutoWeighingSystem.Business.Common.GroupDevice
                 return;
             }
             moreDeviceValue.ForEach(b => b.IsComplete = true);
-            isComplete = true;
             DeviceActionComplete?.Invoke(moreDeviceValue);
         }
 
         public void Dispose()
         {
-            isComplete = false;
             moreDeviceValue.ForEach(b => b.IsComplete = false);
         }
     }
