@@ -2,7 +2,7 @@
  * Stand-in for a Fatek FBs PLC with an Ethernet module (not a Fatek product): answers the FACON
  * ASCII frames over TCP from an in-memory table of relays (X/Y/M/S/T/C) and 16-bit registers
  * (R/D/F, WM/WX/WY/WS, RT/RC), one table per station number. A 32-bit register DRn/DDn is the
- * word n (low) and n+1 (high). Commands: 40 status, 44/45 read/write discretes, 46/47 read/write
+ * word n (low) and n+1 (high). Commands: 44/45 read/write discretes, 46/47 read/write
  * registers, 48/49 mixed read/write, 4E loop-back. A test (or the console) sets points as the
  * PLC's own logic would.
  */
@@ -145,8 +145,6 @@ namespace FatekPlc
             string start;
             switch (command)
             {
-                case "40":
-                    return "01" + "00" + "00";
                 case "4E":
                     return text;
                 case "44":

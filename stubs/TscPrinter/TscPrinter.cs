@@ -10,13 +10,12 @@ namespace TscPrinter
 {
     public static class TscPort
     {
-        public static string Send(string printerName, string tspl)
+        public static void Send(string printerName, string tspl)
         {
             string dir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Print");
             Directory.CreateDirectory(dir);
             string file = Path.Combine(dir, printerName + "_" + DateTime.Now.ToString("yyyyMMddHHmmssfff") + ".prn");
             File.WriteAllText(file, tspl, Encoding.UTF8);
-            return file;
         }
     }
 }
