@@ -36,7 +36,6 @@ namespace AutoWeighingSystem.Business.Common.SystemClass
                             Title = (string)d.Attribute("Title"),
                             IO_Address = (string)d.Attribute("IO_Address"),
                             Length = (int?)d.Attribute("Length") ?? 1,
-                            DataType = (string)d.Attribute("DataType"),
                             DecimalDigit = (int?)d.Attribute("DecimalDigit") ?? 0,
                             Step = (int?)d.Attribute("Step") ?? 1
                         }).ToList()
@@ -57,7 +56,6 @@ namespace AutoWeighingSystem.Business.Common.SystemClass
                             Title = (string)d.Attribute("Title"),
                             IO_Address = (string)d.Attribute("IO_Address"),
                             Length = (int?)d.Attribute("Length") ?? 1,
-                            DataType = (string)d.Attribute("DataType"),
                             DecimalDigit = (int?)d.Attribute("DecimalDigit") ?? 0,
                             Step = (int?)d.Attribute("Step") ?? 1,
                             Byte = (int?)d.Attribute("Byte") ?? 1
