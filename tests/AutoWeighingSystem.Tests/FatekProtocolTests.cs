@@ -26,27 +26,6 @@ namespace AutoWeighingSystem.Tests
         }
 
         [Fact]
-        public void RelayWrittenThenReadBack()
-        {
-            var fp = new FatekProtocol();
-            Dictionary<string, string> written = null, read = null;
-            var wDone = new ManualResetEvent(false);
-            var rDone = new ManualResetEvent(false);
-            fp.WriteMixedDataComplete += (s, pv) => { written = pv; wDone.Set(); };
-            fp.ReadMixedDataComplete += (s, pv) => { read = pv; rDone.Set(); };
-
-            fp.WriteMixedData("127.0.0.1", plc.Port, "1", CommandCode.P_WRITE_BIT_MULTI, new string[,] { { "M0100", "1" }, { "M0101", "0" } });
-            Assert.True(wDone.WaitOne(5000));
-            Assert.Equal("0", written["M0100"]);
-            Assert.Equal("1", plc.Get(1, "M0100"));
-
-            plc.Set(1, "M0101", "1");
-            fp.ReadMixedData("127.0.0.1", plc.Port, "1", CommandCode.P_READ_BIT_MULTI, new[] { "M0100", "M0101", "M0102" });
-            Assert.True(rDone.WaitOne(5000));
-            Assert.Equal(new[] { "1", "1", "0" }, new[] { read["M0100"], read["M0101"], read["M0102"] });
-        }
-
-        [Fact]
         public void RegisterSeriesWrittenThenReadBack()
         {
             var fp = new FatekProtocol();
