@@ -36,35 +36,31 @@ namespace DeviceService.Handshake
 
         public static bool Write(string ip, int port, string stationNo, string address, string value, Func<bool> alive)
         {
-            bool logged = false;
-            while (alive())
-            {
-                try
-                {
-                    if (FatekProtocolYH.WriteMixed(ip, port, stationNo, new string[,] { { address, value } })[address] == "0") return true;
-                }
-                catch (Exception ex)
-                {
-                    if (!logged) global::Common.Log.GetIns().WriteReadmeLog("写入 " + address + "=" + value + " " + ip + ":" + port + ": " + ex.Message, global::Common.Log.LogType.PLC);
-                    logged = true;
-                }
-                Thread.Sleep(Interval);
-            }
-            return false;
+            return Until(alive, "写入 " + address + "=" + value + " " + ip + ":" + port + ": ",
+                () => FatekProtocolYH.WriteMixed(ip, port, stationNo, new string[,] { { address, value } })[address] == "0");
         }
 
         public static bool Wait(string ip, int port, string stationNo, string address, string value, Func<bool> alive)
+        {
+            return Until(alive, "读取 " + address + " " + ip + ":" + port + ": ",
+                () => FatekProtocolYH.ReadMixed(ip, port, stationNo, new[] { address })[address] == value);
+        }
+
+        /// <summary>
+        /// 重试到 done 为真或流程作废；通讯错误只记第一次
+        /// </summary>
+        private static bool Until(Func<bool> alive, string what, Func<bool> done)
         {
             bool logged = false;
             while (alive())
             {
                 try
                 {
-                    if (FatekProtocolYH.ReadMixed(ip, port, stationNo, new[] { address })[address] == value) return true;
+                    if (done()) return true;
                 }
                 catch (Exception ex)
                 {
-                    if (!logged) global::Common.Log.GetIns().WriteReadmeLog("读取 " + address + " " + ip + ":" + port + ": " + ex.Message, global::Common.Log.LogType.PLC);
+                    if (!logged) global::Common.Log.GetIns().WriteReadmeLog(what + ex.Message, global::Common.Log.LogType.PLC);
                     logged = true;
                 }
                 Thread.Sleep(Interval);
