@@ -5,8 +5,6 @@ namespace AutoScale.Model
     /// </summary>
     public enum DataState
     {
-        Issued = 1,
-        Running = 2,
-        Complete = 3
+        Running = 2
     }
 }

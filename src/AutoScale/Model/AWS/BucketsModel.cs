@@ -10,7 +10,6 @@ namespace AutoScale.Model.AWS
         public int AreaNo { get; set; }
         public int PlcBucketNo { get; set; }
         public string MaterialNo { get; set; }
-        public int BucketGroup { get; set; }
         public int BucketGroupNo { get; set; }
         /// <summary>
         /// "0"/"1"
