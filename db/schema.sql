@@ -166,8 +166,7 @@ CREATE TABLE IF NOT EXISTS WorkOrders (
   StartBatch int NOT NULL DEFAULT 0,
   CurrentBatch int NOT NULL DEFAULT 0,
   OrderState int NOT NULL DEFAULT 1,
-  CreateTime datetime NULL,
-  FinishTime datetime NULL
+  CreateTime datetime NULL
 ) DEFAULT CHARSET=utf8mb4;
 
 -- 工单配方明细（下达时由配方复制）

@@ -24,12 +24,9 @@ namespace Microsoft.Reporting.WinForms
         public ReportDataSource(string name, object value)
         {
             Name = name;
-            Value = value;
         }
 
         public string Name { get; set; }
-
-        public object Value { get; set; }
     }
 
     public class LocalReport

@@ -78,12 +78,9 @@ namespace AutoScale.BLL.AWS
             return DbHelper.Execute("UPDATE WorkOrders SET CurrentBatch=@FinishBatchNum WHERE WorkOrderNo=@WorkOrderNo", model) > 0;
         }
 
-        /// <summary>
-        /// 改工单状态；完成（3）时记完成时间
-        /// </summary>
         public bool UpdateWorkOrderState(WorkOrderModel model)
         {
-            return DbHelper.Execute("UPDATE WorkOrders SET OrderState=@OrderState, FinishTime=IF(@OrderState=3, NOW(), FinishTime) WHERE WorkOrderNo=@WorkOrderNo", model) > 0;
+            return DbHelper.Execute("UPDATE WorkOrders SET OrderState=@OrderState WHERE WorkOrderNo=@WorkOrderNo", model) > 0;
         }
 
         /// <summary>
