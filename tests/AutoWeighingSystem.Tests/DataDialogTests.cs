@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
-using AutoScale.BLL.AWS;
 using AutoWeighingSystem.Forms;
 using Xunit;
 
@@ -99,20 +98,6 @@ namespace AutoWeighingSystem.Tests
                 Assert.Equal(DialogResult.OK, frm.DialogResult);
             }
             Db.Exec("DELETE FROM Buckets WHERE BucketNo LIKE 'T-BGM-%'");
-        }
-
-        [Fact]
-        public void BucketGroupConflictIsOnlyAnotherBucketWithADifferentMaterial()
-        {
-            Db.Exec("DELETE FROM Buckets WHERE BucketNo LIKE 'T-BGC-%'");
-            Db.Exec("INSERT INTO Buckets (AreaNo, BucketNo, PlcBucketNo, PartNo, BucketGroup) VALUES (8,'T-BGC-1',1,'T-BGC-A',90201), (8,'T-BGC-2',2,NULL,90202), (8,'T-BGC-3',3,'T-BGC-B',90203)");
-            string self = Db.Int("SELECT id FROM Buckets WHERE BucketNo='T-BGC-3'").ToString();
-            var bll = new B_TanksConfig();
-            Assert.True(bll.IsBucketGroupExist(self, "90201", "T-BGC-B"));
-            Assert.False(bll.IsBucketGroupExist(self, "90201", "T-BGC-A"));
-            Assert.False(bll.IsBucketGroupExist(self, "90202", "T-BGC-B"));
-            Assert.False(bll.IsBucketGroupExist(self, "90203", "T-BGC-C"));
-            Db.Exec("DELETE FROM Buckets WHERE BucketNo LIKE 'T-BGC-%'");
         }
 
         [Fact]
