@@ -605,37 +605,11 @@ namespace AutoWeighingSystem.Business.CustomMachine
         }
 
         /// <summary>
-        /// 改变当前工单的结束批次与是否强制完成
+        /// 改变当前工单的结束批次与是否强制完成：每个机台（MSMachine、SSMachine、ProcessControl 及其子类）自行覆写
         /// </summary>
         public virtual bool UpdateWorkOrderBatch(string strWorkOrderNO, int Batch, bool isComplete)
         {
-            try
-            {
-                WorkOrderModel workOrder = listWorkOrders.Where(w => w.WorkOrderNo == strWorkOrderNO).FirstOrDefault();
-                if (workOrder == null || CurrentWorkOrder.WorkOrderNo != strWorkOrderNO) return false;
-                workOrder.FinishBatch = Batch;
-                workOrder.isComplete = isComplete;
-                CurrentWorkOrder.FinishBatch = Batch;
-                CurrentWorkOrder.isComplete = isComplete;
-                if (CurrentRubberWorkOrder.WorkOrderNo == strWorkOrderNO)
-                {
-                    CurrentRubberWorkOrder.FinishBatch = Batch;
-                    CurrentRubberWorkOrder.isComplete = isComplete;
-                    SystemClass.RealTimeValue.currentRubberNotify.FinishBatch = Batch;
-                }
-                SystemClass.RealTimeValue.currentProductionNotify.Batch = Batch;
-                if (SystemClass.RealTimeValue.processNotify.WorkOrderNo == strWorkOrderNO)
-                {
-                    SystemClass.RealTimeValue.processNotify.FinishBatch = Batch;
-                    SystemClass.RealTimeValue.processNotify.isComplete = isComplete;
-                }
-                return true;
-            }
-            catch (Exception ex)
-            {
-                Log.GetIns().WriteErrorLog(ex, Log.LogType.DataBase);
-                return false;
-            }
+            return false;
         }
         #endregion
 

@@ -11,11 +11,6 @@ namespace AutoWeighingSystem.Business.Common.SystemClass
     /// </summary>
     public static class SystemSetting
     {
-        static SystemSetting()
-        {
-            Load();
-        }
-
         /// <summary>机台号（数据采集的 LineID）</summary>
         public static int MachineID { get; set; }
         /// <summary>本机产线号，多条以逗号分隔</summary>
@@ -87,7 +82,7 @@ namespace AutoWeighingSystem.Business.Common.SystemClass
         /// <summary>
         /// 自 App.config 读取全部设定
         /// </summary>
-        public static void Load()
+        static SystemSetting()
         {
             MachineID = int.Parse(Text("MachineID", "1"));
             LineNo = Text("LineNo", "1");
