@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
 using AutoWeighingSystem.Business.Common.SystemClass;
 using AutoWeighingSystem.Business.PropertyUI;
@@ -7,7 +8,7 @@ using Xunit;
 namespace AutoWeighingSystem.Tests
 {
     /// <summary>
-    /// 密炼工艺状态（ProcessNotify）与系统设定（SystemSetting）
+    /// 即时状态（RealTimeValue / PropertyUI）与系统设定（SystemSetting）
     /// </summary>
     public class CoreStateTests
     {
@@ -77,6 +78,33 @@ namespace AutoWeighingSystem.Tests
             Assert.Equal(0, process.CurrentProcess.StepNo);
             Assert.Equal("OUT", process.listWorkOrderProcessDetails[3].ConfigCode);
             Assert.Equal(2, process.CurrentBatch);
+        }
+
+        [Fact]
+        public void NotifiersRaiseChangesAndResetOnDispose()
+        {
+            ScaleRealTimeValueNotify scale = new ScaleRealTimeValueNotify();
+            List<string> changed = new List<string>();
+            scale.PropertyChanged += (s, e) => changed.Add(e.PropertyName);
+
+            scale.ScaleValue = 12.5m;
+            scale.ScaleValue = 12.5m;
+            scale.isDischarge = true;
+            Assert.Equal(new[] { "ScaleValue", "isDischarge" }, changed);
+
+            scale.Dispose();
+            Assert.Equal(0m, scale.ScaleValue);
+            Assert.False(scale.isDischarge);
+            Assert.Equal(string.Empty, changed.Last());
+        }
+
+        [Fact]
+        public void RubberStationSeesTheAutoSignal()
+        {
+            RealTimeValue.autoNotify.AutoModel = true;
+            Assert.True(RealTimeValue.autoRubberNotify.AutoModel);
+            RealTimeValue.autoNotify.AutoModel = false;
+            Assert.False(RealTimeValue.autoRubberNotify.AutoModel);
         }
     }
 }
