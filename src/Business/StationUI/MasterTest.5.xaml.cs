@@ -237,9 +237,9 @@ namespace AutoWeighingSystem.Business.StationUI
 
                     while (true)
                     {
-                        // Requests 45 consecutive points from the start address in a single series
-                        // read on each cycle.
-                        FpRealTimeMeasurement.ReadSeriesData(RealTimeMeasurement.IO_Address, 45);
+                        // Requests the 52 consecutive points M0961–M1012 that the decoder reads, in a
+                        // single series read on each cycle.
+                        FpRealTimeMeasurement.ReadSeriesData(RealTimeMeasurement.IO_Address, 52);
 
                         Thread.Sleep(250);
                     }
