@@ -174,13 +174,14 @@ namespace AutoWeighingSystem.Business.Scales
         }
 
         /// <summary>
-        /// PLC 断线：按钮显示 ERROR，MState 不变（连线恢复后还原）
+        /// PLC 断线：按钮与 RealTimeValue.runningState 为 ERROR，MState 不变（连线恢复后还原）
         /// </summary>
         private void ShowError()
         {
             Dispatcher.Invoke(new Action(() =>
             {
                 runningState = RunningState.Error;
+                SystemClass.RealTimeValue.runningState = RunningState.Error;
                 ShowState();
             }));
         }

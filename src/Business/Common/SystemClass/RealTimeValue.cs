@@ -10,8 +10,8 @@ namespace AutoWeighingSystem.Business.Common.SystemClass
     /// </summary>
     public static class RealTimeValue
     {
-        /// <summary>工作站运行状态</summary>
-        public static RunningState runningState { get; set; } = RunningState.IDLE;
+        /// <summary>工作站运行状态（与站台相同，PLC 连线前为 Error）</summary>
+        public static RunningState runningState { get; set; } = RunningState.Error;
 
         /// <summary>当前工单的密炼工艺</summary>
         public static ProcessNotify processNotify { get; } = new ProcessNotify();
