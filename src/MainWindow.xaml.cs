@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Configuration;
+using System.Data;
 using System.Reflection;
 using System.Windows;
 using System.Windows.Data;
@@ -50,6 +51,7 @@ namespace AutoWeighingSystem
                     break;
                 case "WoBatchChanged":
                     UpdateFormulaDetail(((AutoScale.Model.WorkOrderModel)obj).WorkOrderNo);
+                    UpdateWorkOrderBatch(((AutoScale.Model.WorkOrderModel)obj).WorkOrderNo);
                     break;
                 case "StartPacking":
                     //无包装站：记下开始包装的工单
@@ -88,6 +90,16 @@ namespace AutoWeighingSystem
         private void UpdateFormulaDetail(string workOrderNo)
         {
             station.GetType().GetMethod("UpdateFormulaDetail").Invoke(station, new object[] { workOrderNo });
+        }
+
+        /// <summary>
+        /// 生产中的工单以存档的计划车数为结束批次（各工作站的 public UpdateWorkOrderBatch，只改生产中的工单）
+        /// </summary>
+        private void UpdateWorkOrderBatch(string workOrderNo)
+        {
+            DataTable dt = new AutoScale.BLL.AWS.B_WorkOrder().GetUpdateWorkOrderEach(workOrderNo).Tables[0];
+            if (dt.Rows.Count > 0)
+                station.GetType().GetMethod("UpdateWorkOrderBatch").Invoke(station, new object[] { workOrderNo, Convert.ToInt32(dt.Rows[0]["Batch"]), false });
         }
 
         /// <summary>
