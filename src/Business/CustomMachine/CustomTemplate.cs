@@ -388,7 +388,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
         }
 
         /// <summary>
-        /// 以该线体的工单建立当前批次（批次为已完成批次 + 1）：自动排料的段每个管道一项配方明细，
+        /// 以该线体的工单建立当前批次：该工单的批次加 1（每次调用前进一批）并复制到当前工单；自动排料的段每个管道一项配方明细，
         /// 所有段为待下载；有自动排料的磅时为 true，并更新生产显示
         /// </summary>
         protected virtual bool UpdateCurrentBatchFormula(string LineNo)
@@ -406,7 +406,8 @@ namespace AutoWeighingSystem.Business.CustomMachine
                 CurrentWorkOrder.FormulaNo = workOrder.FormulaNo;
                 CurrentWorkOrder.LineNo = workOrder.LineNo;
                 CurrentWorkOrder.StartBatch = workOrder.StartBatch;
-                CurrentWorkOrder.CurrentBatch = workOrder.CurrentBatch + 1;
+                workOrder.CurrentBatch += 1;
+                CurrentWorkOrder.CurrentBatch = workOrder.CurrentBatch;
                 foreach (ScaleFormulaModel sfm in workOrder.listScaleFormulas)
                 {
                     ScaleFormulaModel scaleFormula = new ScaleFormulaModel();
@@ -512,7 +513,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
                     CurrentRubberWorkOrder.FormulaNo = workOrder.FormulaNo;
                     CurrentRubberWorkOrder.StartBatch = workOrder.StartBatch;
                     CurrentRubberWorkOrder.CurrentBatch = workOrder.CurrentBatch;
-                    CurrentRubberWorkOrder.CurrentRubberBatch = workOrder.CurrentBatch;
+                    CurrentRubberWorkOrder.CurrentRubberBatch = workOrder.CurrentRubberBatch;
                 }
                 CurrentRubberWorkOrder.Batch = workOrder.Batch;
                 CurrentRubberWorkOrder.FinishBatch = workOrder.FinishBatch;

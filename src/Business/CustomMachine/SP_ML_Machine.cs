@@ -14,6 +14,14 @@ namespace AutoWeighingSystem.Business.CustomMachine
         }
 
         /// <summary>
+        /// PLC 运转中：子类（SP_ML_RMachine）先调用本方法，再自己建立批次、开始计量与工艺，
+        /// 所以这里同 CustomTemplate 不做事（SSMachine 的开始会让批次建立两次、工艺走两步）
+        /// </summary>
+        protected override void OnPLCRunning()
+        {
+        }
+
+        /// <summary>
         /// 各磅排料完成时不收尾，等排料完成交握
         /// </summary>
         protected override void ALLScaleDischargeComplete(bool disChargeComplete)
