@@ -282,7 +282,8 @@ namespace AutoWeighingSystem.Business.CustomMachine
 
         #region 密炼工艺
         /// <summary>
-        /// 执行下一个待执行的工艺步骤（状态 0 → 10，成为当前步骤）；没有时本批工艺结束
+        /// 执行下一个待执行的工艺步骤（状态 0 → 10，成为当前步骤）；没有时本批工艺结束。
+        /// 本批的第一个步骤时工艺批次加 1，工艺批次即正在密炼的批次（载入时为已完成的批次）
         /// </summary>
         protected virtual void OnMixerProcessRun()
         {
@@ -295,6 +296,10 @@ namespace AutoWeighingSystem.Business.CustomMachine
                 {
                     OnMixerProcessEnd();
                     return;
+                }
+                if (processNotify.listWorkOrderProcessDetails.All(ps => ps.ProcessState == 0))
+                {
+                    processNotify.CurrentBatch += 1;
                 }
                 step.ProcessState = 10;
                 processNotify.CurrentProcess = step;
@@ -336,7 +341,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
         }
 
         /// <summary>
-        /// 本批工艺全部完成：工艺批次加 1
+        /// 本批工艺全部完成：工单的已完成工艺批次加 1（下一批的工艺批次在它第一个步骤开始时加）
         /// </summary>
         protected virtual void OnMixerProcessEnd()
         {
@@ -345,7 +350,6 @@ namespace AutoWeighingSystem.Business.CustomMachine
             {
                 listWorkOrders[0].CurrentProcessBatch += 1;
             }
-            SystemClass.RealTimeValue.processNotify.CurrentBatch += 1;
         }
         #endregion
 
