@@ -655,6 +655,11 @@ namespace AutoWeighingSystem.Business.CustomMachine
                         arrLog.Add("中间桶排料完成，主磅当前为本地端叫料");
                         Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.BarcodeScanningLog, "0");
                     }
+                    // 胶料已投入密炼机：胶料工艺步骤完成，执行下一工艺（同手动完成）
+                    if (SystemClass.RealTimeValue.processNotify.CurrentProcess.Type == 1)
+                    {
+                        OnUpdateProcessStateAndNextProcess();
+                    }
                 }
                 // Once the bin has been emptied, a section still held on the scale in Discharge is
                 // sent on straight away.
