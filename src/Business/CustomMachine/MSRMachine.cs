@@ -541,7 +541,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
             try
             {
                 //中间桶不满足条件  不开门
-                if (CurrentRubberWorkOrder.listRubberSectionFormulas.Where(sms => sms.meteringState == MeteringStateEnum.MiddleDischarge).Count() < SystemClass.SystemSetting.RubberSNum)
+                if (CurrentRubberWorkOrder.listRubberSectionFormulas.Where(sms => sms.meteringState == MeteringStateEnum.MiddleDischarge).Count() >= SystemClass.SystemSetting.RubberSNum)
                 {
                     return;
                 }

@@ -468,10 +468,10 @@ namespace AutoWeighingSystem.Business.CustomMachine
         {
             try
             {
-                // Final discharge waits until at least RubberSNum sections are in MiddleDischarge
-                // and at least one section still sits in Discharge. With RubberSNum 2 and only one
-                // section in MiddleDischarge, the scale keeps its load.
-                if (CurrentRubberWorkOrder.listRubberSectionFormulas.Where((sms => sms.meteringState == MeteringStateEnum.MiddleDischarge)).Count() >= SystemClass.SystemSetting.RubberSNum)
+                // The scale discharges into the middle bucket while fewer than RubberSNum sections
+                // are in it (MiddleDischarge) and a section sits in Discharge. With RubberSNum 1 and
+                // one section in the bucket, the scale keeps its load until the bucket has emptied.
+                if (CurrentRubberWorkOrder.listRubberSectionFormulas.Where((sms => sms.meteringState == MeteringStateEnum.MiddleDischarge)).Count() < SystemClass.SystemSetting.RubberSNum)
                 {
                     if (CurrentRubberWorkOrder.listRubberSectionFormulas.Where((sms => sms.meteringState == MeteringStateEnum.Discharge)).Count() > 0)
                     {

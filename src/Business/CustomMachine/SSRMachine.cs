@@ -469,12 +469,12 @@ namespace AutoWeighingSystem.Business.CustomMachine
         {
             try
             {
-                // The metering scale discharges only once the count of sections in MiddleDischarge
-                // reaches RubberSNum and a section is waiting in Discharge. With RubberSNum 2, one
-                // section in MiddleDischarge leaves the load on the scale and two release it.
+                // The metering scale discharges while fewer than RubberSNum sections are in the
+                // middle bucket (MiddleDischarge) and a section is waiting in Discharge. With
+                // RubberSNum 1, one section in the bucket leaves the load on the scale.
                 // Otherwise discharge is started later from OnRubberMiddleDischargeComplete.
                 if (CurrentRubberWorkOrder.listRubberSectionFormulas.Where(
-                        sms => sms.meteringState == MeteringStateEnum.MiddleDischarge).Count() >= SystemClass.SystemSetting.RubberSNum)
+                        sms => sms.meteringState == MeteringStateEnum.MiddleDischarge).Count() < SystemClass.SystemSetting.RubberSNum)
                 {
                     if (CurrentRubberWorkOrder.listRubberSectionFormulas.Where(
                         sms => sms.meteringState == MeteringStateEnum.Discharge).Count() > 0)
