@@ -282,7 +282,8 @@ namespace AutoWeighingSystem.Business.CustomMachine
 
         #region 密炼工艺
         /// <summary>
-        /// 执行下一个待执行的工艺步骤（状态 0 → 10，成为当前步骤）；没有时本批工艺结束
+        /// 执行下一个待执行的工艺步骤（状态 0 → 10，成为当前步骤）；没有时本批工艺结束。
+        /// 本批的第一个步骤时工艺批次加 1，工艺批次即正在密炼的批次（载入时为已完成的批次）
         /// </summary>
         protected virtual void OnMixerProcessRun()
         {
@@ -295,6 +296,10 @@ namespace AutoWeighingSystem.Business.CustomMachine
                 {
                     OnMixerProcessEnd();
                     return;
+                }
+                if (processNotify.listWorkOrderProcessDetails.All(ps => ps.ProcessState == 0))
+                {
+                    processNotify.CurrentBatch += 1;
                 }
                 step.ProcessState = 10;
                 processNotify.CurrentProcess = step;
@@ -336,7 +341,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
         }
 
         /// <summary>
-        /// 本批工艺全部完成：工艺批次加 1
+        /// 本批工艺全部完成：工单的已完成工艺批次加 1（下一批的工艺批次在它第一个步骤开始时加）
         /// </summary>
         protected virtual void OnMixerProcessEnd()
         {
@@ -345,7 +350,6 @@ namespace AutoWeighingSystem.Business.CustomMachine
             {
                 listWorkOrders[0].CurrentProcessBatch += 1;
             }
-            SystemClass.RealTimeValue.processNotify.CurrentBatch += 1;
         }
         #endregion
 
@@ -388,7 +392,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
         }
 
         /// <summary>
-        /// 以该线体的工单建立当前批次（批次为已完成批次 + 1）：自动排料的段每个管道一项配方明细，
+        /// 以该线体的工单建立当前批次：该工单的批次加 1（每次调用前进一批）并复制到当前工单；自动排料的段每个管道一项配方明细，
         /// 所有段为待下载；有自动排料的磅时为 true，并更新生产显示
         /// </summary>
         protected virtual bool UpdateCurrentBatchFormula(string LineNo)
@@ -406,7 +410,8 @@ namespace AutoWeighingSystem.Business.CustomMachine
                 CurrentWorkOrder.FormulaNo = workOrder.FormulaNo;
                 CurrentWorkOrder.LineNo = workOrder.LineNo;
                 CurrentWorkOrder.StartBatch = workOrder.StartBatch;
-                CurrentWorkOrder.CurrentBatch = workOrder.CurrentBatch + 1;
+                workOrder.CurrentBatch += 1;
+                CurrentWorkOrder.CurrentBatch = workOrder.CurrentBatch;
                 foreach (ScaleFormulaModel sfm in workOrder.listScaleFormulas)
                 {
                     ScaleFormulaModel scaleFormula = new ScaleFormulaModel();
@@ -512,7 +517,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
                     CurrentRubberWorkOrder.FormulaNo = workOrder.FormulaNo;
                     CurrentRubberWorkOrder.StartBatch = workOrder.StartBatch;
                     CurrentRubberWorkOrder.CurrentBatch = workOrder.CurrentBatch;
-                    CurrentRubberWorkOrder.CurrentRubberBatch = workOrder.CurrentBatch;
+                    CurrentRubberWorkOrder.CurrentRubberBatch = workOrder.CurrentRubberBatch;
                 }
                 CurrentRubberWorkOrder.Batch = workOrder.Batch;
                 CurrentRubberWorkOrder.FinishBatch = workOrder.FinishBatch;

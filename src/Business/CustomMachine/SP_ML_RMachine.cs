@@ -468,10 +468,10 @@ namespace AutoWeighingSystem.Business.CustomMachine
         {
             try
             {
-                // Final discharge waits until at least RubberSNum sections are in MiddleDischarge
-                // and at least one section still sits in Discharge. With RubberSNum 2 and only one
-                // section in MiddleDischarge, the scale keeps its load.
-                if (CurrentRubberWorkOrder.listRubberSectionFormulas.Where((sms => sms.meteringState == MeteringStateEnum.MiddleDischarge)).Count() >= SystemClass.SystemSetting.RubberSNum)
+                // The scale discharges into the middle bucket while fewer than RubberSNum sections
+                // are in it (MiddleDischarge) and a section sits in Discharge. With RubberSNum 1 and
+                // one section in the bucket, the scale keeps its load until the bucket has emptied.
+                if (CurrentRubberWorkOrder.listRubberSectionFormulas.Where((sms => sms.meteringState == MeteringStateEnum.MiddleDischarge)).Count() < SystemClass.SystemSetting.RubberSNum)
                 {
                     if (CurrentRubberWorkOrder.listRubberSectionFormulas.Where((sms => sms.meteringState == MeteringStateEnum.Discharge)).Count() > 0)
                     {
@@ -654,6 +654,11 @@ namespace AutoWeighingSystem.Business.CustomMachine
                         arrLog = new System.Collections.ArrayList();
                         arrLog.Add("中间桶排料完成，主磅当前为本地端叫料");
                         Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.BarcodeScanningLog, "0");
+                    }
+                    // 胶料已投入密炼机：胶料工艺步骤完成，执行下一工艺（同手动完成）
+                    if (SystemClass.RealTimeValue.processNotify.CurrentProcess.Type == 1)
+                    {
+                        OnUpdateProcessStateAndNextProcess();
                     }
                 }
                 // Once the bin has been emptied, a section still held on the scale in Discharge is
