@@ -21,11 +21,12 @@ namespace AutoWeighingSystem.Tests
             Db.Exec("INSERT INTO Buckets (AreaNo, BucketGroup, BucketNo, PlcBucketNo, PartNo) VALUES (0, 98711, 'T_MT_B1', 7, 'T_MT_MAT')");
             try
             {
-                AutoScaleModel model = ScaleMaterialBusiness.GetIns().GetINBucket(new[] { 98711, 1, 5, 0, 0 }, new VerBuckets { Scale = "1" });
+                // as MeasurementON hands it: the P_MaterialQty tag in the bucket-group slot, bulk (IsCover 1), no quantity of its own
+                AutoScaleModel model = ScaleMaterialBusiness.GetIns().GetINBucket(new[] { 98711, 1, 0, 0, 0 }, new VerBuckets { Scale = "1" });
                 Assert.Equal("T_MT_MAT", model.MaterialNo);
                 Assert.Equal("1", model.Scale);
                 Assert.False(ScaleMaterialBusiness.GetIns().WeighingIndex(model));
-                Assert.True(ScaleMaterialBusiness.GetIns().WeighingIndex(ScaleMaterialBusiness.GetIns().GetINBucket(new[] { 98711, 1, 0, 0, 0 }, new VerBuckets { Scale = "1" })));
+                Assert.True(ScaleMaterialBusiness.GetIns().WeighingIndex(ScaleMaterialBusiness.GetIns().GetINBucket(new[] { 98711, 0, 0, 0, 0 }, new VerBuckets { Scale = "1" })));
             }
             finally
             {

@@ -20,7 +20,8 @@ namespace DevStation.Common
         }
 
         /// <summary>
-        /// values：料桶组、是否散料、数量、类型、称量控制
+        /// values：料桶组、是否散料、数量、类型、称量控制。散料（是否散料 = 1）时调用方只递来第一位
+        /// （计量开始读到的 P_MaterialQty 点位），它即料桶组也是数量
         /// </summary>
         public AutoScaleModel GetINBucket(int[] values, VerBuckets verBuckets)
         {
@@ -29,7 +30,7 @@ namespace DevStation.Common
             return new AutoScaleModel
             {
                 ScaleWeighingNo = System.Threading.Interlocked.Increment(ref weighingNo),
-                Weight = values[2],
+                Weight = values[1] == 1 ? values[0] : values[2],
                 MaterialNo = bucket == null ? "" : bucket["PartNo"].ToString(),
                 Scale = verBuckets.Scale
             };
