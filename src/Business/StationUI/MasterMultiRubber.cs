@@ -635,9 +635,10 @@ namespace AutoWeighingSystem.Business.StationUI
         }
 
         /// <summary>
-        /// The process notifier is filled from CurrentWorkOrder only when the mixer process query
-        /// returns a table; otherwise it keeps its previous contents. Its Batch receives
-        /// FinishBatch, and only the first table is read.
+        /// The process notifier is filled from the first queued order (CurrentWorkOrder is not
+        /// filled until PLC running) only when the mixer process query returns a table; otherwise
+        /// it keeps its previous contents. Its CurrentBatch is the first batch not yet finished,
+        /// its Batch receives FinishBatch, and only the first table is read.
         /// </summary>
         protected override void GetWorkOrder(string[] strLineNo)
         {
@@ -651,9 +652,9 @@ namespace AutoWeighingSystem.Business.StationUI
 
                     if (ds.Tables.Count > 0)
                     {
-                        RealTimeValue.processNotify.WorkOrderNo = CurrentWorkOrder.WorkOrderNo;
-                        RealTimeValue.processNotify.CurrentBatch = CurrentWorkOrder.CurrentBatch;
-                        RealTimeValue.processNotify.Batch = CurrentWorkOrder.FinishBatch;
+                        RealTimeValue.processNotify.WorkOrderNo = listWorkOrders[0].WorkOrderNo;
+                        RealTimeValue.processNotify.CurrentBatch = listWorkOrders[0].CurrentBatch + 1;
+                        RealTimeValue.processNotify.Batch = listWorkOrders[0].FinishBatch;
                         RealTimeValue.processNotify.listWorkOrderProcessDetails = chWorkOrderProcessNotify.ConvertToList(ds.Tables[0]);
                     }
                 }
@@ -1191,6 +1192,7 @@ namespace AutoWeighingSystem.Business.StationUI
                 // SystemResetOFF is called instead.
                 if (RealTimeValue.currentProductionNotify.CurrentBatch < RealTimeValue.currentProductionNotify.Batch)
                 {
+                    RealTimeValue.processNotify.CurrentBatch += 1;
                     RealTimeValue.processNotify.ClearProcess();
                     ProcessStartRun();
                 }
