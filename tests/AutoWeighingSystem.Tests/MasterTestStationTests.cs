@@ -9,7 +9,7 @@ using Xunit;
 namespace AutoWeighingSystem.Tests
 {
     /// <summary>
-    /// MasterTest's tag-driven metering helpers: the bucket group's material on MariaDB, the discharge request on the PLC stand-in.
+    /// MasterTest's tag-driven metering helpers: the bucket group's material on MariaDB, the discharge request on the PLC stand-in; its multi-section scale (MainScale) on the PLC stand-in.
     /// </summary>
     [Collection("DeviceConfig")]
     public class MasterTestStationTests
@@ -66,6 +66,61 @@ namespace AutoWeighingSystem.Tests
                 finally
                 {
                     LoadDeviceXml.listDeviceServices.Remove(ds);
+                }
+            }
+        }
+
+        [Fact]
+        public void MultiSectionScaleMetersTheNextSectionOnceTheLastIsCheckedInTheMiddleBucket()
+        {
+            using (var plc = new FatekPlcServer(0))
+            {
+                plc.Start();
+                var ds = new Business.Common.SystemClass.DeviceService
+                {
+                    Name = "T_MasterTestScale",
+                    IP = "127.0.0.1",
+                    Port = plc.Port.ToString(),
+                    StationNo = "1",
+                    listGroups = new List<Group>
+                    {
+                        new Group { Name = "Host", listDevices = new List<Device> { new Device { Title = "HostMeteringFlag", IO_Address = "M0607" }, new Device { Title = "HostDischargeFlag", IO_Address = "M0600" },
+                            new Device { Title = "HostMiddleCheck", IO_Address = "M0614" }, new Device { Title = "HostFunctionFlag", IO_Address = "R00700" } } },
+                        new Group { Name = "Formula_Host", listDevices = new List<Device> { new Device { Title = "Formula_HostData", IO_Address = "R01000" } } }
+                    }
+                };
+                var ds1 = new global::DeviceService.Device.DeviceService { Name = ds.Name };
+                LoadDeviceXml.listDeviceServices.Add(ds);
+                LoadDeviceXml.listDeviceServices_1.Add(ds1);
+                try
+                {
+                    var first = new SectionFormula { Section = 1, meteringState = MeteringState.MiddleChecking };
+                    var second = new SectionFormula { Section = 2, meteringState = MeteringState.DownloadFormula, listFormulaDetails = { new FormulaDetail { ConduitNoSort = 1, Weight = 4.5m } } };
+                    var wo = new WorkOrder();
+                    wo.listScaleFormulas.Add(new ScaleFormulaType { FormulaType = "1", listSectionFormulas = new List<SectionFormula> { first, second } });
+                    var scale = new Business.StationUI.ScaleStation.MainScale(new Business.Common.Device.DeviceParam
+                    {
+                        ScaleType = "1",
+                        Formula_Type = "Formula_Host",
+                        MeteringFlag = "HostMeteringFlag",
+                        DischargeFlag = "HostDischargeFlag"
+                    }, new List<FormulaDetail>(), ds, wo);
+                    var middleChecked = new System.Threading.ManualResetEvent(false);
+                    scale.MiddleDischargeCheck += type => middleChecked.Set();
+
+                    // PLC 报中间桶检测完成（功能号 3）：第一段在中间桶，磅秤下载第二段并启动计量
+                    Assert.True(scale.CheckWeighing());
+                    plc.Set(1, "R00700", "3");
+                    Assert.True(middleChecked.WaitOne(5000));
+                    Assert.Equal(MeteringState.MiddleDischarge, first.meteringState);
+                    Assert.Equal(MeteringState.Metering, second.meteringState);
+                    Assert.Equal("450", plc.Get(1, "R01000"));
+                    Assert.Equal("1", plc.Get(1, "M0607"));
+                }
+                finally
+                {
+                    LoadDeviceXml.listDeviceServices.Remove(ds);
+                    LoadDeviceXml.listDeviceServices_1.Remove(ds1);
                 }
             }
         }

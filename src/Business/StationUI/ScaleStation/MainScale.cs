@@ -12,7 +12,7 @@ namespace AutoWeighingSystem.Business.StationUI.ScaleStation
     /// <summary>
     /// 测试工作站（MasterTest）的主磅、副磅、液磅：以设备参数（DeviceParam，讯号标题）为本磅建立磅秤控制
     /// （Scales.MainStation），把它的回报转成本站的事件：计量完成（称量记录、上传、排料判断）、排料完成、
-    /// 中间桶检测完成（复检记录、中间桶排料判断）、中间桶排料完成。
+    /// 中间桶检测完成（复检记录、下一段计量、中间桶排料判断）、中间桶排料完成。
     /// </summary>
     public class MainScale
     {
@@ -121,6 +121,8 @@ namespace AutoWeighingSystem.Business.StationUI.ScaleStation
                     StepNo = AutoScaleSection(),
                     WeighingValue = RealTime == null ? 0 : RealTime.MiddleScaleValue
                 });
+                // 本段已在中间桶：磅秤空出，下载下一个待下载的段并计量（没有时不启动）
+                scale.MeteringFlag("1");
                 MiddleDischargeCheck?.Invoke(ScaleType);
             };
             scale.MiddleDischargeComplete += scaleType => MiddleDischargeComplete?.Invoke(ScaleType);
