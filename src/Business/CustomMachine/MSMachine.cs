@@ -527,7 +527,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
                 {
                     if (itemScale.listSectionFormulas != null)
                     {
-                        var itemSf = itemScale.listSectionFormulas.Where(sec => sec.Section == Step).FirstOrDefault();
+                        var itemSf = itemScale.listSectionFormulas.Where(sec => MiddleDischargeStep(sec) == Step).FirstOrDefault();
                         if (itemSf != null)
                         {
                             switch (itemScale.FormulaType)
@@ -636,6 +636,14 @@ namespace AutoWeighingSystem.Business.CustomMachine
         }
 
         /// <summary>
+        /// The step by which MiddleDischargeJudge hands a section to the release: its Section.
+        /// </summary>
+        protected virtual int MiddleDischargeStep(SectionFormulaModel section)
+        {
+            return section.Section;
+        }
+
+        /// <summary>
         /// Runs once per scale as its middle bucket empties. The section is treated as finished
         /// only when every AutoDischarge scale's section AutoScaleStep is in
         /// MiddleDischargeComplete. A scale without that section counts as done.
@@ -733,7 +741,8 @@ namespace AutoWeighingSystem.Business.CustomMachine
 
         /// <summary>
         /// Closes the batch once every section of every AutoDischarge scale is in
-        /// MiddleDischargeComplete. If any section is still pending, nothing is written.
+        /// MiddleDischargeComplete (a TimeFormula template, which is never discharged, aside). If
+        /// any section is still pending, nothing is written.
         /// </summary>
         protected virtual void OnALLScaleDischargeComplete()
         {
@@ -744,7 +753,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
                 bool IsrubberAllDischarge = true;
                 foreach (var item in CurrentWorkOrder.listScaleFormulas.Where(ft => ft.ScaleFormulaType == ScaleFormulaTypeEnum.AutoDischarge))
                 {
-                    if (item.listSectionFormulas.Where(sms => sms.meteringState != MeteringStateEnum.MiddleDischargeComplete).Count() > 0)
+                    if (item.listSectionFormulas.Where(sms => sms.meteringState != MeteringStateEnum.MiddleDischargeComplete && sms.meteringState != MeteringStateEnum.TimeFormula).Count() > 0)
                     {
                         IsrubberAllDischarge = false;
                         break;
@@ -844,7 +853,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
                 bool IsrubberAllDischarge = true;
                 foreach (var item in CurrentWorkOrder.listScaleFormulas.Where(ft => ft.ScaleFormulaType == ScaleFormulaTypeEnum.AutoDischarge))
                 {
-                    if (item.listSectionFormulas.Where(sms => sms.meteringState != MeteringStateEnum.MiddleDischargeComplete).Count() > 0)
+                    if (item.listSectionFormulas.Where(sms => sms.meteringState != MeteringStateEnum.MiddleDischargeComplete && sms.meteringState != MeteringStateEnum.TimeFormula).Count() > 0)
                     {
                         IsrubberAllDischarge = false;
                         break;

@@ -33,13 +33,12 @@ namespace AutoWeighingSystem.Business.CustomMachine
         }
         /// <summary>
         /// Only the first loaded work order is started. Its recipe is copied, then metering is
-        /// requested, and the order is reported with state 2.
+        /// requested, the order is reported with state 2 and the mixer process starts.
         /// </summary>
         protected override void OnPLCRunning()
         {
             try
             {
-                base.OnPLCRunning();
                 if (listWorkOrders.Count > 0)
                 {
                     //先下载配方
@@ -56,6 +55,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
                         {
                             MState = RunningState.RUNNING;
                             OnUpdateWorkOrderState(new AutoScale.Model.WorkOrderModel() { OrderState = 2, WorkOrderNo = listWorkOrders[0].WorkOrderNo });
+                            OnMixerProcessRun();//开始运行工艺条件
                         }
                         catch (Exception ex)
                         {
@@ -157,8 +157,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
         }
         /// <summary>
         /// The order matters. The weighed values are recorded and the section is moved to
-        /// MiddleChecking first, then the remaining targets are recomputed, and only then is the
-        /// scale's check weighing started.
+        /// MiddleChecking first, then the remaining targets are recomputed and the scale's next run
+        /// is split from them, and only then is the scale's check weighing started (its completion
+        /// meters that run).
         /// </summary>
         protected override void OnScaleDischargeComplete(string ScaleType) 
         {
@@ -166,6 +167,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
             try
             {
                 UpdateTargetWeight(ScaleType);
+                UpdateEachWeight(ScaleType);
                 //主磅，副磅，液体，主机，副机发送讯号
                 switch (ScaleType)
                 {
@@ -273,10 +275,11 @@ namespace AutoWeighingSystem.Business.CustomMachine
         }
 
         /// <summary>
-        /// Finds the lowest DischargeIndex that any automatic scale has not yet finished middle
-        /// discharge for, and returns it in Step. Returns true only if every automatic scale that
-        /// has a section at that index is in MiddleDischarge or MoreSectionDischargeWait. Scales
-        /// with no section at that index do not block.
+        /// Finds the lowest DischargeIndex of a run (not the TimeFormula template) that any
+        /// automatic scale has not yet finished middle discharge for, and returns it in Step.
+        /// Returns true only if every automatic scale that has a section at that index is in
+        /// MiddleDischarge or MoreSectionDischargeWait. Scales with no section at that index do not
+        /// block.
         /// </summary>
         protected override bool MiddleDischargeJudge(out int Step)
         {
@@ -294,19 +297,19 @@ namespace AutoWeighingSystem.Business.CustomMachine
                         if (IsFirst)
                         {
                             //第一次进入判断是那个磅下料结束了
-                            if (mScaleFormulaModel.listSectionFormulas.Where(sms => sms.meteringState != MeteringStateEnum.MiddleDischargeComplete).Count() > 0)
+                            if (mScaleFormulaModel.listSectionFormulas.Where(sms => sms.meteringState != MeteringStateEnum.MiddleDischargeComplete && sms.meteringState != MeteringStateEnum.TimeFormula).Count() > 0)
                             {
                                 //表示有
-                                mSection = mScaleFormulaModel.listSectionFormulas.Where(sms => sms.meteringState != MeteringStateEnum.MiddleDischargeComplete).Min(s => s.DischargeIndex);
+                                mSection = mScaleFormulaModel.listSectionFormulas.Where(sms => sms.meteringState != MeteringStateEnum.MiddleDischargeComplete && sms.meteringState != MeteringStateEnum.TimeFormula).Min(s => s.DischargeIndex);
                                 IsFirst = false;
                             }
                         }
                         else
                         {
-                            if (mScaleFormulaModel.listSectionFormulas.Where(sms => sms.meteringState != MeteringStateEnum.MiddleDischargeComplete).Count() > 0)
+                            if (mScaleFormulaModel.listSectionFormulas.Where(sms => sms.meteringState != MeteringStateEnum.MiddleDischargeComplete && sms.meteringState != MeteringStateEnum.TimeFormula).Count() > 0)
                             {
                                 //表示有
-                                int mTestSection = mScaleFormulaModel.listSectionFormulas.Where(sms => sms.meteringState != MeteringStateEnum.MiddleDischargeComplete).Min(s => s.DischargeIndex);
+                                int mTestSection = mScaleFormulaModel.listSectionFormulas.Where(sms => sms.meteringState != MeteringStateEnum.MiddleDischargeComplete && sms.meteringState != MeteringStateEnum.TimeFormula).Min(s => s.DischargeIndex);
                                 if (mTestSection < mSection)
                                 {
                                     mSection = mTestSection;
@@ -340,9 +343,8 @@ namespace AutoWeighingSystem.Business.CustomMachine
                     }
                 }
                 Step = mSection;
-                // Step 0 is the base section, which is never discharged itself. This also covers
-                // the case where every section is finished and IsFirst stayed true, so neither
-                // allows a middle discharge.
+                // Step 0 is left only when every run is finished and IsFirst stayed true, which
+                // allows no middle discharge.
                 if (mSection == 0)
                 {
                     canMiddleDischarge = false;
@@ -425,6 +427,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
                     CurrentWorkOrder.WorkOrderNo = mWorkOrderModel.WorkOrderNo;
                     CurrentWorkOrder.FinishBatch = mWorkOrderModel.FinishBatch;
                     CurrentWorkOrder.Batch = mWorkOrderModel.Batch;
+                    CurrentWorkOrder.isComplete = mWorkOrderModel.isComplete;
                     CurrentWorkOrder.BU_Code = mWorkOrderModel.BU_Code;
                     CurrentWorkOrder.FormulaNo = mWorkOrderModel.FormulaNo;
                     CurrentWorkOrder.LineNo = mWorkOrderModel.LineNo;
@@ -462,10 +465,10 @@ namespace AutoWeighingSystem.Business.CustomMachine
                             tSectionFormulaModel.CurrentBatch = mWorkOrderModel.CurrentBatch;
                             tSectionFormulaModel.Section = mSectionFormulaModel.Section;
                             tSectionFormulaModel.Interval = mSectionFormulaModel.Interval;
-                            // Copied sections start at step 0 in DownloadFormula state. Weighing
+                            // Copied sections are the TimeFormula templates at step 0. Weighing
                             // runs split from them get higher DischargeIndex values.
                             tSectionFormulaModel.DischargeIndex = 0;  //未进行排料
-                            tSectionFormulaModel.meteringState = MeteringStateEnum.DownloadFormula;//每一段为下载配方状态
+                            tSectionFormulaModel.meteringState = MeteringStateEnum.TimeFormula;
                             tSectionFormulaModel.listFormulaDetails = new System.Collections.Generic.List<FormulaDetailModel>();
                             if (tScaleFormulaModel.ScaleFormulaType == ScaleFormulaTypeEnum.AutoDischarge)
                             {
@@ -816,7 +819,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
         /// run waiting in DownloadFormula, the scale's metering flag is set to "1" so the PLC
         /// downloads it.
         /// </summary>
-        protected virtual void BatchStartMetering()
+        protected override void BatchStartMetering()
         {
 
             //类型型态为1,2,3实行自动排料
@@ -865,6 +868,14 @@ namespace AutoWeighingSystem.Business.CustomMachine
             else
             { }
 
+        }
+
+        /// <summary>
+        /// The judge hands the release a run's DischargeIndex; every run keeps the recipe's Section.
+        /// </summary>
+        protected override int MiddleDischargeStep(SectionFormulaModel section)
+        {
+            return section.DischargeIndex;
         }
 
         /// <summary>
