@@ -567,7 +567,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
                 Log.GetIns().WriteErrorLog(ex, Log.LogType.UserControl);
 
             }
-
+            base.OnMixerProcessEnd();
         }
 
         /// <summary>
