@@ -1985,7 +1985,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
             // Closes a local order once both scales are finished, and whichever side finishes last
             // does it. When the main side ends, the rubber side must have reached its finish batch
             // with no sections left. When the rubber side ends, the main side must have reached
-            // its finish batch with every AutoDischarge section in MiddleDischargeComplete. The
+            // its finish batch with every AutoDischarge section in DischargeComplete. The
             // order state then uses the finishing side's own order, with 3 when FinishBatch
             // reaches Batch or the order is flagged complete, else 1. System ready is then
             // switched off.
@@ -2017,7 +2017,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
                         bool isHostEnd = true;
                         foreach (ScaleFormulaModel sf in CurrentWorkOrder.listScaleFormulas.Where(ft => ft.ScaleFormulaType == ScaleFormulaTypeEnum.AutoDischarge))
                         {
-                            if (sf.listSectionFormulas.Where(sms => sms.meteringState != MeteringStateEnum.MiddleDischargeComplete).Count() > 0)
+                            if (sf.listSectionFormulas.Where(sms => sms.meteringState != MeteringStateEnum.DischargeComplete).Count() > 0)
                             { isHostEnd = false; break; }
                         }
 

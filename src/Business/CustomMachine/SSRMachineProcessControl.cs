@@ -1182,13 +1182,13 @@ namespace AutoWeighingSystem.Business.CustomMachine
                 {
                     // This branch runs after the rubber side has finished. The order ends only if
                     // the main scale has reached FinishBatch and every AutoDischarge section is at
-                    // MiddleDischargeComplete. The state is then written for the rubber order.
+                    // DischargeComplete. The state is then written for the rubber order.
                     if (CurrentWorkOrder.FinishBatch <= CurrentWorkOrder.CurrentBatch)
                     {
                         bool isMiddleDischargeComplete = true;
                         foreach (ScaleFormulaModel sfms in CurrentWorkOrder.listScaleFormulas.Where(ft => ft.ScaleFormulaType == ScaleFormulaTypeEnum.AutoDischarge))
                         {
-                            if (sfms.listSectionFormulas.Where(sms => sms.meteringState != MeteringStateEnum.MiddleDischargeComplete).Count() > 0)
+                            if (sfms.listSectionFormulas.Where(sms => sms.meteringState != MeteringStateEnum.DischargeComplete).Count() > 0)
                             {
                                 isMiddleDischargeComplete = false;
                                 break;
