@@ -1187,10 +1187,11 @@ namespace AutoWeighingSystem.Business.StationUI
                 arrLog.Add("密炼机当前批次所有工艺完成");
                 Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.READM_Devices, "process");
 
-                // Compares the production notifier's batch counters, not CurrentWorkOrder.
+                // Compares the batch being mixed (the process notifier's, not the weighing batch)
+                // with the production notifier's Batch.
                 // Example: CurrentBatch 3 of Batch 5 restarts the process sequence; at 5 of 5,
                 // SystemResetOFF is called instead.
-                if (RealTimeValue.currentProductionNotify.CurrentBatch < RealTimeValue.currentProductionNotify.Batch)
+                if (RealTimeValue.processNotify.CurrentBatch < RealTimeValue.currentProductionNotify.Batch)
                 {
                     RealTimeValue.processNotify.CurrentBatch += 1;
                     RealTimeValue.processNotify.ClearProcess();
