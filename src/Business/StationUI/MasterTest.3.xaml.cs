@@ -139,6 +139,7 @@ namespace AutoWeighingSystem.Business.StationUI
                         {
                             btnStart.Content = "ERROR";
                             runningState = RunningState.Error;
+                            RealTimeValue.runningState = RunningState.Error;
                             btnStart.IsEnabled = false;
                             btnStart.Background = new SolidColorBrush(Color.FromRgb(255, 0, 0));
                         }));
