@@ -99,7 +99,7 @@ namespace AutoWeighingSystem
         {
             DataTable dt = new AutoScale.BLL.AWS.B_WorkOrder().GetUpdateWorkOrderEach(workOrderNo).Tables[0];
             if (dt.Rows.Count > 0)
-                station.GetType().GetMethod("UpdateWorkOrderBatch").Invoke(station, new object[] { workOrderNo, Convert.ToInt32(dt.Rows[0]["Batch"]), false });
+                station.GetType().GetMethod("UpdateWorkOrderBatch").Invoke(station, new object[] { workOrderNo, Convert.ToInt32(dt.Rows[0]["Batch"]), true });
         }
 
         /// <summary>
