@@ -35,6 +35,18 @@ namespace AutoWeighingSystem.Tests
         }
 
         [Fact]
+        public void WeighingNumberStillFitsTheBytesMasterTestWritesAfter255Weighings()
+        {
+            for (int i = 0; i < 256; i++)
+            {
+                // as MasterTest.GetMaterialQty writes it: P_ScaleWeighingIndex_H / _L, each through Convert.ToByte
+                int no = ScaleMaterialBusiness.GetIns().GetINBucket(new[] { 98712, 0, 1, 0, 0 }, new VerBuckets { Scale = "1" }).ScaleWeighingNo;
+                Convert.ToByte((no / 65536).ToString());
+                Convert.ToByte((no % 65536).ToString());
+            }
+        }
+
+        [Fact]
         public void DischargeIsRequestedOnlyOnceEveryMaterialOfTheSectionIsMetered()
         {
             using (var plc = new FatekPlcServer(0))

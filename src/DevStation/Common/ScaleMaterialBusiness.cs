@@ -21,7 +21,7 @@ namespace DevStation.Common
 
         /// <summary>
         /// values：料桶组、是否散料、数量、类型、称量控制。散料（是否散料 = 1）时调用方只递来第一位
-        /// （计量开始读到的 P_MaterialQty 点位），它即料桶组也是数量
+        /// （计量开始读到的 P_MaterialQty 点位），它即料桶组也是数量。称量号 1–255 循环：调用方拆成高低两个字节写给 PLC
         /// </summary>
         public AutoScaleModel GetINBucket(int[] values, VerBuckets verBuckets)
         {
@@ -29,7 +29,7 @@ namespace DevStation.Common
                 .Where(r => r["BucketGroup"] != DBNull.Value && Convert.ToInt32(r["BucketGroup"]) == values[0]).FirstOrDefault();
             return new AutoScaleModel
             {
-                ScaleWeighingNo = System.Threading.Interlocked.Increment(ref weighingNo),
+                ScaleWeighingNo = (System.Threading.Interlocked.Increment(ref weighingNo) - 1) % 255 + 1,
                 Weight = values[1] == 1 ? values[0] : values[2],
                 MaterialNo = bucket == null ? "" : bucket["PartNo"].ToString(),
                 Scale = verBuckets.Scale
