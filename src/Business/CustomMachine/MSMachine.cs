@@ -741,8 +741,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
 
         /// <summary>
         /// Closes the batch once every section of every AutoDischarge scale is in
-        /// MiddleDischargeComplete (a TimeFormula template, which is never discharged, aside). If
-        /// any section is still pending, nothing is written.
+        /// MiddleDischargeComplete. If any section is still pending, nothing is written.
         /// </summary>
         protected virtual void OnALLScaleDischargeComplete()
         {
@@ -753,7 +752,7 @@ namespace AutoWeighingSystem.Business.CustomMachine
                 bool IsrubberAllDischarge = true;
                 foreach (var item in CurrentWorkOrder.listScaleFormulas.Where(ft => ft.ScaleFormulaType == ScaleFormulaTypeEnum.AutoDischarge))
                 {
-                    if (item.listSectionFormulas.Where(sms => sms.meteringState != MeteringStateEnum.MiddleDischargeComplete && sms.meteringState != MeteringStateEnum.TimeFormula).Count() > 0)
+                    if (item.listSectionFormulas.Where(sms => sms.meteringState != MeteringStateEnum.MiddleDischargeComplete).Count() > 0)
                     {
                         IsrubberAllDischarge = false;
                         break;
@@ -841,8 +840,8 @@ namespace AutoWeighingSystem.Business.CustomMachine
         }
 
         /// <summary>
-        /// Same batch closing as the parameterless overload, except that the process step advances
-        /// only when disChargeComplete is true.
+        /// Same batch closing as the parameterless overload (a TimeFormula template, which is never
+        /// discharged, aside), except that the process step advances only when disChargeComplete is true.
         /// </summary>
         protected virtual void OnALLScaleDischargeComplete(bool disChargeComplete)
         {

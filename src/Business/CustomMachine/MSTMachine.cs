@@ -866,7 +866,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
                 OnSystemReadyOFF();
             }
             else
-            { }
+            {
+                OnAMeteringON();
+            }
 
         }
 
