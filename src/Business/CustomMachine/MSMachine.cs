@@ -542,9 +542,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
                                                 // waits 3000 ms before this scale's middle bucket
                                                 // opens.
                                                 Thread.Sleep(itemSf.Interval * 1000);
-                                                arrLog = new ArrayList();
-                                                arrLog.Add("主磅中间桶排料启动");
-                                                Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.Weighing, AppConfig.ScaleType.Mase_ScaleType);
+                                                ArrayList workerLog = new ArrayList();
+                                                workerLog.Add("主磅中间桶排料启动");
+                                                Log.GetIns().WriteReadmeLog(workerLog, Log.LogType.Weighing, AppConfig.ScaleType.Mase_ScaleType);
                                                 // The start command is sent only if the middle
                                                 // bucket is not already discharging, so a repeated
                                                 // call does not restart it.
@@ -571,9 +571,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
                                             delegate (object send, DoWorkEventArgs args)
                                             {
                                                 Thread.Sleep(itemSf.Interval * 1000);
-                                                arrLog = new ArrayList();
-                                                arrLog.Add("副磅中间桶排料启动");
-                                                Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.Weighing, AppConfig.ScaleType.Deputy_ScaleType);
+                                                ArrayList workerLog = new ArrayList();
+                                                workerLog.Add("副磅中间桶排料启动");
+                                                Log.GetIns().WriteReadmeLog(workerLog, Log.LogType.Weighing, AppConfig.ScaleType.Deputy_ScaleType);
                                                 if (!RealTimeValue.DeputyRealTimeValue.isMiddleDischarge)
                                                 {
                                                     DeputyScale.MiddleDischargeStartRun();
@@ -597,9 +597,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
                                             delegate (object send, DoWorkEventArgs args)
                                             {
                                                 Thread.Sleep(itemSf.Interval * 1000);
-                                                arrLog = new ArrayList();
-                                                arrLog.Add("液磅中间桶排料启动");
-                                                Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.Weighing, AppConfig.ScaleType.Liquid_ScaleType);
+                                                ArrayList workerLog = new ArrayList();
+                                                workerLog.Add("液磅中间桶排料启动");
+                                                Log.GetIns().WriteReadmeLog(workerLog, Log.LogType.Weighing, AppConfig.ScaleType.Liquid_ScaleType);
                                                 if (!RealTimeValue.LiquidRealTimeValue.isMiddleDischarge)
                                                 {
                                                     LiquidScale.MiddleDischargeStartRun();
@@ -903,8 +903,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
                                 OrderState = CurrentWorkOrder.FinishBatch >= CurrentWorkOrder.Batch ? OrderState.COMPLETED : (CurrentWorkOrder.isComplete ? OrderState.COMPLETED : OrderState.PRODUCTION)
                             });
                         }
-                        catch(Exception)
+                        catch(Exception ex)
                         {
+                            Log.GetIns().WriteErrorLog(ex, Log.LogType.Database);
                         }
                         if (disChargeComplete)
                         {
