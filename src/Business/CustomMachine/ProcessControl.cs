@@ -842,9 +842,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
                                         b.DoWork += (send, args) =>
                                         {
                                             System.Threading.Thread.Sleep(itemSf.Interval * 1000);
-                                            arrLog = new ArrayList();
-                                            arrLog.Add("主磅中间桶排料启动");
-                                            Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.Scale, "1");
+                                            ArrayList workerLog = new ArrayList();
+                                            workerLog.Add("主磅中间桶排料启动");
+                                            Log.GetIns().WriteReadmeLog(workerLog, Log.LogType.Scale, "1");
                                             if (!RealTimeValue.HostRealTimeValue.isMiddleDischarge)
                                             {
                                                 HostScale.MiddleDischargeStartRun();
@@ -866,9 +866,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
                                         b.DoWork += (send, args) =>
                                         {
                                             System.Threading.Thread.Sleep(itemSf.Interval * 1000);
-                                            arrLog = new ArrayList();
-                                            arrLog.Add("副磅中间桶排料启动");
-                                            Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.Scale, "2");
+                                            ArrayList workerLog = new ArrayList();
+                                            workerLog.Add("副磅中间桶排料启动");
+                                            Log.GetIns().WriteReadmeLog(workerLog, Log.LogType.Scale, "2");
                                             if (!RealTimeValue.DeputyRealTimeValue.isMiddleDischarge)
                                             {
                                                 DeputyScale.MiddleDischargeStartRun();
@@ -890,9 +890,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
                                         b.DoWork += (send, args) =>
                                         {
                                             System.Threading.Thread.Sleep(itemSf.Interval * 1000);
-                                            arrLog = new ArrayList();
-                                            arrLog.Add("液磅中间桶排料启动");
-                                            Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.Scale, "3");
+                                            ArrayList workerLog = new ArrayList();
+                                            workerLog.Add("液磅中间桶排料启动");
+                                            Log.GetIns().WriteReadmeLog(workerLog, Log.LogType.Scale, "3");
                                             if (!RealTimeValue.LiquidRealTimeValue.isMiddleDischarge)
                                             {
                                                 LiquidScale.MiddleDischargeStartRun();
@@ -1487,7 +1487,10 @@ namespace AutoWeighingSystem.Business.CustomMachine
                                     WorkOrderNo = CurrentWorkOrder.WorkOrderNo,
                                 });
                             }
-                            catch { }
+                            catch (Exception ex)
+                            {
+                                Log.GetIns().WriteErrorLog(ex, Log.LogType.Service);
+                            }
                             OnSystemReadyOFF();
                         }
                     }
@@ -1522,7 +1525,10 @@ namespace AutoWeighingSystem.Business.CustomMachine
                                     WorkOrderNo = CurrentRubberWorkOrder.WorkOrderNo,
                                 });
                             }
-                            catch { }
+                            catch (Exception ex)
+                            {
+                                Log.GetIns().WriteErrorLog(ex, Log.LogType.Service);
+                            }
                             OnSystemReadyOFF();
                         }
                     }
@@ -2703,9 +2709,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
                             WorkOrderNo = RealTimeValue.processNotify.WorkOrderNo,
                         });
                     }
-                    catch
+                    catch (Exception ex)
                     {
-
+                        Log.GetIns().WriteErrorLog(ex, Log.LogType.Service);
                     }
                     RealTimeValue.processNotify.Dispose();
                     OnSystemReadyOFF();
