@@ -1874,12 +1874,12 @@ namespace AutoWeighingSystem.Business.CustomMachine
                     {
                         // State 3 when all planned batches are done or the order is flagged
                         // complete, else 1. Batch 10 with FinishBatch 10 gives 3; FinishBatch 6
-                        // without the flag gives 1. A failure here is ignored, so the reset below
+                        // without the flag gives 1. A failure here is logged, and the reset below
                         // still happens.
                         OnUpdateWorkOrderState(new AutoScale.Model.WorkOrderModel() { OrderState = SystemClass.RealTimeValue.processNotify.FinishBatch >= SystemClass.RealTimeValue.processNotify.Batch ? 3 : (SystemClass.RealTimeValue.processNotify.isComplete ? 3 : 1), WorkOrderNo = SystemClass.RealTimeValue.processNotify.WorkOrderNo });
                     }
-                    catch (Exception)
-                    { }
+                    catch (Exception exp)
+                    { Log.GetIns().WriteErrorLog(exp, LogType.DataBase); }
                     SystemClass.RealTimeValue.processNotify.Dispose();
                     OnSystemReadyOFF();
                     MStateProcess = RunningState.IDLE;
