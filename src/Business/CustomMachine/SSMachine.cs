@@ -351,11 +351,11 @@ namespace AutoWeighingSystem.Business.CustomMachine
                                             // waits on its own worker, so scales in the same step
                                             // fire independently.
                                             Thread.Sleep(itemSf.Interval * 1000);
-                                            arrLog = new System.Collections.ArrayList();
-                                            arrLog.Add("主磅排料启动,开始写入排料旗标");
+                                            System.Collections.ArrayList workerLog = new System.Collections.ArrayList();
+                                            workerLog.Add("主磅排料启动,开始写入排料旗标");
                                             HostScale.DischargeFlag("0");
                                             //记录排料信息日志
-                                            Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.Production, "1");
+                                            Log.GetIns().WriteReadmeLog(workerLog, Log.LogType.Production, "1");
                                             args.Result = ((int)0);
                                         };
                                         bw.RunWorkerCompleted += delegate(object send, RunWorkerCompletedEventArgs args)
@@ -372,11 +372,11 @@ namespace AutoWeighingSystem.Business.CustomMachine
                                         bw.DoWork += delegate(object send, DoWorkEventArgs args)
                                         {
                                             Thread.Sleep(itemSf.Interval * 1000);
-                                            arrLog = new System.Collections.ArrayList();
-                                            arrLog.Add("副磅排料启动,开始写入排料旗标");
+                                            System.Collections.ArrayList workerLog = new System.Collections.ArrayList();
+                                            workerLog.Add("副磅排料启动,开始写入排料旗标");
                                             DeputyScale.DischargeFlag("0");
                                             //记录排料信息日志
-                                            Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.Production, "2");
+                                            Log.GetIns().WriteReadmeLog(workerLog, Log.LogType.Production, "2");
                                             args.Result = ((int)0);
                                         };
                                         bw.RunWorkerCompleted += delegate(object send, RunWorkerCompletedEventArgs args) { bw.Dispose(); };
@@ -390,11 +390,11 @@ namespace AutoWeighingSystem.Business.CustomMachine
                                         bw.DoWork += delegate(object send, DoWorkEventArgs args)
                                         {
                                             Thread.Sleep(itemSf.Interval * 1000);
-                                            arrLog = new System.Collections.ArrayList();
-                                            arrLog.Add("液磅排料启动,开始写入排料旗标");
+                                            System.Collections.ArrayList workerLog = new System.Collections.ArrayList();
+                                            workerLog.Add("液磅排料启动,开始写入排料旗标");
                                             LiquidScale.DischargeFlag("0");
                                             //记录排料信息日志
-                                            Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.Production, "3");
+                                            Log.GetIns().WriteReadmeLog(workerLog, Log.LogType.Production, "3");
                                             args.Result = ((int)0);
                                         };
                                         bw.RunWorkerCompleted += delegate(object send, RunWorkerCompletedEventArgs args) { bw.Dispose(); };
