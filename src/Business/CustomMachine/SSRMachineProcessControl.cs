@@ -1170,8 +1170,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
                                     WorkOrderNo = CurrentWorkOrder.WorkOrderNo
                                 });//状态位3
                             }
-                            catch (Exception)
+                            catch (Exception ex)
                             {
+                                Log.GetIns().WriteErrorLog(ex, Log.LogType.Error);
                             }
 
                             OnSystemReadyOFF();
@@ -2002,8 +2003,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
                         });//状态位3
 
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
+                        Log.GetIns().WriteErrorLog(ex, Log.LogType.Error);
                     }
                     // processNotify is cleared before the state goes to IDLE. The data collection
                     // task sees an empty work order number and stops uploading.
