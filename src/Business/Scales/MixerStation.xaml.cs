@@ -666,6 +666,8 @@ namespace AutoWeighingSystem.Business.Scales
                 Group gProcessParameter = deviceService.listGroups.Where(n => n.Name == "MixerProcessParameter").FirstOrDefault();
                 // Cleared per pass so a retry tracks only its own writes. A late reply from an
                 // earlier pass can still mark an entry here that has the same address.
+                lock (listFormula)
+                {
                 listFormula.Clear();
                 // Only devices whose Title matches a case are written and tracked; others in the
                 // group are ignored. If none matches, nothing is sent, no completion can arrive,
@@ -796,6 +798,7 @@ namespace AutoWeighingSystem.Business.Scales
                             break;
                     }
                 }
+                }
 
                 // Polls isDownload every 100 ms, up to 100 checks, so the wait ends at most about
                 // ten seconds after the writes went out, or sooner if the handler or Dispose sets
@@ -871,6 +874,9 @@ namespace AutoWeighingSystem.Business.Scales
 
                 // If two parameters share an address, FirstOrDefault keeps finding the first
                 // entry. The second entry then never gets marked, and the pass times out.
+                bool _allSet;
+                lock (listFormula)
+                {
                 FormulaSetComplete fsc = listFormula.Where(isc => isc.IO_Address==pointValue.Keys.First()).FirstOrDefault();
                 if (fsc != null)
                 {
@@ -880,7 +886,9 @@ namespace AutoWeighingSystem.Business.Scales
                 // The all-done check runs after every reply, so writes may confirm in any order; a
                 // pass with three entries completes on its third distinct address. A reply
                 // arriving after completion passes this check again and raises the event again.
-                if (listFormula.Where(isc => isc.isSetComplete == false).Count() == 0)
+                _allSet = listFormula.Where(isc => isc.isSetComplete == false).Count() == 0;
+                }
+                if (_allSet)
                 {
                     isDownload = true;
                     //向下闪烁工艺写入完成
