@@ -539,9 +539,9 @@ namespace AutoWeighingSystem.Business.StationUI
                                         {
                                             //Wait Interval * 1000 精度
                                             System.Threading.Thread.Sleep(itemSf.Interval * 1000);
-                                            arrLog = new System.Collections.ArrayList();
-                                            arrLog.Add("主磅中间桶排料启动");
-                                            Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.多段多料站);
+                                            System.Collections.ArrayList workerLog = new System.Collections.ArrayList();
+                                            workerLog.Add("主磅中间桶排料启动");
+                                            Log.GetIns().WriteReadmeLog(workerLog, Log.LogType.多段多料站);
                                             // Skips the start command if the real-time value shows
                                             // this hopper already discharging.
                                             if (SystemClass.RealTimeValue.HostRealTimeValue.isMiddleDischarge == false)
@@ -566,9 +566,9 @@ namespace AutoWeighingSystem.Business.StationUI
                                         b.DoWork += (object send, DoWorkEventArgs args) =>
                                         {
                                             System.Threading.Thread.Sleep(itemSf.Interval * 1000);
-                                            arrLog = new System.Collections.ArrayList();
-                                            arrLog.Add("副磅中间桶排料启动");
-                                            Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.多段多料站);
+                                            System.Collections.ArrayList workerLog = new System.Collections.ArrayList();
+                                            workerLog.Add("副磅中间桶排料启动");
+                                            Log.GetIns().WriteReadmeLog(workerLog, Log.LogType.多段多料站);
                                             if (SystemClass.RealTimeValue.DeputyRealTimeValue.isMiddleDischarge == false)
                                             {
                                                 DeputyScale.MiddleDischargeStartRun();
@@ -591,9 +591,9 @@ namespace AutoWeighingSystem.Business.StationUI
                                         b.DoWork += (object send, DoWorkEventArgs args) =>
                                         {
                                             System.Threading.Thread.Sleep(itemSf.Interval * 1000);
-                                            arrLog = new System.Collections.ArrayList();
-                                            arrLog.Add("液磅中间桶排料启动");
-                                            Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.多段多料站);
+                                            System.Collections.ArrayList workerLog = new System.Collections.ArrayList();
+                                            workerLog.Add("液磅中间桶排料启动");
+                                            Log.GetIns().WriteReadmeLog(workerLog, Log.LogType.多段多料站);
                                             if (SystemClass.RealTimeValue.LiquidRealTimeValue.isMiddleDischarge == false)
                                             {
                                                 LiquidScale.MiddleDischargeStartRun();
@@ -760,8 +760,9 @@ namespace AutoWeighingSystem.Business.StationUI
                                 WorkOrderNo = CurrentWorkOrder.WorkOrderNo
                             });
                         }
-                        catch (Exception)
+                        catch (Exception ex)
                         {
+                            Log.GetIns().WriteErrorLog(ex, Log.LogType.数据库异常);
                         }
 
                         arrLog = new System.Collections.ArrayList();
