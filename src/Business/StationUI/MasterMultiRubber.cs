@@ -369,9 +369,9 @@ namespace AutoWeighingSystem.Business.StationUI
                                         b.DoWork += delegate(object send, DoWorkEventArgs args)
                                         {
                                             Thread.Sleep(itemSf.Interval * 1000);
-                                            arrLog = new ArrayList();
-                                            arrLog.Add("主磅中间桶排料启动");
-                                            Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.READM_Discharge);
+                                            ArrayList workerLog = new ArrayList();
+                                            workerLog.Add("主磅中间桶排料启动");
+                                            Log.GetIns().WriteReadmeLog(workerLog, Log.LogType.READM_Discharge);
 
                                             if (!RealTimeValue.HostRealTimeValue.isMiddleDischarge)
                                             {
@@ -393,9 +393,9 @@ namespace AutoWeighingSystem.Business.StationUI
                                         b.DoWork += delegate(object send, DoWorkEventArgs args)
                                         {
                                             Thread.Sleep(itemSf.Interval * 1000);
-                                            arrLog = new ArrayList();
-                                            arrLog.Add("副磅中间桶排料启动");
-                                            Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.READM_Discharge);
+                                            ArrayList workerLog = new ArrayList();
+                                            workerLog.Add("副磅中间桶排料启动");
+                                            Log.GetIns().WriteReadmeLog(workerLog, Log.LogType.READM_Discharge);
 
                                             if (!RealTimeValue.DeputyRealTimeValue.isMiddleDischarge)
                                             {
@@ -417,9 +417,9 @@ namespace AutoWeighingSystem.Business.StationUI
                                         b.DoWork += delegate(object send, DoWorkEventArgs args)
                                         {
                                             Thread.Sleep(itemSf.Interval * 1000);
-                                            arrLog = new ArrayList();
-                                            arrLog.Add("液磅中间桶排料启动");
-                                            Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.READM_Discharge);
+                                            ArrayList workerLog = new ArrayList();
+                                            workerLog.Add("液磅中间桶排料启动");
+                                            Log.GetIns().WriteReadmeLog(workerLog, Log.LogType.READM_Discharge);
 
                                             if (!RealTimeValue.LiquidRealTimeValue.isMiddleDischarge)
                                             {
@@ -574,7 +574,10 @@ namespace AutoWeighingSystem.Business.StationUI
                         {
                             mFlag = b_WorkOrder.UpdateWorkOrderState(new WorkOrderModel() { OrderState = CurrentWorkOrder.FinishBatch >= CurrentWorkOrder.Batch ? 3 : CurrentWorkOrder.isComplete ? 3 : 1, WorkOrderNo = CurrentWorkOrder.WorkOrderNo });
                         }
-                        catch (Exception) { }
+                        catch (Exception ex)
+                        {
+                            Log.GetIns().WriteErrorLog(ex, Log.LogType.DataBase);
+                        }
                         arrLog = new ArrayList();
                         arrLog.Add("PC Ready 讯号 OFF 启动");
                         Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.READM_Discharge);
