@@ -1105,9 +1105,9 @@ namespace AutoWeighingSystem.Business.StationUI
                                             // block the UI. itemSf is declared inside the loop, so
                                             // each worker uses its own section's Interval.
                                             System.Threading.Thread.Sleep(itemSf.Interval * 1000);
-                                            arrLog = new ArrayList();
-                                            arrLog.Add(string.Format("主磅中间桶排料启动"));
-                                            Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.磅秤讯息);
+                                            ArrayList workerLog = new ArrayList();
+                                            workerLog.Add(string.Format("主磅中间桶排料启动"));
+                                            Log.GetIns().WriteReadmeLog(workerLog, Log.LogType.磅秤讯息);
                                             if (SystemClass.RealTimeValue.HostRealTimeValue.isMiddleDischarge == false)
                                             {
                                                 HostScale.MiddleDischargeStartRun();
@@ -1129,9 +1129,9 @@ namespace AutoWeighingSystem.Business.StationUI
                                         b1.DoWork += (send, args) =>
                                         {
                                             System.Threading.Thread.Sleep(itemSf.Interval * 1000);
-                                            arrLog = new ArrayList();
-                                            arrLog.Add(string.Format("副磅中间桶排料启动"));
-                                            Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.磅秤讯息);
+                                            ArrayList workerLog = new ArrayList();
+                                            workerLog.Add(string.Format("副磅中间桶排料启动"));
+                                            Log.GetIns().WriteReadmeLog(workerLog, Log.LogType.磅秤讯息);
                                             if (SystemClass.RealTimeValue.DeputyRealTimeValue.isMiddleDischarge == false)
                                             {
                                                 DeputyScale.MiddleDischargeStartRun();
@@ -1151,9 +1151,9 @@ namespace AutoWeighingSystem.Business.StationUI
                                         b3.DoWork += (send, args) =>
                                         {
                                             System.Threading.Thread.Sleep(itemSf.Interval * 1000);
-                                            arrLog = new ArrayList();
-                                            arrLog.Add(string.Format("液磅中间桶排料启动"));
-                                            Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.磅秤讯息);
+                                            ArrayList workerLog = new ArrayList();
+                                            workerLog.Add(string.Format("液磅中间桶排料启动"));
+                                            Log.GetIns().WriteReadmeLog(workerLog, Log.LogType.磅秤讯息);
                                             if (SystemClass.RealTimeValue.LiquidRealTimeValue.isMiddleDischarge == false)
                                             {
                                                 LiquidScale.MiddleDischargeStartRun();
@@ -1401,7 +1401,7 @@ namespace AutoWeighingSystem.Business.StationUI
                     // FinishBatch is the last batch of this run. The saved state is Finish when
                     // FinishBatch reaches Batch or the order is marked complete, and Issued
                     // otherwise. For example, FinishBatch 5, Batch 10 and not complete saves
-                    // Issued. Save errors are swallowed.
+                    // Issued. Save errors are only logged.
                     if (CurrentWorkOrder.FinishBatch <= CurrentWorkOrder.CurrentBatch)
                     {
                         try
@@ -1411,8 +1411,9 @@ namespace AutoWeighingSystem.Business.StationUI
                                        CurrentWorkOrder.isComplete ? WorkOrderState.Finish : WorkOrderState.Issued), WorkOrderNo = CurrentWorkOrder.WorkOrderNo 
                             });
                         }
-                        catch (Exception)
+                        catch (Exception ex)
                         {
+                            Log.GetIns().WriteErrorLog(ex, Log.LogType.资料错误);
                         }
 
 
