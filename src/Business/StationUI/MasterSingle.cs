@@ -471,9 +471,9 @@ namespace AutoWeighingSystem.Business.StationUI
                                                 // reaches here, because any -1 in the dictionary
                                                 // stops this branch earlier.
                                                 System.Threading.Thread.Sleep(dicDischarge[itemSacleDischarge] * 1000);
-                                                arrLog = new ArrayList();
-                                                arrLog.Add("主磅中间桶排料启动");
-                                                Log.GetIns().WriteReadmeLog(arrLog, LogType.SERVER_LOG);
+                                                ArrayList dischargeLog = new ArrayList();
+                                                dischargeLog.Add("主磅中间桶排料启动");
+                                                Log.GetIns().WriteReadmeLog(dischargeLog, LogType.SERVER_LOG);
                                                 HostScale.DischargeFlag("0");
                                                 args.Result = 0;
                                             };
@@ -490,9 +490,9 @@ namespace AutoWeighingSystem.Business.StationUI
                                             b.DoWork += delegate(object send, DoWorkEventArgs args)
                                             {
                                                 System.Threading.Thread.Sleep(dicDischarge[itemSacleDischarge] * 1000);
-                                                arrLog = new ArrayList();
-                                                arrLog.Add("副磅中间桶排料启动");
-                                                Log.GetIns().WriteReadmeLog(arrLog, LogType.SERVER_LOG);
+                                                ArrayList dischargeLog = new ArrayList();
+                                                dischargeLog.Add("副磅中间桶排料启动");
+                                                Log.GetIns().WriteReadmeLog(dischargeLog, LogType.SERVER_LOG);
                                                 DeputyScale.DischargeFlag("0");
                                                 args.Result = 0;
                                             };
@@ -509,9 +509,9 @@ namespace AutoWeighingSystem.Business.StationUI
                                             b.DoWork += delegate(object send, DoWorkEventArgs args)
                                             {
                                                 System.Threading.Thread.Sleep(dicDischarge[itemSacleDischarge] * 1000);
-                                                arrLog = new ArrayList();
-                                                arrLog.Add("液磅中间桶排料启动");
-                                                Log.GetIns().WriteReadmeLog(arrLog, LogType.SERVER_LOG);
+                                                ArrayList dischargeLog = new ArrayList();
+                                                dischargeLog.Add("液磅中间桶排料启动");
+                                                Log.GetIns().WriteReadmeLog(dischargeLog, LogType.SERVER_LOG);
                                                 LiquidScale.DischargeFlag("0");
                                                 args.Result = 0;
                                             };
