@@ -21,7 +21,8 @@ namespace AutoWeighingSystem.Business.StationUI
     public class MasterSingleMulti : MasterSingle
     {
         /// <summary>
-        /// Each log entry builds a fresh list in this field before it is written.
+        /// Each log entry outside the discharge workers builds a fresh list in this field before
+        /// it is written.
         /// </summary>
         private ArrayList arrLog;
 
@@ -230,13 +231,13 @@ namespace AutoWeighingSystem.Business.StationUI
                                             // seconds, on the worker thread before writing its
                                             // flag. An Interval of 3 gives a 3000 ms delay.
                                             Thread.Sleep(itemSf.Interval * 1000);
-                                            this.arrLog = new ArrayList();
+                                            ArrayList workerLog = new ArrayList();
                                             // The main and liquid scales skip the discharge flag
                                             // while their middle bucket is already discharging.
                                             // The secondary scale always writes it.
                                             if (!RealTimeValue.HostRealTimeValue.isMiddleDischarge)
                                             {
-                                                this.arrLog.Add("主磅排料启动,开始写入排料旗标");
+                                                workerLog.Add("主磅排料启动,开始写入排料旗标");
                                                 HostScale.DischargeFlag("0");
                                             }
                                             if (SystemSetting.ScaleType.Count() > 0)
@@ -248,11 +249,11 @@ namespace AutoWeighingSystem.Business.StationUI
                                                 // start.
                                                 if (SystemSetting.ScaleType[0].ToString().ToUpper() == "L")
                                                 {
-                                                    this.arrLog.Add("单段排料，液体中间桶启动");
+                                                    workerLog.Add("单段排料，液体中间桶启动");
                                                     HostScale.MiddleDischargeStartRun();
                                                 }
                                             }
-                                            Log.GetIns().WriteReadmeLog(this.arrLog, Log.LogType.PLC_LIGHT_LOG);
+                                            Log.GetIns().WriteReadmeLog(workerLog, Log.LogType.PLC_LIGHT_LOG);
                                             args.Result = 0;
                                         };
                                         b.RunWorkerCompleted += delegate (object send, RunWorkerCompletedEventArgs args)
@@ -268,18 +269,18 @@ namespace AutoWeighingSystem.Business.StationUI
                                         b.DoWork += delegate (object send, DoWorkEventArgs args)
                                         {
                                             Thread.Sleep(itemSf.Interval * 1000);
-                                            this.arrLog = new ArrayList();
-                                            this.arrLog.Add("副磅排料启动,开始写入排料旗标");
+                                            ArrayList workerLog = new ArrayList();
+                                            workerLog.Add("副磅排料启动,开始写入排料旗标");
                                             DeputyScale.DischargeFlag("0");
                                             if (SystemSetting.ScaleType.Count() > 1)
                                             {
                                                 if (SystemSetting.ScaleType[1].ToString().ToUpper() == "L")
                                                 {
-                                                    this.arrLog.Add("单段排料，液体中间桶启动");
+                                                    workerLog.Add("单段排料，液体中间桶启动");
                                                     DeputyScale.MiddleDischargeStartRun();
                                                 }
                                             }
-                                            Log.GetIns().WriteReadmeLog(this.arrLog, Log.LogType.PLC_LIGHT_LOG, itemsft.FormulaType);
+                                            Log.GetIns().WriteReadmeLog(workerLog, Log.LogType.PLC_LIGHT_LOG, itemsft.FormulaType);
                                             args.Result = 0;
                                         };
                                         b.RunWorkerCompleted += delegate (object send, RunWorkerCompletedEventArgs args)
@@ -295,21 +296,21 @@ namespace AutoWeighingSystem.Business.StationUI
                                         b.DoWork += delegate (object send, DoWorkEventArgs args)
                                         {
                                             Thread.Sleep(itemSf.Interval * 1000);
-                                            this.arrLog = new ArrayList();
+                                            ArrayList workerLog = new ArrayList();
                                             if (!RealTimeValue.LiquidRealTimeValue.isMiddleDischarge)
                                             {
-                                                this.arrLog.Add("液磅排料启动,开始写入排料旗标");
+                                                workerLog.Add("液磅排料启动,开始写入排料旗标");
                                                 LiquidScale.DischargeFlag("0");
                                             }
                                             if (SystemSetting.ScaleType.Count() > 2)
                                             {
                                                 if (SystemSetting.ScaleType[2].ToString().ToUpper() == "L")
                                                 {
-                                                    this.arrLog.Add("单段排料，液体中间桶启动");
+                                                    workerLog.Add("单段排料，液体中间桶启动");
                                                     LiquidScale.MiddleDischargeStartRun();
                                                 }
                                             }
-                                            Log.GetIns().WriteReadmeLog(this.arrLog, Log.LogType.PLC_LIGHT_LOG, itemsft.FormulaType);
+                                            Log.GetIns().WriteReadmeLog(workerLog, Log.LogType.PLC_LIGHT_LOG, itemsft.FormulaType);
                                             args.Result = 0;
                                         };
                                         b.RunWorkerCompleted += delegate (object send, RunWorkerCompletedEventArgs args)
@@ -643,11 +644,12 @@ namespace AutoWeighingSystem.Business.StationUI
                         {
                             isUpMianWorder = b_WorkOrder.UpdateWorkOrderState(new WorkOrderModel { WorkOrderNo = CurrentWorkOrder.WorkOrderNo, OrderState = CurrentWorkOrder.FinishBatch >= CurrentWorkOrder.Batch ? 3 : CurrentWorkOrder.isComplete ? 3 : 1 });
                         }
-                        catch
+                        catch (Exception ex)
                         {
+                            Log.GetIns().WriteErrorLog(ex, Log.LogType.PROGRAM_SETTING_LOG);
                         }
                         // Runs even if the state update above failed, since that error is
-                        // discarded.
+                        // only logged.
                         SystemResetOFF();
                     }
                     else
