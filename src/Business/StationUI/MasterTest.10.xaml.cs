@@ -33,6 +33,11 @@ namespace AutoWeighingSystem.Business.StationUI
         #region 公共变量
 
         /// <summary>
+        /// True while the latest requested state of the discharge-ready coil is ON
+        /// </summary>
+        private volatile bool dischargeBReadyWantON = false;
+
+        /// <summary>
         /// 放料准备线圈ON
         /// </summary>
         void DischargeBReadyON()
@@ -45,6 +50,7 @@ namespace AutoWeighingSystem.Business.StationUI
                 // earlier write cannot count for this one; only
                 // FpDischargeBReadyON_WriteSeriesDataComplete sets it back to true.
                 isDischargeBReadyON = false;
+                dischargeBReadyWantON = true;
                 // The coil address comes from the device titled DischargeBReady in the device
                 // group named Interaction; the OFF method looks up the same device, so both
                 // methods switch one coil.
@@ -72,7 +78,7 @@ namespace AutoWeighingSystem.Business.StationUI
                 // Not confirmed within the window: the whole method runs again on a
                 // BackgroundWorker thread, which clears the flag, writes the coil again and waits
                 // again, and this repeats until a write is confirmed.
-                if (!isDischargeBReadyON)
+                if (!isDischargeBReadyON && dischargeBReadyWantON)
                 {
                     // The completion handler is null, so the worker reports nothing back when it
                     // finishes; the retry's only result is the flag.
@@ -81,7 +87,10 @@ namespace AutoWeighingSystem.Business.StationUI
                     {
                         bw.DoWork += (object send, DoWorkEventArgs args) =>
                         {
-                            DischargeBReadyON();
+                            if (dischargeBReadyWantON)
+                            {
+                                DischargeBReadyON();
+                            }
                         };
                         bw.RunWorkerCompleted += processCompleted;
                         bw.RunWorkerAsync();
@@ -113,6 +122,7 @@ namespace AutoWeighingSystem.Business.StationUI
             try
             {
                 isDischargeBReadyOFF = false;
+                dischargeBReadyWantON = false;
                 Device device = deviceService.listGroups.Where(g => g.Name == "Interaction").ToList().FirstOrDefault().listDevices.Where(t => t.Title == "DischargeBReady").FirstOrDefault();
                 ((FatekProtocolYH)FpDischargeBReadyOFF).WriteSeriesData(deviceService.IP, int.Parse(deviceService.Port), deviceService.StationNo, CommandCode.Write, device.IO_Address, new string[] { "0" });
                 // Same 50 × 100 ms poll as the ON write, about 5 seconds at most.
@@ -131,8 +141,8 @@ namespace AutoWeighingSystem.Business.StationUI
                 task.Wait();
                 task.Dispose();
                 // Unconfirmed OFF writes are retried on a BackgroundWorker until the OFF
-                // completion callback fires.
-                if (!isDischargeBReadyOFF)
+                // completion callback fires, unless ON was requested since.
+                if (!isDischargeBReadyOFF && !dischargeBReadyWantON)
                 {
                     RunWorkerCompletedEventHandler processCompleted = null;
                     using (BackgroundWorker bw = new BackgroundWorker())
