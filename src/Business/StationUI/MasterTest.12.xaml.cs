@@ -780,8 +780,9 @@ namespace AutoWeighingSystem.Business.StationUI
                                     // 当完成批次大于等于配方执行次数时
                                     bool n = this.b_WorkOrder.UpdateWorkOrderState(new WorkOrderModel { WorkOrderNo = CurrentWorkOrder.WorkOrderNo, OrderState = CurrentWorkOrder.FinishBatch >= CurrentWorkOrder.Batch ? 3 : CurrentWorkOrder.isComplete ? 3 : 1 });
                                 }
-                                catch (Exception)
+                                catch (Exception exp)
                                 {
+                                    Log.GetIns().WriteErrorLog(exp, Log.LogType.Monitor);
                                 }
 
                                 // 工单结束，激活配方视图界面中"工单结束"事件
@@ -947,8 +948,9 @@ namespace AutoWeighingSystem.Business.StationUI
                                 // 2016.09.30
                                 bool n = this.b_WorkOrder.UpdateWorkOrderState(new WorkOrderModel { WorkOrderNo = CurrentWorkOrder.WorkOrderNo, OrderState = CurrentWorkOrder.FinishBatch >= CurrentWorkOrder.Batch ? 3 : CurrentWorkOrder.isComplete ? 3 : 1 });
                             }
-                            catch (Exception)
+                            catch (Exception exp)
                             {
+                                Log.GetIns().WriteErrorLog(exp, Log.LogType.Monitor);
                             }
 
                             // 工单结束，激活配方视图界面中"工单结束"事件
