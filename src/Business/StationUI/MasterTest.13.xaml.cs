@@ -119,13 +119,14 @@ namespace AutoWeighingSystem.Business.StationUI
                         Dictionary<string, byte> dicbegin = ServiceHub.Instance.GetDeviceByte(strbegin);
                         if (dicbegin[strbegin[0]] == 1)
                         {
-                            WeighFunc.GetIns.DicMeasureValue.TryGetValue(strScale, out currentWorkOrderScale);
-                            if (currentWorkOrderScale == null)
+                            WeighFunc.GetIns.DicMeasureValue.TryGetValue(strScale, out MeasureValue workOrderScale);
+                            currentWorkOrderScale = workOrderScale;
+                            if (workOrderScale == null)
                             {
                                 return;
                             }
-                            int WorkOrderIndex = TaskEating(currentWorkOrderScale.listScaleFormulaScale.listSectionFormulas, strScale);//获取工单工艺段数
-                            if (currentWorkOrderScale.listScaleFormulaScale.listSectionFormulas.Count > WorkOrderIndex)
+                            int WorkOrderIndex = TaskEating(workOrderScale.listScaleFormulaScale.listSectionFormulas, strScale);//获取工单工艺段数
+                            if (workOrderScale.listScaleFormulaScale.listSectionFormulas.Count > WorkOrderIndex)
                             {
                                 string[] strtable = { "P_Content_" + strScale,
                                                     "P_Speed_" + strScale,
@@ -162,7 +163,7 @@ namespace AutoWeighingSystem.Business.StationUI
                                     }
                                     else
                                     {
-                                        if (currentWorkOrderScale.listScaleFormulaScale.FormulaType == "Rubber")
+                                        if (workOrderScale.listScaleFormulaScale.FormulaType == "Rubber")
                                             Spalling(strScale);
                                         else
                                             WeighAgent.GetIns().DebitMode(strScale);
@@ -176,7 +177,7 @@ namespace AutoWeighingSystem.Business.StationUI
                                     }
                                     else
                                     {
-                                        if (currentWorkOrderScale.listScaleFormulaScale.FormulaType == "Rubber")
+                                        if (workOrderScale.listScaleFormulaScale.FormulaType == "Rubber")
                                             Spalling(strScale);
                                         else
                                             WeighAgent.GetIns().DebitMode(strScale);
@@ -193,7 +194,7 @@ namespace AutoWeighingSystem.Business.StationUI
                             arrLog.Add("计量顺序不正确");
                             arrLog.Add("磅秤：" + strScale);
                             arrLog.Add("计量顺序：" + MeasurementIndex);
-                            arrLog.Add("顺序应为：" + currentWorkOrderScale.listScaleFormulaScale.listSectionFormulas.Count);
+                            arrLog.Add("顺序应为：" + workOrderScale.listScaleFormulaScale.listSectionFormulas.Count);
                             Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.PLC);
                         }
                     };
@@ -224,17 +225,18 @@ namespace AutoWeighingSystem.Business.StationUI
                             {
                                 updateWorker_1.DoWork += delegate
                                 {
-                                    WeighFunc.GetIns.DicMeasureValue.TryGetValue(strScale, out currentWorkOrderScale);
-                                    if (currentWorkOrderScale == null)
+                                    WeighFunc.GetIns.DicMeasureValue.TryGetValue(strScale, out MeasureValue workOrderScale);
+                                    currentWorkOrderScale = workOrderScale;
+                                    if (workOrderScale == null)
                                     {
                                         arrLog = new ArrayList();
                                         arrLog.Add("计量列表DicMeasureValue内没有该磅秤，计量完成OFF失败");
                                         Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.DataError, "磅秤");
                                         return;
                                     }
-                                    int WorkOrderIndex = TaskEating(currentWorkOrderScale.listScaleFormulaScale.listSectionFormulas, strScale); //获取工单工艺段数
+                                    int WorkOrderIndex = TaskEating(workOrderScale.listScaleFormulaScale.listSectionFormulas, strScale); //获取工单工艺段数
                                     arrLog = new ArrayList();
-                                    if (currentWorkOrderScale.listScaleFormulaScale.listSectionFormulas.Count > WorkOrderIndex)
+                                    if (workOrderScale.listScaleFormulaScale.listSectionFormulas.Count > WorkOrderIndex)
                                     {
                                         string[] strtable = { "P_Content_" + strScale,
                                                             "P_Speed_" + strScale,
@@ -259,18 +261,18 @@ namespace AutoWeighingSystem.Business.StationUI
                                                             "P_UnKnownInt_"+ strScale,
                                                             "P_CarryModel_"+ strScale};
                                         Dictionary<string, int> dic = ServiceHub.Instance.GetDeviceReal(strtable);
-                                        currentWorkOrderScale.listScaleFormulaScale.listSectionFormulas[WorkOrderIndex].listFormulaDetails[dic[strtable[9]] - 1].Content = dic[strtable[0]];
-                                        currentWorkOrderScale.listScaleFormulaScale.listSectionFormulas[WorkOrderIndex].listFormulaDetails[dic[strtable[9]] - 1].Speed = dic[strtable[1]];
-                                        currentWorkOrderScale.listScaleFormulaScale.listSectionFormulas[WorkOrderIndex].listFormulaDetails[dic[strtable[9]] - 1].StopValue = dic[strtable[2]];
-                                        currentWorkOrderScale.listScaleFormulaScale.listSectionFormulas[WorkOrderIndex].listFormulaDetails[dic[strtable[9]] - 1].OverproofUp = dic[strtable[6]];
-                                        currentWorkOrderScale.listScaleFormulaScale.listSectionFormulas[WorkOrderIndex].listFormulaDetails[dic[strtable[9]] - 1].OverproofDown = dic[strtable[7]];
-                                        currentWorkOrderScale.listScaleFormulaScale.listSectionFormulas[WorkOrderIndex].listFormulaDetails[dic[strtable[9]] - 1].Drop = dic[strtable[8]];
-                                        currentWorkOrderScale.listScaleFormulaScale.listSectionFormulas[WorkOrderIndex].listFormulaDetails[dic[strtable[9]] - 1].ScaleWeighingNo = dic[strtable[18]];
+                                        workOrderScale.listScaleFormulaScale.listSectionFormulas[WorkOrderIndex].listFormulaDetails[dic[strtable[9]] - 1].Content = dic[strtable[0]];
+                                        workOrderScale.listScaleFormulaScale.listSectionFormulas[WorkOrderIndex].listFormulaDetails[dic[strtable[9]] - 1].Speed = dic[strtable[1]];
+                                        workOrderScale.listScaleFormulaScale.listSectionFormulas[WorkOrderIndex].listFormulaDetails[dic[strtable[9]] - 1].StopValue = dic[strtable[2]];
+                                        workOrderScale.listScaleFormulaScale.listSectionFormulas[WorkOrderIndex].listFormulaDetails[dic[strtable[9]] - 1].OverproofUp = dic[strtable[6]];
+                                        workOrderScale.listScaleFormulaScale.listSectionFormulas[WorkOrderIndex].listFormulaDetails[dic[strtable[9]] - 1].OverproofDown = dic[strtable[7]];
+                                        workOrderScale.listScaleFormulaScale.listSectionFormulas[WorkOrderIndex].listFormulaDetails[dic[strtable[9]] - 1].Drop = dic[strtable[8]];
+                                        workOrderScale.listScaleFormulaScale.listSectionFormulas[WorkOrderIndex].listFormulaDetails[dic[strtable[9]] - 1].ScaleWeighingNo = dic[strtable[18]];
 
                                         if (dic[strtable[3]] != 0)
-                                            currentWorkOrderScale.listScaleFormulaScale.listSectionFormulas[WorkOrderIndex].listFormulaDetails[dic[strtable[9]] - 1].Weight = dic[strtable[0]] * 1.0M / dic[strtable[3]] * 1.0M;
+                                            workOrderScale.listScaleFormulaScale.listSectionFormulas[WorkOrderIndex].listFormulaDetails[dic[strtable[9]] - 1].Weight = dic[strtable[0]] * 1.0M / dic[strtable[3]] * 1.0M;
                                         else
-                                            currentWorkOrderScale.listScaleFormulaScale.listSectionFormulas[WorkOrderIndex].listFormulaDetails[dic[strtable[9]] - 1].Weight = dic[strtable[0]];
+                                            workOrderScale.listScaleFormulaScale.listSectionFormulas[WorkOrderIndex].listFormulaDetails[dic[strtable[9]] - 1].Weight = dic[strtable[0]];
 
                                         string[] By = { "P_ScaleParameterIsWrite_" + strScale };
                                         byte[] By_1 = { 1 };
@@ -280,17 +282,17 @@ namespace AutoWeighingSystem.Business.StationUI
                                         ServiceHub.Instance.SetDevice(By, By_1);
                                         if (SystemClass.SystemSetting.DebitMode == "1")
                                         {
-                                            if (currentWorkOrderScale.listScaleFormulaScale.FormulaType == "Rubber")
+                                            if (workOrderScale.listScaleFormulaScale.FormulaType == "Rubber")
                                                 Spalling(strScale);
                                             else
                                                 WeighAgent.GetIns().DebitMode(strScale);
                                         }
                                         WeighFunc.GetIns.GetDischarge(new DischargeValue
                                         {
-                                            listScaleFormulaScale = currentWorkOrderScale.listScaleFormulaScale,
+                                            listScaleFormulaScale = workOrderScale.listScaleFormulaScale,
                                             DeviceName = strScale
                                         });
-                                        InsertResult(strScale, WorkOrderIndex, currentWorkOrderScale, currentWorkOrderScale.listScaleFormulaScale.listSectionFormulas[WorkOrderIndex].listFormulaDetails[dic[strtable[9]] - 1].Scale, currentWorkOrderScale.listScaleFormulaScale.listSectionFormulas[WorkOrderIndex].listFormulaDetails[dic[strtable[9]] - 1].MaterialNo, dic);
+                                        InsertResult(strScale, WorkOrderIndex, workOrderScale, workOrderScale.listScaleFormulaScale.listSectionFormulas[WorkOrderIndex].listFormulaDetails[dic[strtable[9]] - 1].Scale, workOrderScale.listScaleFormulaScale.listSectionFormulas[WorkOrderIndex].listFormulaDetails[dic[strtable[9]] - 1].MaterialNo, dic);
 
                                         string[] strData_0 = { "P_Init_" + strScale, "P_Interval_" + strScale, "P_MaterialInit_" + strScale };
                                         byte[] strData_1 = { 0, 0, 0 };
@@ -300,7 +302,7 @@ namespace AutoWeighingSystem.Business.StationUI
                                     arrLog.Add("计量顺序不正确");
                                     arrLog.Add("磅秤：" + strScale);
                                     arrLog.Add("计量顺序：" + MeasurementIndex);
-                                    arrLog.Add("顺序应为：" + currentWorkOrderScale.listScaleFormulaScale.listSectionFormulas.Count);
+                                    arrLog.Add("顺序应为：" + workOrderScale.listScaleFormulaScale.listSectionFormulas.Count);
                                     Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.PLC);
                                 };
                                 updateWorker_1.RunWorkerAsync();
@@ -335,18 +337,19 @@ namespace AutoWeighingSystem.Business.StationUI
                             {
                                 updateWorker_1.DoWork += delegate
                                 {
-                                    WeighFunc.GetIns.DicMeasureValue.TryGetValue(strScale, out currentWorkOrderScale);
-                                    if (currentWorkOrderScale == null)
+                                    WeighFunc.GetIns.DicMeasureValue.TryGetValue(strScale, out MeasureValue workOrderScale);
+                                    currentWorkOrderScale = workOrderScale;
+                                    if (workOrderScale == null)
                                     {
                                         arrLog = new ArrayList();
                                         arrLog.Add("计量列表DicMeasureValue内没有该磅秤，计量完成OFF失败，计量列表未就绪");
                                         Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.DataError, "磅秤");
                                         return;
                                     }
-                                    int WorkOrderIndex = TaskEating(currentWorkOrderScale.listScaleFormulaScale.listSectionFormulas, strScale); //获取工单工艺段数
+                                    int WorkOrderIndex = TaskEating(workOrderScale.listScaleFormulaScale.listSectionFormulas, strScale); //获取工单工艺段数
                                     arrLog = new ArrayList();
 
-                                    if (currentWorkOrderScale.listScaleFormulaScale.listSectionFormulas.Count > WorkOrderIndex)
+                                    if (workOrderScale.listScaleFormulaScale.listSectionFormulas.Count > WorkOrderIndex)
                                     {
                                         string[] strtable = { "P_Content_" + strScale,
                                                             "P_Speed_" + strScale,
@@ -372,21 +375,21 @@ namespace AutoWeighingSystem.Business.StationUI
                                                             "P_CarryModel_"+ strScale};
                                         Dictionary<string, int> dic = ServiceHub.Instance.GetDeviceReal(strtable);
 
-                                        currentWorkOrderScale.listScaleFormulaScale.listSectionFormulas[WorkOrderIndex].listFormulaDetails[dic[strtable[9]] - 1].Content = dic[strtable[0]];
-                                        currentWorkOrderScale.listScaleFormulaScale.listSectionFormulas[WorkOrderIndex].listFormulaDetails[dic[strtable[9]] - 1].Speed = dic[strtable[1]];
-                                        currentWorkOrderScale.listScaleFormulaScale.listSectionFormulas[WorkOrderIndex].listFormulaDetails[dic[strtable[9]] - 1].StopValue = dic[strtable[2]];
-                                        currentWorkOrderScale.listScaleFormulaScale.listSectionFormulas[WorkOrderIndex].listFormulaDetails[dic[strtable[9]] - 1].OverproofUp = dic[strtable[6]];
-                                        currentWorkOrderScale.listScaleFormulaScale.listSectionFormulas[WorkOrderIndex].listFormulaDetails[dic[strtable[9]] - 1].OverproofDown = dic[strtable[7]];
-                                        currentWorkOrderScale.listScaleFormulaScale.listSectionFormulas[WorkOrderIndex].listFormulaDetails[dic[strtable[9]] - 1].Drop = dic[strtable[8]];
-                                        currentWorkOrderScale.listScaleFormulaScale.listSectionFormulas[WorkOrderIndex].listFormulaDetails[dic[strtable[9]] - 1].ScaleWeighingNo = dic[strtable[18]];
+                                        workOrderScale.listScaleFormulaScale.listSectionFormulas[WorkOrderIndex].listFormulaDetails[dic[strtable[9]] - 1].Content = dic[strtable[0]];
+                                        workOrderScale.listScaleFormulaScale.listSectionFormulas[WorkOrderIndex].listFormulaDetails[dic[strtable[9]] - 1].Speed = dic[strtable[1]];
+                                        workOrderScale.listScaleFormulaScale.listSectionFormulas[WorkOrderIndex].listFormulaDetails[dic[strtable[9]] - 1].StopValue = dic[strtable[2]];
+                                        workOrderScale.listScaleFormulaScale.listSectionFormulas[WorkOrderIndex].listFormulaDetails[dic[strtable[9]] - 1].OverproofUp = dic[strtable[6]];
+                                        workOrderScale.listScaleFormulaScale.listSectionFormulas[WorkOrderIndex].listFormulaDetails[dic[strtable[9]] - 1].OverproofDown = dic[strtable[7]];
+                                        workOrderScale.listScaleFormulaScale.listSectionFormulas[WorkOrderIndex].listFormulaDetails[dic[strtable[9]] - 1].Drop = dic[strtable[8]];
+                                        workOrderScale.listScaleFormulaScale.listSectionFormulas[WorkOrderIndex].listFormulaDetails[dic[strtable[9]] - 1].ScaleWeighingNo = dic[strtable[18]];
 
                                         if (dic[strtable[3]] != 0)
-                                            currentWorkOrderScale.listScaleFormulaScale.listSectionFormulas[WorkOrderIndex].listFormulaDetails[dic[strtable[9]] - 1].Weight = dic[strtable[0]] * 1.0M / dic[strtable[3]] * 1.0M;
+                                            workOrderScale.listScaleFormulaScale.listSectionFormulas[WorkOrderIndex].listFormulaDetails[dic[strtable[9]] - 1].Weight = dic[strtable[0]] * 1.0M / dic[strtable[3]] * 1.0M;
                                         else
-                                            currentWorkOrderScale.listScaleFormulaScale.listSectionFormulas[WorkOrderIndex].listFormulaDetails[dic[strtable[9]] - 1].Weight = dic[strtable[0]];
+                                            workOrderScale.listScaleFormulaScale.listSectionFormulas[WorkOrderIndex].listFormulaDetails[dic[strtable[9]] - 1].Weight = dic[strtable[0]];
 
-                                        WeighFunc.GetIns.GetDischarge(new DischargeValue { listScaleFormulaScale = currentWorkOrderScale.listScaleFormulaScale, DeviceName = strScale });
-                                        InsertResult(strScale, WorkOrderIndex, currentWorkOrderScale, currentWorkOrderScale.listScaleFormulaScale.listSectionFormulas[WorkOrderIndex].listFormulaDetails[dic[strtable[9]] - 1].Scale, currentWorkOrderScale.listScaleFormulaScale.listSectionFormulas[WorkOrderIndex].listFormulaDetails[dic[strtable[9]] - 1].MaterialNo, dic);
+                                        WeighFunc.GetIns.GetDischarge(new DischargeValue { listScaleFormulaScale = workOrderScale.listScaleFormulaScale, DeviceName = strScale });
+                                        InsertResult(strScale, WorkOrderIndex, workOrderScale, workOrderScale.listScaleFormulaScale.listSectionFormulas[WorkOrderIndex].listFormulaDetails[dic[strtable[9]] - 1].Scale, workOrderScale.listScaleFormulaScale.listSectionFormulas[WorkOrderIndex].listFormulaDetails[dic[strtable[9]] - 1].MaterialNo, dic);
 
                                         string[] strData_0 = { "P_Init_" + strScale, "P_Interval_" + strScale, "P_MaterialInit_" + strScale };
                                         byte[] strData_1 = { 0, 0, 0 };
@@ -396,8 +399,13 @@ namespace AutoWeighingSystem.Business.StationUI
                                     arrLog.Add("计量顺序不正确");
                                     arrLog.Add("磅秤：" + strScale);
                                     arrLog.Add("计量顺序：" + MeasurementIndex);
-                                    arrLog.Add("顺序应为：" + currentWorkOrderScale.listScaleFormulaScale.listSectionFormulas.Count);
+                                    arrLog.Add("顺序应为：" + workOrderScale.listScaleFormulaScale.listSectionFormulas.Count);
                                     Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.PLC);
+                                };
+                                updateWorker_1.RunWorkerCompleted += delegate (object sender, RunWorkerCompletedEventArgs e)
+                                {
+                                    if (e.Error != null)
+                                        Log.GetIns().WriteErrorLog(e.Error, Log.LogType.WriteFile);
                                 };
                                 updateWorker_1.RunWorkerAsync();
                             }
