@@ -190,6 +190,7 @@ namespace AutoWeighingSystem.Business.StationUI
                                     formulaDetail.StopValue = formulaDetailTemp.StopValue;
                                     formulaDetail.Weight = formulaDetailTemp.Weight;
                                     formulaDetail.WorkOrderNo = formulaDetailTemp.WorkOrderNo;
+                                    formulaDetail.BucketNo = formulaDetailTemp.BucketNo;
                                     formulaDetail.BucketGroupNo = formulaDetailTemp.BucketGroupNo;
                                     sectionFormula.listFormulaDetails.Add(formulaDetail);
                                 }
@@ -204,8 +205,8 @@ namespace AutoWeighingSystem.Business.StationUI
                     RealTimeValue.workOrderProcessNotify1.Dispose();
                     RealTimeValue.workOrderProcessNotify2.Dispose();
                     RealTimeValue.workOrderProcessNotify3.Dispose();
-                    // index counts the steps, so only the first step feeds workOrderProcessNotify1
-                    // and the second feeds workOrderProcessNotify2. Later steps go only into
+                    // index counts the steps, so the first three steps feed workOrderProcessNotify1,
+                    // workOrderProcessNotify2 and workOrderProcessNotify3. Later steps go only into
                     // listWorkOrderProcess.
                     int index = 0;
                     foreach (WorkOrderProcess workOrderProcess in workOrder.listWorkOrderProcess)
@@ -220,7 +221,7 @@ namespace AutoWeighingSystem.Business.StationUI
                         switch (index)
                         {
                             case 0:
-                                // Sort is the fixed position 1 or 2 from the switch, not a value
+                                // Sort is the fixed position 1, 2 or 3 from the switch, not a value
                                 // taken from the step.
                                 RealTimeValue.workOrderProcessNotify1.Sort = 1;
                                 RealTimeValue.workOrderProcessNotify1.ProcessMassage = workOrderProcess.ProcessMassage;
@@ -230,6 +231,11 @@ namespace AutoWeighingSystem.Business.StationUI
                                 RealTimeValue.workOrderProcessNotify2.Sort = 2;
                                 RealTimeValue.workOrderProcessNotify2.ProcessMassage = workOrderProcess.ProcessMassage;
                                 RealTimeValue.workOrderProcessNotify2.ConfigCode = workOrderProcess.ConfigCode;
+                                break;
+                            case 2:
+                                RealTimeValue.workOrderProcessNotify3.Sort = 3;
+                                RealTimeValue.workOrderProcessNotify3.ProcessMassage = workOrderProcess.ProcessMassage;
+                                RealTimeValue.workOrderProcessNotify3.ConfigCode = workOrderProcess.ConfigCode;
                                 break;
                         }
                         index++;
