@@ -99,6 +99,10 @@ namespace AutoWeighingSystem.Business.StationUI
                             });
                         bkMasterDataCollection.RunWorkerCompleted += new RunWorkerCompletedEventHandler((send, args) =>
                         {
+                            if (args.Error != null)
+                            {
+                                Log.GetIns().WriteErrorLog(args.Error, Log.LogType.Log_ThreadException);
+                            }
                             bkMasterDataCollection.Dispose();
                         });
                         bkMasterDataCollection.RunWorkerAsync();
