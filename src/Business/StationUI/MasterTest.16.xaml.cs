@@ -177,9 +177,9 @@ namespace AutoWeighingSystem.Business.StationUI
                             isOpenbarrel = true;
                             SwitchingAmount = 0;
                         }
-                        // Stored in the shared QueueListKey field and passed with the command
-                        // after the delay.
-                        QueueListKey = sacleType + "_" + seq.AreaNo + "_" + seq.BarrelNo;
+                        // Stored in the shared QueueListKey field; a local copy of the key is
+                        // passed with the command after the delay.
+                        var QueueListKey = this.QueueListKey = sacleType + "_" + seq.AreaNo + "_" + seq.BarrelNo;
                         // The dictionary value is in seconds: a stored 3 blocks this worker thread
                         // for 3000 ms before anything is queued.
                         Thread.Sleep(dicDischarge[sacleType + "_" + seq.AreaNo + "_" + seq.BarrelNo] * 1000);
@@ -338,7 +338,7 @@ namespace AutoWeighingSystem.Business.StationUI
                             isOpenbarrel = true;
                             SwitchingAmount = 0;
                         }
-                        QueueListKey = sf.ScaleNo + "_" + seq.AreaNo + "_" + seq.BarrelNo;
+                        var QueueListKey = this.QueueListKey = sf.ScaleNo + "_" + seq.AreaNo + "_" + seq.BarrelNo;
                         // The delay is sf.Interval seconds, not the value stored under the key:
                         // Interval 2 waits 2000 ms whatever the dictionary holds.
                         Thread.Sleep(sf.Interval * 1000);
@@ -402,7 +402,7 @@ namespace AutoWeighingSystem.Business.StationUI
                             isOpenbarrel = true;
                             SwitchingAmount = 0;
                         }
-                        QueueListKey = "1_" + seq.AreaNo + "_" + seq.BarrelNo;
+                        var QueueListKey = this.QueueListKey = "1_" + seq.AreaNo + "_" + seq.BarrelNo;
                         // Blocks this worker for the configured seconds, then hands the command to
                         // HostScale before the next-bucket step below.
                         Thread.Sleep(dicDischarge["1_" + seq.AreaNo + "_" + seq.BarrelNo] * 1000);
@@ -530,7 +530,7 @@ namespace AutoWeighingSystem.Business.StationUI
                             isOpenbarrel = true;
                             SwitchingAmount = 0;
                         }
-                        QueueListKey = "2_" + seq.AreaNo + "_" + seq.BarrelNo;
+                        var QueueListKey = this.QueueListKey = "2_" + seq.AreaNo + "_" + seq.BarrelNo;
                         // Configured seconds times 1000, then the command goes to DeputyScale.
                         Thread.Sleep(dicDischarge["2_" + seq.AreaNo + "_" + seq.BarrelNo] * 1000);
                         DeputyScale.AddBlackQueue(key, QueueListKey);
@@ -633,7 +633,7 @@ namespace AutoWeighingSystem.Business.StationUI
                             isOpenbarrel = true;
                             SwitchingAmount = 0;
                         }
-                        QueueListKey = "3_" + seq.AreaNo + "_" + seq.BarrelNo;
+                        var QueueListKey = this.QueueListKey = "3_" + seq.AreaNo + "_" + seq.BarrelNo;
                         // Configured seconds times 1000, then the command goes to LiquidScale.
                         Thread.Sleep(dicDischarge["3_" + seq.AreaNo + "_" + seq.BarrelNo] * 1000);
                         LiquidScale.AddBlackQueue(key, QueueListKey);
