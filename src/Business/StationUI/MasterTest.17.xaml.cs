@@ -223,9 +223,9 @@ namespace AutoWeighingSystem.Business.StationUI
                 WorkOrderProcess endProcess = (WorkOrderVsProcesss != null && WorkOrderVsProcesss.Count > 0) ? WorkOrderVsProcesss.Find(wv => wv.WorkOrderNo == WorkderOrderNo && wv.BatchIndex == workOrder.BatchIndex && wv.IsMixEnd == 1) : null;
                 if (endProcess != null)
                 {
-                    // Steps are chosen by comparing SN alone against the mix-end step's SN,
-                    // keeping that step and every step with a higher SN.
-                    List<WorkOrderProcess> wops = WorkOrderVsProcesss.FindAll(sn => sn.SN >= endProcess.SN);
+                    // Steps of this work order and batch index are chosen by comparing SN against
+                    // the mix-end step's SN, keeping that step and every step with a higher SN.
+                    List<WorkOrderProcess> wops = WorkOrderVsProcesss.FindAll(sn => sn.WorkOrderNo == WorkderOrderNo && sn.BatchIndex == workOrder.BatchIndex && sn.SN >= endProcess.SN);
                     if (wops != null && wops.Count > 0)
                     {
                         for (int i = 0; i < wops.Count; i++)
@@ -450,7 +450,7 @@ namespace AutoWeighingSystem.Business.StationUI
             }
             catch (Exception ex)
             {
-                // Run state is set back to 1 here for scales "1" and "2", because the restoring
+                // Run state is set back to 1 here for scales "1", "2" and "3", because the restoring
                 // line in the switch above is skipped when the send throws.
                 Log.GetIns().WriteErrorLog(ex, Log.LogType.BasicInformationSettings);
                 if (scaleNO == "1")
@@ -460,6 +460,10 @@ namespace AutoWeighingSystem.Business.StationUI
                 else if (scaleNO == "2")
                 {
                     DeputyRealTimeValue.ScaleRunState = 1;
+                }
+                else if (scaleNO == "3")
+                {
+                    LiquidRealTimeValue.ScaleRunState = 1;
                 }
             }
             finally
