@@ -45,12 +45,14 @@ namespace AutoWeighingSystem.Business.StationUI
             try
             {
                 // The loop never exits, so the probe keeps running for as long as the process
-                // does. The catch below covers only creating and starting the task, not the loop
-                // body, which runs on a pool thread.
+                // does. The outer catch below covers only creating and starting the task; errors
+                // in the loop body, which runs on a pool thread, are logged inside the loop.
                 Task task = new Task(() =>
                 {
                     while (true)
                     {
+                        try
+                        {
                         // The first pass waits for whatever sleepTime held initially; every later
                         // pass waits 5000 ms, because it is set below.
                         System.Threading.Thread.Sleep(sleepTime);
@@ -85,6 +87,12 @@ namespace AutoWeighingSystem.Business.StationUI
                         else
                         {
                             isPLCStateChange(false);
+                        }
+                        }
+                        catch (Exception ex)
+                        {
+                            Log.GetIns().WriteErrorLog(ex, Log.LogType.DeviceException);
+                            sleepTime = 5000;
                         }
                     }
                 });
@@ -193,10 +201,15 @@ namespace AutoWeighingSystem.Business.StationUI
                 Log.GetIns().WriteErrorLog(ex, Log.LogType.DeviceException);
             }
         }
+        /// <summary>
+        /// The values of the latest auto/manual request
+        /// </summary>
+        private volatile string[] lastAutoManual;
         private void AutoManualWrite(string[] strValue)
         {
             try
             {
+                lastAutoManual = strValue;
                 // The flag is reset before the write so the wait below starts out unconfirmed.
                 // Only FpAutoManual_WriteSeriesDataComplete sets it back to true.
                 isAutoManual = false;
@@ -227,8 +240,8 @@ namespace AutoWeighingSystem.Business.StationUI
                 task.Wait();
                 task.Dispose();
                 // Without a confirmation within the window, the same values are written again from
-                // a BackgroundWorker thread. The retry goes through this same method, so it resets
-                // the flag and waits again.
+                // a BackgroundWorker thread, unless another auto/manual request came since. The
+                // retry goes through this same method, so it resets the flag and waits again.
                 if (!isAutoManual)
                 {
                     try
@@ -241,7 +254,7 @@ namespace AutoWeighingSystem.Business.StationUI
                             worker.DoWork += delegate (object send, DoWorkEventArgs args)
                             {
                                 // Code to write PLC 切换手自动
-                                AutoManualWrite(strValue);
+                                if (lastAutoManual == strValue) AutoManualWrite(strValue);
 
                             };
                             worker.RunWorkerCompleted += completedHandler = delegate (object send, RunWorkerCompletedEventArgs args)
@@ -284,6 +297,10 @@ namespace AutoWeighingSystem.Business.StationUI
         }
 
         /// <summary>
+        /// True while the latest pause request is ON
+        /// </summary>
+        private volatile bool lastPauseOn;
+        /// <summary>
         /// PC 暂停 讯号 ON
         /// </summary>
         private void PauseON()
@@ -293,6 +310,7 @@ namespace AutoWeighingSystem.Business.StationUI
                 // This follows the same confirm-or-retry pattern as AutoManualWrite. The
                 // confirmation comes from FpPauseON_WriteSeriesDataComplete.
                 isPauseON = false;
+                lastPauseOn = true;
                 // PauseON and PauseOFF write to the same PCPaused address; they differ only in the
                 // value written, "1" or "0", and the confirmation flag each one uses.
                 var deviceClass = deviceService.listGroups.Where(g => g.Name == "Interaction").ToList().FirstOrDefault().listDevices.Where(t => t.Title == "PCPaused").FirstOrDefault();
@@ -317,7 +335,8 @@ namespace AutoWeighingSystem.Business.StationUI
                 task.Wait();
                 task.Dispose();
                 // If no confirmation arrives within the roughly 5 s window, PauseON is called
-                // again on a BackgroundWorker thread, which resets isPauseON and writes "1" again.
+                // again on a BackgroundWorker thread, unless PauseOFF was requested since, which
+                // resets isPauseON and writes "1" again.
                 if (!isPauseON)
                 {
                     RunWorkerCompletedEventHandler completedHandler = null;
@@ -326,7 +345,7 @@ namespace AutoWeighingSystem.Business.StationUI
                         worker.DoWork += delegate (object send, DoWorkEventArgs args)
                         {
                             // Code to write PLC 暂停 讯号 ON
-                            PauseON();
+                            if (lastPauseOn) PauseON();
 
                         };
                         worker.RunWorkerCompleted += completedHandler = delegate (object send, RunWorkerCompletedEventArgs args)
@@ -371,6 +390,7 @@ namespace AutoWeighingSystem.Business.StationUI
                 // isPauseOFF is kept separate from isPauseON, so a late confirmation of one write
                 // cannot end the wait of the other.
                 isPauseOFF = false;
+                lastPauseOn = false;
                 var deviceClass = deviceService.listGroups.Where(g => g.Name == "Interaction").ToList().FirstOrDefault().listDevices.Where(t => t.Title == "PCPaused").FirstOrDefault();
                 FpPauseOFF.WriteSeriesData
                     (
@@ -402,7 +422,7 @@ namespace AutoWeighingSystem.Business.StationUI
                         worker.DoWork += delegate (object send, DoWorkEventArgs args)
                         {
                             // Code to write PLC 暂停 讯号 OFF
-                            PauseOFF();
+                            if (!lastPauseOn) PauseOFF();
 
                         };
                         worker.RunWorkerCompleted += completedHandler = delegate (object send, RunWorkerCompletedEventArgs args)
