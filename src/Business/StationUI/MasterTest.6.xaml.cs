@@ -117,10 +117,10 @@ namespace AutoWeighingSystem.Business.StationUI
                     MState = RunningState.Ready;
                 }));
                 
-                // arrLog is a shared field that is replaced by a fresh list before each log entry.
-                arrLog = new ArrayList();
-                arrLog.Add("PC Ready 讯号 ON");
-                Log.GetIns().WriteReadmeLog(arrLog, LogType.MAIN_LOG);
+                // The log entry is collected in a list local to this callback.
+                ArrayList readyLog = new ArrayList();
+                readyLog.Add("PC Ready 讯号 ON");
+                Log.GetIns().WriteReadmeLog(readyLog, LogType.MAIN_LOG);
                 try
                 {
                     // Publishes ready as attribute value "1" for this machine ID with machine type
