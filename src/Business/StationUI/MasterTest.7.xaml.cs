@@ -589,7 +589,7 @@ namespace AutoWeighingSystem.Business.StationUI
                     GetWorkOrder(new string[] { strLineNo });
                     if (listWorkOrders.Where(w => w.LineNo != "").Count() > 0)
                     {
-                        if (CurrentWorkOrder.LineNo != null || CurrentWorkOrder.LineNo != "")
+                        if (CurrentWorkOrder.LineNo != null && CurrentWorkOrder.LineNo != "")
                         {
                             // On this path the batch-count rule applies only when the calling line
                             // differs from the current line. A call for the current line itself is
@@ -698,7 +698,7 @@ namespace AutoWeighingSystem.Business.StationUI
                 {
                     // MinSection is a shared field that is reset on every call before the scan,
                     // and ProcessConfirmation below receives its value.
-                    MinSection = 0;
+                    MinSection = int.MaxValue;
 
                     // For each AutoDischarge formula type, the result turns true if any section is
                     // in a state other than MiddleDischargeComplete and DownloadFormula. Min over
