@@ -488,7 +488,7 @@ namespace AutoWeighingSystem.Business.StationUI
                 // Set to true if any work order on the line at the front of CallSelectQueue still
                 // has batches left, for example CurrentBatch 3 with FinishBatch 5.
                 bool isHaveWorkOrder = false;
-                foreach (var ln in listWorkOrders.Where(ln => ln.LineNo == CallSelectQueue[0].LineNo))
+                foreach (var ln in listWorkOrders.Where(ln => CallSelectQueue.Count > 0 && ln.LineNo == CallSelectQueue[0].LineNo))
                 {
                     if (ln.CurrentBatch < ln.FinishBatch)
                     {
