@@ -41,9 +41,9 @@ namespace AutoWeighingSystem.Business.StationUI
     public class MasterTime : CustomTemplate
     {
         /// <summary>
-        /// Scratch list for log lines. A fresh ArrayList is assigned before every message,
-        /// including inside the background workers of MiddleStartDischarge, so it carries nothing
-        /// from one message to the next.
+        /// Scratch list for log lines. A fresh ArrayList is assigned before every message, so it
+        /// carries nothing from one message to the next. The background workers of
+        /// MiddleStartDischarge use their own local list instead.
         /// </summary>
         ArrayList arrLog;
 
@@ -914,7 +914,7 @@ namespace AutoWeighingSystem.Business.StationUI
                                     newfd.LineNo = fd.LineNo;
                                     newfd.MaterialNo = fd.MaterialNo;
                                     newfd.MaterialType = fd.MaterialType;
-                                    newfd.OverproofDown = fd.Weight - fd.OverproofDown > 0 ? fd.OverproofDown - fd.Drop : 0;
+                                    newfd.OverproofDown = fd.Weight - fd.OverproofDown > 0 ? fd.Weight - fd.OverproofDown : 0;
                                     newfd.OverproofUp = fd.Weight + fd.OverproofUp;
                                     newfd.Section = fd.Section;
                                     newfd.Sequence = fd.Sequence;
@@ -1351,7 +1351,7 @@ namespace AutoWeighingSystem.Business.StationUI
                                                             // is not blocked. Interval is in seconds: 5 waits
                                                             // 5000 ms before the start command.
                                                             Thread.Sleep(itemSf.Interval * 1000);
-                                                            arrLog = new ArrayList();                                                       
+                                                            ArrayList arrLog = new ArrayList();
                                                             arrLog.Add("主磅中间桶排料启动");
                                                             Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.DEBUG);
                                                             HostScale.MiddleDischargeStartRun();
@@ -1381,7 +1381,7 @@ namespace AutoWeighingSystem.Business.StationUI
                                                         delegate(object send, DoWorkEventArgs args)
                                                         {
                                                             Thread.Sleep(itemSf.Interval * 1000);
-                                                            arrLog = new ArrayList();
+                                                            ArrayList arrLog = new ArrayList();
                                                             arrLog.Add("副磅中间桶排料启动");
                                                             Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.DEBUG);
                                                             DeputyScale.MiddleDischargeStartRun();
@@ -1409,7 +1409,7 @@ namespace AutoWeighingSystem.Business.StationUI
                                                         delegate(object send, DoWorkEventArgs args)
                                                         {
                                                             Thread.Sleep(itemSf.Interval * 1000);
-                                                            arrLog = new ArrayList();                                                        
+                                                            ArrayList arrLog = new ArrayList();
                                                             arrLog.Add("液磅中间桶排料启动");
                                                             Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.DEBUG);
                                                             LiquidScale.MiddleDischargeStartRun();
@@ -1485,7 +1485,7 @@ namespace AutoWeighingSystem.Business.StationUI
                                                 delegate(object send, DoWorkEventArgs args)
                                                 {
                                                     Thread.Sleep(itemSf.Interval * 1000);
-                                                    arrLog = new ArrayList();
+                                                    ArrayList arrLog = new ArrayList();
                                                     arrLog.Add("主磅中间桶排料启动");
                                                     Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.DEBUG);
                                                     HostScale.MiddleDischargeStartRun();
@@ -1515,7 +1515,7 @@ namespace AutoWeighingSystem.Business.StationUI
                                                 delegate(object send, DoWorkEventArgs args)
                                                 {
                                                     Thread.Sleep(itemSf.Interval * 1000);
-                                                    arrLog = new ArrayList();
+                                                    ArrayList arrLog = new ArrayList();
                                                     arrLog.Add("副磅中间桶排料启动");
                                                     Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.DEBUG);
                                                     DeputyScale.MiddleDischargeStartRun();
@@ -1543,7 +1543,7 @@ namespace AutoWeighingSystem.Business.StationUI
                                                 delegate(object send, DoWorkEventArgs args)
                                                 {
                                                     Thread.Sleep(itemSf.Interval * 1000);
-                                                    arrLog = new ArrayList();
+                                                    ArrayList arrLog = new ArrayList();
                                                     arrLog.Add("液磅中间桶排料启动");
                                                     Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.DEBUG);
                                                     LiquidScale.MiddleDischargeStartRun();
