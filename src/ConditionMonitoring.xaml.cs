@@ -29,6 +29,10 @@ namespace AutoWeighingSystem
         /// and one-second sleep.
         /// </summary>
         bool isRead = false;
+        /// <summary>
+        /// Incremented on each start so that only the newest polling task keeps running.
+        /// </summary>
+        volatile int readGeneration = 0;
         public ConditionMonitoring()
         {
             InitializeComponent();
@@ -69,6 +73,7 @@ namespace AutoWeighingSystem
                 string[] sArr = p.ToArray();
 
                 isRead = true;
+                int gen = ++readGeneration;
 
                 // IP and station number are captured once per start. Edits take effect only after
                 // STOP and START. ds.Port is parsed on every cycle.
@@ -79,7 +84,7 @@ namespace AutoWeighingSystem
                 // window.
                 Task readTask = new Task(() =>
                 {
-                    while (isRead)
+                    while (isRead && gen == readGeneration)
                     {
                         //读.
                         fpRead.ReadMixedData(sIP, int.Parse(ds.Port), sSN, DeviceService.CommandCode.Read, sArr);
