@@ -50,7 +50,8 @@ namespace AutoWeighingSystem.Forms.Classes
 
                 report.ReportPath = AppDomain.CurrentDomain.BaseDirectory + @"Forms\Reports\Report1-new.rdlc";
 
-                // The model list is cleared only in printDoc_EndPrint, once a print job has ended.
+                // The model list is cleared before each card and again in printDoc_EndPrint.
+                lists.Clear();
                 lists.Add(printModel);
                 // "DataSet1" must match the dataset name declared in the rdlc file, or the report
                 // gets no data.
