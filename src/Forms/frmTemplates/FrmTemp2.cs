@@ -52,8 +52,8 @@ namespace AutoWeighingSystem.Forms.frmTemplates
 
         /// <summary>
         /// Lines up controls by Name against ControlName and uses the first matching row. It
-        /// recurses into every child, so each control's Text is also set at the top of its own
-        /// call.
+        /// recurses into every child, so each control's Text, other than an exact Label or Button,
+        /// is also set at the top of its own call.
         /// </summary>
         private void ChgLang(Control ctl, DataTable dt)
         {
@@ -61,7 +61,7 @@ namespace AutoWeighingSystem.Forms.frmTemplates
 
             key = ctl.Name;
             DataRow[] rows = dt.Select("ControlName='" + key + "'");
-            if (rows.Length > 0) ctl.Text = rows[0]["ControlText"].ToString();
+            if (rows.Length > 0 && ctl.GetType() != typeof(Label) && ctl.GetType() != typeof(Button)) ctl.Text = rows[0]["ControlText"].ToString();
             foreach (Control item in ctl.Controls)
             {
                 // Exact type checks: subclasses of Label, Button or DataGridView get only the
@@ -129,7 +129,7 @@ namespace AutoWeighingSystem.Forms.frmTemplates
                 {
                     case "ContextMenuStrip":
                         var cms = (ContextMenuStrip)mType[i].GetValue(this);
-                        foreach (ToolStripMenuItem item in cms.Items)
+                        foreach (ToolStripMenuItem item in cms.Items.OfType<ToolStripMenuItem>())
                         {
                             DataRow[] rows = dt.Select("ControlName='" + item.Name + "'");
                             if (rows.Length > 0)
