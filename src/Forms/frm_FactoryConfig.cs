@@ -424,6 +424,7 @@ namespace AutoWeighingSystem.Forms
                     LoadMenuLevels();
                 });
                 frm.ShowDialog();
+                frm.Dispose();
             }
         }
     }
