@@ -67,6 +67,7 @@ namespace AutoWeighingSystem.Forms
                     SaveMaterial(sid, s);
                 };
                 frm.ShowDialog();
+                frm.Dispose();
             }
             catch (Exception exp)
             {
@@ -178,6 +179,7 @@ namespace AutoWeighingSystem.Forms
                     SaveBucketGroup(sid, s);
                 };
                 frm.ShowDialog();
+                frm.Dispose();
             }
             catch (Exception exp)
             {
