@@ -84,7 +84,9 @@ namespace AutoWeighingSystem.Forms
         {
             DateTime dtFrom = dtpFrom.Value;
             DateTime dtTo = dtpTo.Value;
-            // This read is outside the try, so an alarm group must already be selected.
+            // SelectedValue is null when no alarm group is selected; nothing is queried then.
+            if (cbErrorGroup.SelectedValue == null)
+                return;
             string strAlarmGroup = cbErrorGroup.SelectedValue.ToString();
             try
             {
