@@ -35,6 +35,7 @@ namespace AutoWeighingSystem.Forms
         private Label label4;
         private Label label1;
         private DataTable dtRpt = new DataTable();
+        private int queryCount;
         private IContainer components = null;
 
         public frm_Rpt_FractionalWeighingRecord()
@@ -88,22 +89,27 @@ namespace AutoWeighingSystem.Forms
         {
             // The database query runs off the UI thread so the form stays responsive while it
             // loads.
+            string sWorkOrderNo = txtWorkOrderNo.Text.Trim();
+            DateTime? nullable = new DateTime?(dtpFrom.Value);
+            DateTime? dtTo = new DateTime?(dtpTo.Value);
+            string s_FormulaCode = txtFormulaCode.Text.Trim();
+            bool notshowrubber = cbNotShowRubber.Checked;
+            int queryId = ++queryCount;
             Task task = new Task(() =>
             {
-                string sWorkOrderNo = txtWorkOrderNo.Text.Trim();
-                DateTime? nullable = new DateTime?(dtpFrom.Value);
-                DateTime? dtTo = new DateTime?(dtpTo.Value);
-                string s_FormulaCode = txtFormulaCode.Text.Trim();
-                bool notshowrubber = cbNotShowRubber.Checked;
-
                 try
                 {
                     B_Reports reports = new B_Reports();
-                    dtRpt = reports.GetFractionalWeighingRecord(sWorkOrderNo, nullable, dtTo, s_FormulaCode, notshowrubber);
+                    DataTable result = reports.GetFractionalWeighingRecord(sWorkOrderNo, nullable, dtTo, s_FormulaCode, notshowrubber);
                     // The grid may only be changed on the UI thread, so the binding is marshalled
                     // back through Invoke.
                     dgvWeighing.Invoke(new Action(() =>
                     {
+                        if (queryId != queryCount)
+                        {
+                            return;
+                        }
+                        dtRpt = result;
                         dgvWeighing.DataSource = dtRpt;
                         // StepNo is not a designer column and only appears when the result has it,
                         // so its header is set after each binding.
