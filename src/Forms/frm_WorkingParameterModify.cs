@@ -82,6 +82,8 @@ namespace AutoWeighingSystem.Forms
                     // Commits the cell still being edited, so its row is marked Modified before
                     // the filter below runs.
                     this.Validate();
+                    dgvWorkingParameter.EndEdit();
+                    this.BindingContext[dtWorkingParameter].EndCurrentEdit();
                     List<FormulaEntryModel> feml = new List<FormulaEntryModel>();
                     DataView dv = new DataView(dtWorkingParameter);
                     // Only edited rows, with their new values, are sent; if nothing changed the

@@ -21,7 +21,7 @@ namespace AutoWeighingSystem.Tests
         {
             Db.Exec("DELETE FROM WorkOrderFormula WHERE WorkOrderNo=@Wo", new { Wo });
             Db.Exec("INSERT INTO WorkOrderFormula (WorkOrderNo, FormulaGUID, ScaleNo, StepNo, Sequence, MaterialNo, MaterialWeight, Speed1, DropDiff, Tolerance) VALUES " +
-                    "(@Wo,'G-CORE','1',1,1,'CORE-M1',10,50,0.2,0.1),(@Wo,'G-CORE','1',1,2,'CORE-M2',5,40,0.1,0.1)", new { Wo });
+                    "(@Wo,'G-CORE','1',1,1,'CORE-M1',10,50,0.2,0.1),(@Wo,'G-CORE','1',1,2,'CORE-M2',5,40,0.1,0.1),(@Wo,'G-CORE','1',1,3,'CORE-M3',5,30,0.1,0.1)", new { Wo });
             try
             {
                 RealTimeValue.currentProductionNotify.WorkOrderNo = Wo;
@@ -32,15 +32,20 @@ namespace AutoWeighingSystem.Tests
                     frm.Show();
                     DataGridView dgv = (DataGridView)frm.Controls.Find("dgvWorkingParameter", true)[0];
                     DataTable dt = (DataTable)dgv.DataSource;
-                    Assert.Equal(2, dt.Rows.Count);
+                    Assert.Equal(3, dt.Rows.Count);
 
                     dt.Rows[1]["Speed1"] = 35m;
+                    // A cell still being edited when Save is clicked is saved too.
+                    dgv.CurrentCell = dgv.Rows[2].Cells["Speed1"];
+                    dgv.BeginEdit(true);
+                    dgv.EditingControl.Text = "45";
                     typeof(frm_WorkingParameterModify).GetMethod("tsmiSave_Click", BindingFlags.NonPublic | BindingFlags.Instance)
                         .Invoke(frm, new object[] { null, EventArgs.Empty });
                 }
                 Assert.Equal(Wo, saved);
                 Assert.Equal(35m, Convert.ToDecimal(DbHelper.Scalar("SELECT Speed1 FROM WorkOrderFormula WHERE WorkOrderNo=@Wo AND MaterialNo='CORE-M2'", new { Wo })));
                 Assert.Equal(50m, Convert.ToDecimal(DbHelper.Scalar("SELECT Speed1 FROM WorkOrderFormula WHERE WorkOrderNo=@Wo AND MaterialNo='CORE-M1'", new { Wo })));
+                Assert.Equal(45m, Convert.ToDecimal(DbHelper.Scalar("SELECT Speed1 FROM WorkOrderFormula WHERE WorkOrderNo=@Wo AND MaterialNo='CORE-M3'", new { Wo })));
             }
             finally
             {
