@@ -296,9 +296,9 @@ namespace AutoWeighingSystem.UserControls
         {
             try
             {
-                // Only "L" picks the L images; any other value, including null, takes the P images
-                // and the shifted arrows.
-                if (Common.Mtd.MasterScaleType == "L")
+                // Only "P" takes the P images and the shifted arrows; any other value, including null,
+                // picks the L images, as the alarm setters do.
+                if (Common.Mtd.MasterScaleType != "P")
                 {
                     System.Windows.Media.Imaging.BitmapImage b = new System.Windows.Media.Imaging.BitmapImage(
                         new Uri("../Images/WeighingTank_L.png", UriKind.Relative));
@@ -373,11 +373,16 @@ namespace AutoWeighingSystem.UserControls
                 }
                 else
                 {
-                    // Only the v1 boxes are set here. vbv1 and the v2 boxes keep whatever state
-                    // the XAML or an earlier call left them in.
+                    // The v1 boxes and vbv1 are shown and the v2 boxes hidden, undoing any
+                    // earlier call made at a lower level.
+                    vbv1.Visibility = System.Windows.Visibility.Visible;
                     bd1v1.Visibility = System.Windows.Visibility.Visible;
                     bd2v1.Visibility = System.Windows.Visibility.Visible;
                     tbv1.Visibility = System.Windows.Visibility.Visible;
+
+                    bd1v2.Visibility = System.Windows.Visibility.Hidden;
+                    bd2v2.Visibility = System.Windows.Visibility.Hidden;
+                    tbv2.Visibility = System.Windows.Visibility.Hidden;
                 }
             }
             catch (Exception ex)
