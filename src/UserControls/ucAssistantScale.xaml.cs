@@ -325,8 +325,8 @@ DependencyProperty.Register("MiddleBucketAlarm", typeof(bool),
          
 
         /// <summary>
-        /// imgWeighingBucket and imgMiddlebucket have no Source in XAML. The images set here stay
-        /// in place until an alarm property changes.
+        /// imgWeighingBucket and imgMiddlebucket have no Source in XAML. The images set here follow
+        /// the current alarm state and stay in place until an alarm property changes.
         /// </summary>
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
@@ -352,6 +352,8 @@ DependencyProperty.Register("MiddleBucketAlarm", typeof(bool),
                     imgArrowToMiddleBucket.Margin = new Thickness(35, 0, -35, 0);
 
                 }
+                if (WeighingBucketAlarm) WeighingBucketAlarm = true;
+                if (MiddleBucketAlarm) MiddleBucketAlarm = true;
             }
             catch (Exception ex)
             {
