@@ -229,8 +229,8 @@ namespace AutoWeighingSystem.UserControls
         }
 
         /// <summary>
-        /// This always sets the non-alarm tank images. An alarm that was already true before
-        /// loading is no longer shown.
+        /// This sets the non-alarm tank images, then shows again any alarm that was already true
+        /// before loading.
         /// </summary>
         private void UserControl_Loaded(object sender, System.Windows.RoutedEventArgs e)
         {
@@ -259,6 +259,8 @@ namespace AutoWeighingSystem.UserControls
                     this.imgArrowToMiddleBucket.Margin = new System.Windows.Thickness(35, 5, -35, 5);
                     this.imgArrowToMixer.Margin = new System.Windows.Thickness(35, 5, -35, 5);
                 }
+                if (this.WeighingBucketAlarm) this.WeighingBucketAlarm = true;
+                if (this.MiddleBucketAlarm) this.MiddleBucketAlarm = true;
             }
             catch (Exception ex)
             {
@@ -298,11 +300,16 @@ namespace AutoWeighingSystem.UserControls
                 }
                 else
                 {
-                    // This branch does not touch vbv1 or the tbv2 borders, so whatever an earlier
-                    // low-level call set for them stays in place.
+                    // This branch undoes what an earlier low-level call set for vbv1 and tbv2.
+                    this.vbv1.Visibility = Visibility.Visible;
+
                     this.bd1v1.Visibility = Visibility.Visible;
                     this.bd2v1.Visibility = Visibility.Visible;
                     this.tbv1.Visibility = Visibility.Visible;
+
+                    this.bd1v2.Visibility = Visibility.Collapsed;
+                    this.bd2v2.Visibility = Visibility.Collapsed;
+                    this.tbv2.Visibility = Visibility.Collapsed;
                 }
             }
             catch (Exception ex)
