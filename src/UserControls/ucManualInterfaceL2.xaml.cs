@@ -38,6 +38,7 @@ namespace AutoWeighingSystem.UserControls
         B_MainForm bm = new B_MainForm();
         bool HasWorkingIntakeValve = false;
         bool[] IntakeValveStatus = new bool[8];
+        System.Threading.CancellationTokenSource pollCts;
 
         public ucManualInterfaceL2()
         {
@@ -105,11 +106,14 @@ namespace AutoWeighingSystem.UserControls
 
                 string[] sArr = listStrNode.ToArray();
 
-                // Polls once a second for as long as the process lives. Each pass hands the read
+                // Polls once a second until the next load. Each pass hands the read
                 // to its own BackgroundWorker.
+                if (pollCts != null) pollCts.Cancel();
+                pollCts = new System.Threading.CancellationTokenSource();
+                System.Threading.CancellationToken token = pollCts.Token;
                 Task t = new Task(() =>
                     {
-                        while (true)
+                        while (!token.IsCancellationRequested)
                         {
                             ReadButtonStatus(sArr);
                             System.Threading.Thread.Sleep(1000);
