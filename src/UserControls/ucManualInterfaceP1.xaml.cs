@@ -236,7 +236,10 @@ namespace AutoWeighingSystem.UserControls
                                 CommandCode.Function31H,
                                 outPutPare);
             }
-            catch { }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message);
+            }
         }
 
         bool HasWorkingIntakeValve = false;
