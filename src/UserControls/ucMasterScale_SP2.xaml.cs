@@ -175,15 +175,15 @@ namespace AutoWeighingSystem.UserControls
                 // shifted arrow.
                 if (Mtd.MasterScaleType == "L")
                 {
-                    // This always draws the normal tank, never the error picture, so an alarm set
-                    // before loading is not shown until the alarm value is set again.
-                    BitmapImage img = new BitmapImage(new Uri("../Images/WeighingTank_L.png", UriKind.Relative));
+                    // This draws the error tank when the alarm was already set before loading,
+                    // and the normal tank otherwise.
+                    BitmapImage img = new BitmapImage(new Uri(WeighingBucketAlarm ? "../Images/WeighingTank_L_Error.png" : "../Images/WeighingTank_L.png", UriKind.Relative));
                     imgWeighingBucket.Source = img;
                     imgArrowToMixer.Margin = new Thickness(0, 0, 0, 0);
                 }
                 else
                 {
-                    BitmapImage img = new BitmapImage(new Uri("../Images/WeighingTank_P.png", UriKind.Relative));
+                    BitmapImage img = new BitmapImage(new Uri(WeighingBucketAlarm ? "../Images/WeighingTank_P_Error.png" : "../Images/WeighingTank_P.png", UriKind.Relative));
                     imgWeighingBucket.Source = img;
                     // Adding 45 on the left and taking 45 on the right moves the arrow 45 units to
                     // the right without changing its width.
