@@ -332,8 +332,9 @@ DependencyProperty.Register("MiddleBucketAlarm", typeof(bool),
         {
             try
             {
-                // Any scale type other than "L" takes the P images and the P arrow offset.
-                if (Common.Mtd.AssistantScaleType == "L")
+                // Only "P" takes the P images and the P arrow offset; any other scale type gets the L
+                // ones.
+                if (Common.Mtd.AssistantScaleType != "P")
                 {
                     BitmapImage img = new BitmapImage(new Uri("../Images/WeighingTank_L.png", UriKind.Relative));
                     imgWeighingBucket.Source = img;

@@ -167,8 +167,7 @@ namespace AutoWeighingSystem.UserControls
                 {
                     if (value)
                     {
-                        // Any scale type other than "P" gets the L images here. UserControl_Loaded
-                        // does the opposite and treats anything other than "L" as P.
+                        // Any scale type other than "P" gets the L images here, as in UserControl_Loaded.
                         BitmapImage bmpImage = Common.Mtd.AssistantScaleType=="P"?
                             new BitmapImage(new Uri("../Images/WeighingTank_P_Error.png", UriKind.Relative))
                             : new BitmapImage(new Uri("../Images/WeighingTank_L_Error.png", UriKind.Relative));
@@ -236,9 +235,9 @@ namespace AutoWeighingSystem.UserControls
         {
             try
             {
-                // Only "L" picks the L layout; every other value, including null, gets the P
-                // images and offsets.
-                if (Common.Mtd.AssistantScaleType == "L")
+                // Only "P" gets the P images and offsets; every other value, including null, picks
+                // the L layout.
+                if (Common.Mtd.AssistantScaleType != "P")
                 {
                     BitmapImage bmpImage = new BitmapImage(new Uri("../Images/WeighingTank_L.png", UriKind.Relative));
                     this.imgWeighingBucket.Source = bmpImage;

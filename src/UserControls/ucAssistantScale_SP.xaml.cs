@@ -158,7 +158,7 @@ namespace AutoWeighingSystem.UserControls
             try
             {
                 BitmapImage image;
-                if (Veltevex.AssistantScaleType == "L")
+                if (Veltevex.AssistantScaleType != "P")
                 {
                     image = new BitmapImage(new Uri("../Images/WeighingTank_L.png", UriKind.Relative));
                     imgWeighingBucket.Source = image;

@@ -196,9 +196,9 @@ namespace AutoWeighingSystem.UserControls
             try
             {
                 BitmapImage bimg;
-                // Here only "L" selects the L tank. Any other type, null included, gets the P tank
-                // and the shifted arrow.
-                if (Common.Mtd.AssistantScaleType == "L")
+                // Here only "P" gets the P tank and the shifted arrow. Any other type, null included,
+                // selects the L tank.
+                if (Common.Mtd.AssistantScaleType != "P")
                 {
                     bimg = new BitmapImage(new Uri("../Images/WeighingTank_L.png", UriKind.Relative));
                     imgWeighingBucket.Source = bimg;

@@ -182,9 +182,7 @@ namespace AutoWeighingSystem.UserControls
                     //变为报警状态
                     if (value)
                     {
-                        // Any scale type other than "P" takes the L picture here, while Loaded
-                        // takes the P picture for anything other than "L". Only "P" and "L" give
-                        // the same picture in both places.
+                        // Any scale type other than "P" takes the L picture here, as in Loaded.
                         bi = (Veltevex.MasterScaleType == "P") ? new BitmapImage(new Uri(@"../Images/WeighingTank_P_Error.png", UriKind.Relative)) : new BitmapImage(new Uri(@"../Images/WeighingTank_L_Error.png", UriKind.Relative));
                         this.imgWeighingBucket.Source = bi;
                     }
@@ -254,7 +252,7 @@ namespace AutoWeighingSystem.UserControls
                 // picture of the current scale type.
                 BitmapImage bi;
                 //如果是长形称
-                if (Veltevex.MasterScaleType == "L")
+                if (Veltevex.MasterScaleType != "P")
                 {
                     //称斗
                     bi = new BitmapImage(new Uri(@"../Images/WeighingTank_L.png", UriKind.Relative));

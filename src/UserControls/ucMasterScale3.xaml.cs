@@ -311,8 +311,8 @@ namespace AutoWeighingSystem.UserControls
             {
                 BitmapImage bi;
 
-                // Only exactly "L" takes this branch, and any other type is laid out as P.
-                if (Common.Mtd.MasterScaleType == "L")
+                // Any type other than exactly "P" takes this branch and is laid out as L.
+                if (Common.Mtd.MasterScaleType != "P")
                 {
                     bi = new BitmapImage(new Uri("../Images/WeighingTank_L.png", UriKind.Relative));
                     imgWeighingBucket.Source = bi;

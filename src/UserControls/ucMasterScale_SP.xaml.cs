@@ -181,8 +181,8 @@ namespace AutoWeighingSystem.UserControls
             {
                 BitmapImage bi;
 
-                // Only exactly "L" takes this branch, and any other value gets the P picture.
-                if (Common.Mtd.MasterScaleType == "L")
+                // Any value other than exactly "P" takes this branch; only "P" gets the P picture.
+                if (Common.Mtd.MasterScaleType != "P")
                 {
                     bi = new BitmapImage(new Uri("../Images/WeighingTank_L.png", UriKind.Relative));
                     imgWeighingBucket.Source = bi;

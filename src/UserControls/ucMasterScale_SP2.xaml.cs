@@ -171,9 +171,9 @@ namespace AutoWeighingSystem.UserControls
         {
             try
             {
-                // Only "L" gets the L layout here. Every other value gets the P picture and the
-                // shifted arrow.
-                if (Mtd.MasterScaleType == "L")
+                // Only "P" gets the P picture and the shifted arrow here. Every other value gets the
+                // L layout.
+                if (Mtd.MasterScaleType != "P")
                 {
                     // This draws the error tank when the alarm was already set before loading,
                     // and the normal tank otherwise.
