@@ -327,6 +327,8 @@ namespace AutoWeighingSystem.UserControls
                     imgArrowToMiddleBucket.Margin = new Thickness(35, 5, -35, 5);
                     imgArrowToMixer.Margin = new Thickness(40, 5, -40, 5);
                 }
+                if (WeighingBucketAlarm) WeighingBucketAlarm = true;
+                if (MiddleBucketAlarm) MiddleBucketAlarm = true;
             }
             catch (Exception ex)
             {

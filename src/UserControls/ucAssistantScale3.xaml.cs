@@ -310,6 +310,8 @@ namespace AutoWeighingSystem.UserControls
                     MainGrid.RowDefinitions[10].Height = new GridLength(0, GridUnitType.Star);
                     MainGrid.RowDefinitions[11].Height = new GridLength(0, GridUnitType.Star);
                 }
+                if (WeighingBucketAlarm) WeighingBucketAlarm = true;
+                if (MiddleBucketAlarm) MiddleBucketAlarm = true;
             }
             catch (Exception ex)
             {

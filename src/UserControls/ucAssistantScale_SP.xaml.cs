@@ -173,6 +173,7 @@ namespace AutoWeighingSystem.UserControls
                     // For P, the arrow shifts 20 units right, again at the same width.
                     imgArrowToMixer.Margin = new Thickness(20, 0, -20, 0);
                 }
+                if (WeighingBucketAlarm) WeighingBucketAlarm = true;
             }
             catch (Exception ex)
             {

@@ -212,6 +212,7 @@ namespace AutoWeighingSystem.UserControls
                     // without changing its width.
                     this.imgArrowToMixer.Margin = new Thickness(45, 0, -45, 0);
                 }
+                if (WeighingBucketAlarm) WeighingBucketAlarm = true;
             }
             catch (Exception ex)
             {

@@ -276,6 +276,8 @@ namespace AutoWeighingSystem.UserControls
                     // for the P scale type.
                     imgArrowToMiddleBucket.Margin = new Thickness(35, 0, -35, 0);
                 }
+                if (WeighingBucketAlarm) WeighingBucketAlarm = true;
+                if (MiddleBucketAlarm) MiddleBucketAlarm = true;
             }
             catch (Exception ex)
             {

@@ -198,6 +198,7 @@ namespace AutoWeighingSystem.UserControls
 
                     imgArrowToMixer.Margin = new Thickness(20, 0, -20, 0);
                 }
+                if (WeighingBucketAlarm) WeighingBucketAlarm = true;
             }
             catch (Exception ex)
             {
