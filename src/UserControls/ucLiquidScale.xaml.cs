@@ -282,11 +282,15 @@ namespace AutoWeighingSystem.UserControls
         }
         else
         {
-          // This branch does not touch vbv1 or the recorded-value box. After an earlier call below
-          // level 9, vbv1 stays collapsed and the recorded box stays visible.
+          // This branch also undoes what an earlier call below level 9 set for vbv1 and the v2
+          // boxes.
+          vbv1.Visibility = Visibility.Visible;
           bd1v1.Visibility = Visibility.Visible;
           bd2v1.Visibility = Visibility.Visible;
           tbv1.Visibility = Visibility.Visible;
+          bd1v2.Visibility = Visibility.Hidden;
+          bd2v2.Visibility = Visibility.Hidden;
+          tbv2.Visibility = Visibility.Hidden;
         }
       }
       catch (Exception ex)
