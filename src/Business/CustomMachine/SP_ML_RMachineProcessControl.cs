@@ -2004,8 +2004,8 @@ namespace AutoWeighingSystem.Business.CustomMachine
                             {
                                 OnUpdateWorkOrderState(new AutoScale.Model.WorkOrderModel() { OrderState = CurrentWorkOrder.FinishBatch >= CurrentWorkOrder.Batch ? 3 : (CurrentWorkOrder.isComplete ? 3 : 1), WorkOrderNo = CurrentWorkOrder.WorkOrderNo });
                             }
-                            catch (Exception)
-                            { }
+                            catch (Exception exp)
+                            { Log.GetIns().WriteErrorLog(exp, LogType.DataBase); }
                             OnSystemReadyOFF();
                         }
                     }
@@ -2030,8 +2030,8 @@ namespace AutoWeighingSystem.Business.CustomMachine
                             {
                                 OnUpdateWorkOrderState(new AutoScale.Model.WorkOrderModel() { OrderState = CurrentRubberWorkOrder.FinishBatch >= CurrentRubberWorkOrder.Batch ? 3 : (CurrentRubberWorkOrder.isComplete ? 3 : 1), WorkOrderNo = CurrentRubberWorkOrder.WorkOrderNo });
                             }
-                            catch (Exception)
-                            { }
+                            catch (Exception exp)
+                            { Log.GetIns().WriteErrorLog(exp, LogType.DataBase); }
                             OnSystemReadyOFF();
                         }
                     }

@@ -1208,8 +1208,9 @@ namespace AutoWeighingSystem.Business.CustomMachine
                                     WorkOrderNo = CurrentRubberWorkOrder.WorkOrderNo
                                 });//状态位3
                             }
-                            catch (Exception)
+                            catch (Exception ex)
                             {
+                                Log.GetIns().WriteErrorLog(ex, Log.LogType.Error);
                             }
                             OnSystemReadyOFF();
                         }

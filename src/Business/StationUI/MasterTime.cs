@@ -1790,12 +1790,12 @@ namespace AutoWeighingSystem.Business.StationUI
                         try
                         {
                             // State 3 when FinishBatch has reached Batch. Otherwise it is 3 if
-                            // isComplete is set and 1 if not. Any failure here is ignored.
+                            // isComplete is set and 1 if not. A failure here is logged.
                             ON_UpdateWorkOrderState(new WorkOrderModel { OrderState = CurrentWorkOrder.FinishBatch >= CurrentWorkOrder.Batch ? 3 : CurrentWorkOrder.isComplete ? 3 : 1, WorkOrderNo = CurrentWorkOrder.WorkOrderNo });
                         }
-                        catch (Exception)
+                        catch (Exception ex)
                         {
-
+                            Log.GetIns().WriteErrorLog(ex, Log.LogType.ERROR);
                         }
                         arrLog = new ArrayList();
                         arrLog.Add("PC Ready 讯号 OFF 启动");
