@@ -87,10 +87,7 @@ namespace AutoWeighingSystem.Business.StationUI
                     {
                         bw.DoWork += (object send, DoWorkEventArgs args) =>
                         {
-                            if (dischargeBReadyWantON)
-                            {
-                                DischargeBReadyON();
-                            }
+                            DischargeBReadyON();
                         };
                         bw.RunWorkerCompleted += processCompleted;
                         bw.RunWorkerAsync();
