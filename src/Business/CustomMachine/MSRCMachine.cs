@@ -576,9 +576,8 @@ namespace AutoWeighingSystem.Business.CustomMachine
         protected override void OnUpdateProcessStateAndNextProcess()
         {
 
-            // The WPF MessageBox blocks this thread until it is closed, so the batch check and the
-            // base call below wait for the user.
-            MessageBox.Show(SystemClass.RealTimeValue.processNotify.CurrentProcess.ConfigCode);
+            // The step's code goes to the log, so the batch check and the base call below run at once.
+            Log.GetIns().WriteReadmeLog(SystemClass.RealTimeValue.processNotify.CurrentProcess.ConfigCode, Log.LogType.UserControl);
             if (isProcessRun)
             {
                 // isProcessRun is cleared here so a second IN0 or IN1 step in the same run does
