@@ -237,8 +237,8 @@ namespace AutoWeighingSystem.Forms.Classes
                 using (Metafile metafile = new Metafile(m_streams[m_currentPageIndex]))
                 {
                     // Coordinates are in hundredths of an inch. The page is drawn at full render
-                    // size, starting 2.1 inches from the left and 0.25 inch from the top.
-                    ev.Graphics.DrawImage(metafile, 210, 25, 827, 1100);
+                    // size, from the paper's left edge and 0.25 inch from the top.
+                    ev.Graphics.DrawImage(metafile, 0, 25, 827, 1100);
                     m_currentPageIndex++;
                     // With 3 rendered pages this handler runs for indexes 0, 1 and 2, and the job
                     // stops after the third.
